@@ -1,0 +1,13 @@
+namespace Engine
+{
+    /// <summary>
+    /// One weighted pyramid position.
+    /// </summary>
+    public class PyramidProgressiveResult
+    {
+        public Resource UnscaledWin;
+        public bool ScaleResult;
+        public float Weight;
+        
+    }
+}

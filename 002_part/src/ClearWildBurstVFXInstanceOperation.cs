@@ -1,0 +1,26 @@
+using System.Collections;
+using UnityEngine;
+
+public class ClearWildBurstVFXInstanceOperation : MachineViewOperation
+{
+	public ClearWildBurstVFXInstanceOperation(SimpleMachineView view)
+		: base(view)
+	{
+		Skippable = false;
+	}
+
+	protected override IEnumerator Process()
+	{
+		WildBurstFeatureView simpleMachineFeatureView = View.GetComponent<WildBurstFeatureView>();
+		// Machines without a wild burst view skip cleanup, and AutoComplete still finishes.
+		if (simpleMachineFeatureView == null)
+		{
+			yield break;
+		}
+
+		simpleMachineFeatureView.CleanUp();
+
+		Complete();
+		yield break;
+	}
+}
