@@ -541,7 +541,7 @@ namespace Engine
                     }
                     else
                     {
-                        throw new Exception("Unable to parse mystery multiplier from column header: " + str);
+                        throw new Exception("Unable to parse replay count from column header: " + str);
                     }
                 }
             }

@@ -290,7 +290,7 @@ namespace Engine
                                     wildMultiplier = (int)hint.PaylineHitting.GetMultiplierTotal(this.Config);
                                 }
                             }
-                            else if (loss2.OptionalPatternType == SingleLineLossConfig.PatternType.PaylinePattern)
+                            else if (loss2.OptionalPatternType == SingleLineLossConfig.PatternType.Default)
                             {
                                 //See if this loss matches the REEL
                                 if (loss2.MatchesLine(payline) == true)
@@ -925,14 +925,14 @@ namespace Engine
                     user.UpdateResources(spin.AllWinnings());
                 }
 
-                // Spin runs again from the start with one fewer RTP-up retry. The bet scaling, the
-                // deduction and the experience award all run again in that call, and the remaining
-                // count is saved on the user.
+                // Spin runs again from the start with one fewer RTP-up retry. The lost spin's bet
+                // and experience are handed back first, so the retry costs the bet once, and the
+                // remaining count is saved on the user.
                 if (options.RTPUpRetry > 0)
                 {
                     options.RTPUpRetry--;
                     user.SetResource("RTP_up_retry_count", (double)options.RTPUpRetry);
-                    return Spin(bet, user, options);
+                    return RetrySpin(spin, user, options);
                 }
                 else
                 {
@@ -1016,7 +1016,7 @@ namespace Engine
                 {
                     options.RTPUpRetry--;
                     user.SetResource("RTP_up_retry_count", (double)options.RTPUpRetry);
-                    return Spin(bet, user, options);
+                    return RetrySpin(spin, user, options);
                 }
                 else
                 {
@@ -1115,7 +1115,7 @@ namespace Engine
                         // The multiplier key exists here because the stop was filed under this
                         // multiplier when it was classified.
                         List<PaylineSymbols> mysteryPaylines = MysteryPossibilities[selectedStop][(int)wildMultiplier];
-                        PaylineSymbols finalPayline = mysteryPaylines[Rand.Next(mysteryPaylines.Count)];
+                        PaylineSymbols finalPayline = mysteryPaylines[NextRange(mysteryPaylines.Count, options)];
 
                         spin.Result.MysteryReveal = new MysteryReveal()
                         {
@@ -1292,6 +1292,16 @@ namespace Engine
             user.UpdateResources(spin.AllWinnings());
 
             return spin;
+        }
+
+        /// <summary>
+        /// Hands back the lost spin's bet and experience, then spins again with the unscaled bet.
+        /// </summary>
+        private Spin RetrySpin(Spin lostSpin, User user, SpinOptions options)
+        {
+            user.Credits += lostSpin.BetAmount;
+            user.UpdateResource(new Resource { Name = "Exp", Count = -lostSpin.Result.SpinExp });
+            return Spin(lostSpin.BetAmount / user.BetMultiplier, user, options);
         }
 
         /// <summary>

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Excel;
+
+namespace Engine
+{
+    /// <summary>
+    /// Base of the configs read from workbooks.
+    /// </summary>
+    public class BaseConfig
+    {
+        /// <summary>
+        /// Reads a settings tab of key and value rows: column 0 names a public property of this
+        /// config and column 1 holds its value. Rows with an empty key or value are skipped, and a
+        /// key that names no property (a header row, say) is logged and skipped.
+        /// </summary>
+        public void PopulateMachineConfig(IExcelDataReader excelReader)
+        {
+            while (excelReader.Read())
+            {
+                if (excelReader.IsDBNull(0) || excelReader.IsDBNull(1))
+                {
+                    continue;
+                }
+
+                string key = excelReader.GetString(0);
+                PropertyInfo property = GetType().GetProperty(key, BindingFlags.Public | BindingFlags.Instance);
+                if (property == null || !property.CanWrite)
+                {
+                    Logger.LogWarning("Config " + GetType().Name + " has no setting named " + key);
+                    continue;
+                }
+
+                SetFromCell(this, property, excelReader, 1);
+            }
+        }
+
+        /// <summary>
+        /// Sets the property from one cell, read as the property's type. A list of strings is
+        /// written as names separated by ':'.
+        /// </summary>
+        protected static void SetFromCell(object target, PropertyInfo property, IExcelDataReader excelReader, int column)
+        {
+            Type type = property.PropertyType;
+            object value;
+            if (type == typeof(int))
+                value = excelReader.GetInt32(column);
+            else if (type == typeof(long))
+                value = excelReader.GetInt64(column);
+            else if (type == typeof(uint))
+                value = (uint)excelReader.GetInt64(column);
+            else if (type == typeof(double))
+                value = excelReader.GetDouble(column);
+            else if (type == typeof(float))
+                value = excelReader.GetFloat(column);
+            else if (type == typeof(bool))
+                value = excelReader.GetBoolean(column);
+            else if (type.IsEnum)
+                value = Enum.Parse(type, excelReader.GetString(column));
+            else if (type == typeof(List<string>))
+                value = new List<string>(excelReader.GetString(column).Split(':'));
+            else if (type == typeof(string))
+                value = excelReader.GetString(column);
+            else
+                throw new Exception("Cannot read " + property.Name + " of type " + type.Name + " from a cell");
+
+            property.SetValue(target, value, null);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Engine.Config
+{
+    /// <summary>
+    /// What a player does to move an achievement on.
+    /// </summary>
+    public enum AchievementAction
+    {
+        Spin
+    }
+}

@@ -1,0 +1,10 @@
+namespace Engine
+{
+    /// <summary>
+    /// Game-wide switches that the game's settings may change.
+    /// </summary>
+    public class ManagedGameConfig
+    {
+        public bool NoExpOnSpin { get; set; }
+    }
+}

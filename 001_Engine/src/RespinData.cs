@@ -1,0 +1,9 @@
+namespace Engine
+{
+    /// <summary>
+    /// A symbol landing that starts a respin.
+    /// </summary>
+    public class RespinData
+    {
+    }
+}

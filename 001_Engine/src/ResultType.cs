@@ -1,0 +1,9 @@
+namespace Engine
+{
+    /// <summary>
+    /// The kind of result that a SpinResultWeights entry weighs.
+    /// </summary>
+    public enum ResultType
+    {
+    }
+}

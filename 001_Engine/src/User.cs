@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+
+namespace Engine
+{
+    /// <summary>
+    /// The player: the resources held (credits and experience among them), the bet, the level
+    /// and the progressive jackpot pots.
+    /// </summary>
+    public class User
+    {
+        /// <summary>
+        /// One progressive jackpot pot.
+        /// </summary>
+        public class JackpotData
+        {
+            public double Value { get; set; }
+        }
+
+        public User()
+        {
+            Resources = new Dictionary<string, Resource>();
+            Jackpots = new Dictionary<string, Dictionary<string, JackpotData>>();
+            BetMultiplier = 1;
+            Level = new Level() { LevelNum = 1 };
+        }
+
+        public Dictionary<string, Resource> Resources { get; set; }
+
+        /// <summary>
+        /// Pots keyed by machine name, then by jackpot type ("MiniJackpot" and so on).
+        /// </summary>
+        public Dictionary<string, Dictionary<string, JackpotData>> Jackpots { get; set; }
+
+        public double BetAmount { get; set; }
+
+        public double BetMultiplier { get; set; }
+
+        public Level Level { get; set; }
+
+        public double Credits
+        {
+            get { return GetResource("Credits").Count; }
+            set { GetResource("Credits").Count = value; }
+        }
+
+        public double Exp
+        {
+            get { return GetResource("Exp").Count; }
+            set { GetResource("Exp").Count = value; }
+        }
+
+        /// <summary>
+        /// Returns the held resource itself, so changing its Count changes what the user holds. A
+        /// resource the user has never held is added with a count of 0.
+        /// </summary>
+        public Resource GetResource(string name)
+        {
+            Resource resource;
+            if (!Resources.TryGetValue(name, out resource))
+            {
+                resource = new Resource() { Name = name, Count = 0 };
+                Resources[name] = resource;
+            }
+            return resource;
+        }
+
+        public void SetResource(string name, double count)
+        {
+            GetResource(name).Count = count;
+        }
+
+        /// <summary>
+        /// Adds the resource's count to what the user holds; a negative count takes it away.
+        /// </summary>
+        public void UpdateResource(Resource resource)
+        {
+            GetResource(resource.Name).Count += resource.Count;
+        }
+
+        public void UpdateResources(List<Resource> resources)
+        {
+            foreach (Resource resource in resources)
+            {
+                UpdateResource(resource);
+            }
+        }
+
+        /// <summary>
+        /// The value of a machine's pot, or defaultValue when the user has none.
+        /// </summary>
+        public double GetJackpot(string machineName, string jackpotType, double defaultValue)
+        {
+            Dictionary<string, JackpotData> pots;
+            JackpotData pot;
+            if (Jackpots.TryGetValue(machineName, out pots) && pots.TryGetValue(jackpotType, out pot))
+            {
+                return pot.Value;
+            }
+            return defaultValue;
+        }
+    }
+}

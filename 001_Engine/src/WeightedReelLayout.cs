@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Engine
+{
+    /// <summary>
+    /// One reel strip, in stop order.
+    /// </summary>
+    public class WeightedReelLayout : List<WeightedSymbol>
+    {
+    }
+}
