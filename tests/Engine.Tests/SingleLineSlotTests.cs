@@ -131,5 +131,27 @@ namespace Engine.Tests
             Assert.Equal(10, user.Exp);
             Assert.Equal(0, user.GetResource(SpinOptions.RTP_UP_COUNT_KEY).Count);
         }
+        [Fact]
+        public void ProgressiveJackpotPaysTheMachinesPotScaledByTheBet()
+        {
+            ProgressiveJackpotConfig jackpot = new ProgressiveJackpotConfig() { Id = "Classic", MinBet = 10, GrandJackpotCap = 100000, GrandWinChance = 1, EnableScale = true };
+            GameConfig.Instance.ProgressiveJackpotConfigs.Add(jackpot);
+            try
+            {
+                SingleLineSlotMachine machine = new SingleLineSlotMachine(Load("Classic"));
+                User user = new User() { Credits = 1000, BetAmount = 20 };
+                user.Jackpots["Classic"] = new System.Collections.Generic.Dictionary<string, User.JackpotData>() { { "GrandJackpot", new User.JackpotData() { Value = 5000 } } };
+
+                Spin spin = machine.Spin(20, user, new SpinOptions() { PRNG = new LCG(2), ProgressiveJackpotEnabled = true });
+
+                WinningProgressiveJackpot won = Assert.IsType<WinningProgressiveJackpot>(spin.Result.Winnings.Single());
+                Assert.Equal("GrandJackpot", won.JackpotType);
+                Assert.Equal(1000 - 20 + 5000 * 2, user.Credits);
+            }
+            finally
+            {
+                GameConfig.Instance.ProgressiveJackpotConfigs.Remove(jackpot);
+            }
+        }
     }
 }
