@@ -1,9 +1,14 @@
 namespace Engine
 {
     /// <summary>
-    /// A win paid by a bonus game, scaled against a bet of 1.
+    /// Credits paid by a bonus game, scaled against a bet of 1.
     /// </summary>
     public class BonusWinning : Winning
     {
+        public BonusWinning(double amount)
+        {
+            Multiplier = 1;
+            Payout = new Payout() { RewardType = "Credits", Amount = amount, Type = "Bonus" };
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace Engine
         /// <summary>
         /// The layout handed in, else the config's chain layout at LayoutIndex, else null.
         /// </summary>
-        public static ChainLayout GetStartingLayout(SingleLineSlotConfig config, BreakingChainsSlotFeatureParams bcParams)
+        public static ChainLayout GetStartingLayout(SlotConfig config, BreakingChainsSlotFeatureParams bcParams)
         {
             if (bcParams.Layout != null)
             {

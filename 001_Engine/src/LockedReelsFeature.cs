@@ -263,7 +263,7 @@ namespace Engine
                 int symbolIndex = spin.FinalPositions[lockedReel] + SlotConfig.VisibleSymbolsPerReel / 2;
                 symbolIndex %= SlotConfig.Layout[lockedReel].Count;
 
-                BaseSymbol Symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
+                Symbol Symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
                 if (symbolEndConditions.Contains(Symbol.Name))
                 {
                     isStillTriggered = false;
@@ -355,7 +355,7 @@ namespace Engine
             List<int> reelsToLock = lockedReelsConfig.ReelsToLock;
             int spinCount = 1; // Boost machines already have incoming spins before this is executed, so we have to subtract 1 here
 
-            switch (lockedReelsConfig.Type)
+            switch (lockedReelsConfig.Type.ToLower())
             {
                 // "line" locks the first Count reels and ignores ReelsToLock.
                 case "line":
@@ -494,11 +494,11 @@ namespace Engine
             foreach (LockedReelsConfig lrc in lockedReelsConfig)
             {
                 // No 0 in ReelsToLock means every reel is locked.
-                if (!lrc.ReelsToLock.Contains(0) && lrc.EndCondition == UNTIL_LOSS)
+                if (!lrc.ReelsToLock.Contains(0) && lrc.EndCondition.ToLower() == UNTIL_LOSS)
                     Logger.LogError("All reels are locked and the end condition is UntilLose.  This is bad.  Pull this machine: " + SlotConfig.Name);
 
                 if (lrc.ReelsToLock.Count != config.ReelCount)
-                    Logger.LogError("Machine Reel count:" + lrc.ReelsToLock.Count + " and ReelsToLock mismatch:" + config.ReelCount + ". Machine: " + SlotConfig.Name);
+                    Logger.LogError("Machine Reel count:" + config.ReelCount + " and ReelsToLock mismatch:" + lrc.ReelsToLock.Count + ". Machine: " + SlotConfig.Name);
 
                 if (lrc.TriggerSymbolNames.Length > 1 && lrc.Type == "scatter")
                     Logger.LogError("Use only one scatter symbol for config line.  There is currently " + lrc.TriggerSymbolNames.Length + " for machine:" + SlotConfig.Name);

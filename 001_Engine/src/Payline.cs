@@ -16,5 +16,23 @@ namespace Engine
         public int Index { get; set; }
         public MachineMask Mask { get; set; }
         public MachineMask DisabledMask { get; set; }
+
+        /// <summary>
+        /// The symbols on the cells this payline reads, one per reel: the first masked row of
+        /// each reel.
+        /// </summary>
+        public PaylineSymbols GetMaskedLine(MachineSymbols machineSymbols)
+        {
+            PaylineSymbols line = new PaylineSymbols() { Payline = this };
+            for (int x = 0; x < Mask.Count; ++x)
+            {
+                int y = Mask[x].IndexOf(true);
+                if (y >= 0)
+                {
+                    line.Add(new SymbolWithPosition() { Symbol = machineSymbols[x][y], x = x, y = y });
+                }
+            }
+            return line;
+        }
     }
 }

@@ -96,9 +96,7 @@ namespace Engine
                 bool picked = false;
                 while (!picked)
                 {
-                    // Next(Pool.Count - 1) never returns the last pool index, so that result never
-                    // appears as filler; with one result left in the pool this loops forever.
-                    int pick = ct.Next(Pool.Count - 1);
+                    int pick = ct.Next(Pool.Count);
                     int numInPick = winningList.Count(s => s.Asset == Pool[pick].Asset);
                     // Keeps every filler asset under three copies so no second match can form.
                     if (numInPick < 2)

@@ -57,6 +57,8 @@ namespace Engine
         public List<MysterySymbolConfig> MysterySymbolConfigs { get; set; }
         public List<MultiScatterJackpotConfig> MultiScatterJackpotConfigs { get; set; }
         public List<ChainLayout> ChainLayouts { get; set; }
+        public List<LockedReelsConfig> LockedReelsConfigs { get; set; }
+        public List<LockedReelsMultiplierConfig> LockedReelsMultiplierConfigs { get; set; }
 
         public WeightedMachineLayout Layout
         {

@@ -1,12 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Engine
 {
-    public class SlotMachine
+    /// <summary>
+    /// The machine for a plain SlotConfig: every reel of Layout stops at a stop drawn with equal
+    /// chance, each payline of Paylines pays its best LinePayout and each scatter symbol its best
+    /// ScatterPayout. A config with LockedReelsConfigs starts a LockedReelsFeature, whose buffs
+    /// hold their reels in place on the spins after a trigger.
+    /// </summary>
+    public class SlotMachine : ISlotMachine
     {
         /// <summary>
         /// The managed band that a spin is played in.
         /// </summary>
         public enum ManagedMode
         {
+        }
+
+        private readonly List<ISlotFeature> features = new List<ISlotFeature>();
+        private readonly Random rand;
+
+        /// <summary>
+        /// random is the machine's own generator for spins without a PRNG; null makes a new one.
+        /// </summary>
+        public SlotMachine(SlotConfig config, Random random, List<ISlotFeatureParams> featureParams)
+        {
+            Config = config;
+            rand = random ?? new Random();
+
+            BreakingChainsSlotFeatureParams bcParams = featureParams == null ? null : featureParams.OfType<BreakingChainsSlotFeatureParams>().FirstOrDefault();
+            if (bcParams != null && bcParams.IsEnabled)
+            {
+                ChainLayout startingLayout = BreakingChainsSlotFeature.GetStartingLayout(config, bcParams);
+                if (startingLayout != null)
+                {
+                    features.Add(new BreakingChainsSlotFeature(startingLayout.DeepCopy()));
+                }
+            }
+
+            if (config.LockedReelsConfigs != null && config.LockedReelsConfigs.Count > 0)
+            {
+                features.Add(new LockedReelsFeature(config));
+            }
+        }
+
+        public SlotConfig Config { get; private set; }
+
+        public bool CanSpin(double bet, User user)
+        {
+            return bet * user.BetMultiplier <= user.GetResource(Config.BetResource).Count;
+        }
+
+        public Spin Spin(double bet, User user, SpinOptions options)
+        {
+            bet *= user.BetMultiplier;
+            user.UpdateResource(new Resource() { Name = Config.BetResource, Count = -bet });
+
+            Spin spin = new Spin() { User = user, BetAmount = bet, SpinOptions = options };
+            SpinResult result = spin.Result;
+            result.SpinCost = new Resource() { Name = Config.BetResource, Count = -bet };
+            result.FinalPositions = DrawStops(user, options);
+            result.PositionShifts = new List<int>(new int[Config.ReelCount]);
+            result.MachineSymbols = GetWindow(result.FinalPositions);
+            result.AnticipationResults = new AnticipationResults()
+            {
+                Reels = new List<int>(),
+                Symbols = new List<Point2>(),
+                SuperSymbols = new List<SuperSymbolAnticipationResult>()
+            };
+
+            foreach (ISlotFeature feature in features)
+            {
+                feature.PreSpinUpdate(result.MachineSymbols, user);
+            }
+
+            AddLineWins(result);
+            AddScatterWins(result);
+
+            foreach (ISlotFeature feature in features)
+            {
+                feature.PostSpinUpdate(result, user);
+            }
+
+            user.UpdateResources(spin.AllWinnings());
+
+            foreach (ISlotFeature feature in features)
+            {
+                feature.PostResourceGrantedUpdate(result, user);
+            }
+
+            return spin;
+        }
+
+        public string GetMachineIdentifier()
+        {
+            return Config.MachineCategory;
+        }
+
+        public string GetBetResourceName()
+        {
+            return Config.BetResource;
+        }
+
+        public T GetFeature<T>() where T : ISlotFeature
+        {
+            return features.OfType<T>().FirstOrDefault();
+        }
+
+        public void AddFeature(ISlotFeature feature)
+        {
+            if (feature != null)
+            {
+                features.Add(feature);
+            }
+        }
+
+        /// <summary>
+        /// The top visible stop of each reel. A reel held by a locked-reel buff with turns left
+        /// stays at the buff's stop and spends a turn; a buff with none left ended its run on the
+        /// last spin and is dropped.
+        /// </summary>
+        private List<int> DrawStops(User user, SpinOptions options)
+        {
+            List<LockedReelBuff> buffs = user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>().ToList();
+            foreach (LockedReelBuff buff in buffs.Where(b => b.TurnsRemaining <= 0))
+            {
+                user.BuffManager.ActiveBuffs.Remove(buff);
+            }
+
+            List<int> stops = new List<int>();
+            for (int reel = 0; reel < Config.ReelCount; ++reel)
+            {
+                LockedReelBuff locked = buffs.FirstOrDefault(b => b.ReelIndex == reel && b.TurnsRemaining > 0);
+                if (locked != null)
+                {
+                    stops.Add(locked.ReelPosition);
+                    locked.TurnsRemaining--;
+                }
+                else
+                {
+                    int length = Config.Layout[reel].Count;
+                    stops.Add(options.PRNG != null ? (int)options.PRNG.Next(length) : rand.Next(length));
+                }
+            }
+            return stops;
+        }
+
+        private MachineSymbols GetWindow(List<int> stops)
+        {
+            MachineSymbols window = new MachineSymbols();
+            for (int reel = 0; reel < stops.Count; ++reel)
+            {
+                WeightedReelLayout strip = Config.Layout[reel];
+                ReelSymbols symbols = new ReelSymbols();
+                for (int row = 0; row < Config.VisibleSymbolsPerReel; ++row)
+                {
+                    symbols.Add(strip[(stops[reel] + row) % strip.Count].Symbol);
+                }
+                window.Add(symbols);
+            }
+            return window;
+        }
+
+        /// <summary>
+        /// Each payline pays the line payout that matches it and pays the most.
+        /// </summary>
+        private void AddLineWins(SpinResult result)
+        {
+            foreach (Payline payline in Config.Paylines)
+            {
+                PaylineSymbols line = payline.GetMaskedLine(result.MachineSymbols);
+                LinePayout best = Config.Payouts.OfType<LinePayout>()
+                    .Where(p => p.LineMatches(line))
+                    .OrderByDescending(p => p.CalculatePayoutWithMultipliers(line, Config))
+                    .FirstOrDefault();
+
+                if (best != null)
+                {
+                    result.Winnings.Add(new WinningLine()
+                    {
+                        Payout = best,
+                        Multiplier = best.FixedPayout ? 1 : line.GetMultiplierTotal(Config),
+                        Symbols = line,
+                        Payline = payline
+                    });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Each scatter symbol pays the scatter payout that its count reaches and pays the most.
+        /// </summary>
+        private void AddScatterWins(SpinResult result)
+        {
+            foreach (var group in Config.Payouts.OfType<ScatterPayout>().GroupBy(p => p.Symbol.Name))
+            {
+                ScatterPayout best = group.Where(p => p.GetScatterMatches(result.MachineSymbols, null) != null)
+                    .OrderByDescending(p => p.Amount)
+                    .FirstOrDefault();
+
+                if (best != null)
+                {
+                    List<SymbolWithPosition> matches = best.GetScatterMatches(result.MachineSymbols, null);
+                    result.Winnings.Add(new WinningScatter()
+                    {
+                        Payout = best,
+                        Multiplier = 1,
+                        Symbols = matches,
+                        Matches = matches.Select(s => new Point2(s.x, s.y)).ToList()
+                    });
+                }
+            }
         }
     }
 }

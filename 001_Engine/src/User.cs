@@ -14,12 +14,19 @@ namespace Engine
         public class JackpotData
         {
             public double Value { get; set; }
+
+            /// <summary>
+            /// Bonus sessions played since this jackpot was last won.
+            /// </summary>
+            public int Sessions { get; set; }
         }
 
         public User()
         {
             Resources = new Dictionary<string, Resource>();
             Jackpots = new Dictionary<string, Dictionary<string, JackpotData>>();
+            Flags = new HashSet<string>();
+            BuffManager = new BuffManager();
             BetMultiplier = 1;
             Level = new Level() { LevelNum = 1 };
         }
@@ -30,6 +37,10 @@ namespace Engine
         /// Pots keyed by machine name, then by jackpot type ("MiniJackpot" and so on).
         /// </summary>
         public Dictionary<string, Dictionary<string, JackpotData>> Jackpots { get; set; }
+
+        public HashSet<string> Flags { get; set; }
+
+        public BuffManager BuffManager { get; set; }
 
         public double BetAmount { get; set; }
 
@@ -85,18 +96,40 @@ namespace Engine
             }
         }
 
+        public void SetFlag(string flag)
+        {
+            Flags.Add(flag);
+        }
+
+        public bool HasFlag(string flag)
+        {
+            return Flags.Contains(flag);
+        }
+
         /// <summary>
         /// The value of a machine's pot, or defaultValue when the user has none.
         /// </summary>
         public double GetJackpot(string machineName, string jackpotType, double defaultValue)
         {
+            JackpotData pot = FindJackpot(machineName, jackpotType);
+            return pot != null ? pot.Value : defaultValue;
+        }
+
+        public int GetJackpotSessions(string machineName, string jackpotType)
+        {
+            JackpotData pot = FindJackpot(machineName, jackpotType);
+            return pot != null ? pot.Sessions : 0;
+        }
+
+        private JackpotData FindJackpot(string machineName, string jackpotType)
+        {
             Dictionary<string, JackpotData> pots;
             JackpotData pot;
             if (Jackpots.TryGetValue(machineName, out pots) && pots.TryGetValue(jackpotType, out pot))
             {
-                return pot.Value;
+                return pot;
             }
-            return defaultValue;
+            return null;
         }
     }
 }

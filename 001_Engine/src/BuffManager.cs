@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace Engine
+{
+    /// <summary>
+    /// The buffs a user carries. Buffs belong to the machine being played, which clears them when
+    /// it is left, so every active buff is valid for it.
+    /// </summary>
+    public class BuffManager
+    {
+        public BuffManager()
+        {
+            ActiveBuffs = new List<Buff>();
+        }
+
+        public List<Buff> ActiveBuffs { get; set; }
+
+        public List<Buff> GetValidActiveBuffs(string machineName, string betResource)
+        {
+            return new List<Buff>(ActiveBuffs);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Engine
+{
+    public class DealNoDealBonusMachine : BonusMachine
+    {
+        public DealNoDealBonusMachine(DealNoDealConfig config) : base(config)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Engine
+{
+    public class FindPairBonusMachine : BonusMachine
+    {
+        public FindPairBonusMachine(FindPairConfig config) : base(config)
+        {
+        }
+    }
+}

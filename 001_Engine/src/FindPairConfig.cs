@@ -1,0 +1,6 @@
+namespace Engine
+{
+    public class FindPairConfig : BonusBaseConfig
+    {
+    }
+}
