@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Engine.Config;
 
 namespace Engine
 {
@@ -32,6 +33,24 @@ namespace Engine
         public List<ProgressiveJackpotConfig> ProgressiveJackpotConfigs { get; set; }
 
         public ManagedGameConfig ManagedGameConfig { get; set; }
+
+        /// <summary>
+        /// Scripted results of the lobby wheel for a new player's first attempts.
+        /// </summary>
+        public List<WheelFTUEConfig> WheelFTUE { get; set; }
+
+        /// <summary>
+        /// The experience a user has on a bundle's machine; 0 means the machine is still locked.
+        /// </summary>
+        public static double GetMachineXP(BundleDescription bundle, User user)
+        {
+            return user.GetResource(GetMachineXPResourceKey(bundle)).Count;
+        }
+
+        public static string GetMachineXPResourceKey(BundleDescription bundle)
+        {
+            return bundle.Name + "_XP";
+        }
 
         public bool HasProgressiveConfigForMachine(string machineName)
         {

@@ -7,5 +7,10 @@ namespace Engine
     {
         public string Name { get; set; }
         public double Count { get; set; }
+
+        public Resource DeepCopy()
+        {
+            return (Resource)MemberwiseClone();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Engine
@@ -19,6 +20,11 @@ namespace Engine
             /// Bonus sessions played since this jackpot was last won.
             /// </summary>
             public int Sessions { get; set; }
+
+            public JackpotData DeepCopy()
+            {
+                return (JackpotData)MemberwiseClone();
+            }
         }
 
         public User()
@@ -27,6 +33,8 @@ namespace Engine
             Jackpots = new Dictionary<string, Dictionary<string, JackpotData>>();
             Flags = new HashSet<string>();
             BuffManager = new BuffManager();
+            Stats = new Stats();
+            Tournaments = new TournamentCollection();
             BetMultiplier = 1;
             Level = new Level() { LevelNum = 1 };
         }
@@ -41,6 +49,21 @@ namespace Engine
         public HashSet<string> Flags { get; set; }
 
         public BuffManager BuffManager { get; set; }
+
+        public Stats Stats { get; set; }
+
+        /// <summary>
+        /// The user's tournaments, keyed by tournament name.
+        /// </summary>
+        public TournamentCollection Tournaments { get; set; }
+
+        /// <summary>
+        /// When the daily bonus wheel was last spun; it spins again DailyBonusMinuteDuration
+        /// minutes later.
+        /// </summary>
+        public DateTime LastCollection { get; set; }
+
+        public double DailyBonusMinuteDuration { get; set; }
 
         public double BetAmount { get; set; }
 
@@ -119,6 +142,46 @@ namespace Engine
         {
             JackpotData pot = FindJackpot(machineName, jackpotType);
             return pot != null ? pot.Sessions : 0;
+        }
+
+        public bool HasTournamentForMachine(string tournamentName)
+        {
+            return Tournaments.Tournaments.ContainsKey(tournamentName);
+        }
+
+        public bool HasTournamantStarted(string tournamentName)
+        {
+            return DateTime.Now >= Tournaments.Tournaments[tournamentName].StartTime;
+        }
+
+        public bool HasTournamantExpired(string tournamentName)
+        {
+            Tournament tournament = Tournaments.Tournaments[tournamentName];
+            return DateTime.Now >= tournament.StartTime + tournament.Duration;
+        }
+
+        /// <summary>
+        /// Adds a spin to the tournament: its bet to the total bet, its win to the score, and a
+        /// recording of the score's move at the time into the tournament.
+        /// </summary>
+        public void RecordSpin(string tournamentName, double bet, double win, bool isBigWin)
+        {
+            Tournament tournament = Tournaments.Tournaments[tournamentName];
+            if (tournament.UserRecording == null)
+            {
+                tournament.UserRecording = new List<TournamentDataPoint>();
+            }
+
+            tournament.UserRecording.Add(new TournamentDataPoint()
+            {
+                Time = DateTime.Now - tournament.StartTime,
+                StartScore = tournament.UserCurrentScore,
+                EndScore = tournament.UserCurrentScore + win
+            });
+            tournament.UserCurrentScore += win;
+            tournament.UserTotalBet += bet;
+            tournament.UserSpinCount++;
+            tournament.HasWonOneSpin |= win > 0;
         }
 
         private JackpotData FindJackpot(string machineName, string jackpotType)

@@ -153,7 +153,8 @@ namespace Engine.Machine
 						{
 							rarity = 1;
 						}
-						bundle = possible.FirstOrDefault((b) => b.Lobby == rarity);
+						// A tier with no machine falls back to the highest tier there is.
+						bundle = possible.FirstOrDefault((b) => b.Lobby == rarity) ?? possible.Last();
 					}
 					else if(bundle != null && !possible.Contains(bundle))
 					{

@@ -1,0 +1,10 @@
+namespace Engine
+{
+    /// <summary>
+    /// One bet a player may choose.
+    /// </summary>
+    public class Bet
+    {
+        public double BetAmount { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Engine
+{
+    /// <summary>
+    /// What a lobby carousel item shows.
+    /// </summary>
+    public enum CarouselType
+    {
+        Machine
+    }
+}
