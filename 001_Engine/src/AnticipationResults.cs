@@ -11,6 +11,11 @@ namespace Engine
         public List<Point2> Symbols { get; set; }
         public List<SuperSymbolAnticipationResult> SuperSymbols { get; set; }
         public string HitSound { get; set; }
+
+        /// <summary>
+        /// A hit sound for each reel, in reel order; without one a reel plays HitSound.
+        /// </summary>
+        public List<string> PerReelHitSounds { get; set; }
         public string MatchSound { get; set; }
         public int RequiredSymbolCountForVFX { get; set; }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Engine
 {
@@ -18,6 +19,11 @@ namespace Engine
         public List<Buff> GetValidActiveBuffs(string machineName, string betResource)
         {
             return new List<Buff>(ActiveBuffs);
+        }
+
+        public LockedReelBuff[] GetLockedReels(string machineName, string machineType = null)
+        {
+            return ActiveBuffs.OfType<LockedReelBuff>().ToArray();
         }
     }
 }

@@ -26,6 +26,7 @@ namespace Engine
 
         public GameConfig()
         {
+            MaxFtueSeedsSpins = -1;
             ProgressiveJackpotConfigs = new List<ProgressiveJackpotConfig>();
             ManagedGameConfig = new ManagedGameConfig();
         }
@@ -33,6 +34,21 @@ namespace Engine
         public List<ProgressiveJackpotConfig> ProgressiveJackpotConfigs { get; set; }
 
         public ManagedGameConfig ManagedGameConfig { get; set; }
+
+        /// <summary>
+        /// Whether a player whose bet is below every valid bet starts on the lowest one.
+        /// </summary>
+        public bool DefaultToMinBet { get; set; }
+
+        /// <summary>
+        /// How many first-day spins play from first-time seeds; -1 keeps the game's own cap.
+        /// </summary>
+        public int MaxFtueSeedsSpins { get; set; }
+
+        public bool DefaultMinBet()
+        {
+            return DefaultToMinBet;
+        }
 
         /// <summary>
         /// Scripted results of the lobby wheel for a new player's first attempts.

@@ -7,6 +7,7 @@ namespace Engine
     {
         public const string MACHINE_TYPE_BONUS = "Bonus";
         public const string MACHINE_TYPE_SINGLE_LINE = "SingleLine";
+        public const string MACHINE_TYPE_FREE_SPIN = "FreeSpin";
 
         public string Name { get; set; }
         public string BetResource { get; set; }

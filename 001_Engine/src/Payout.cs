@@ -19,6 +19,14 @@ namespace Engine
             get { return RewardType == "Credits"; }
         }
 
+        /// <summary>
+        /// Whether this pays for the bonus symbol.
+        /// </summary>
+        public bool IsBonus
+        {
+            get { return Symbol != null && Symbol.Type == MachineConfig.MACHINE_TYPE_BONUS; }
+        }
+
         public virtual List<Symbol> GetMatchingSymbols()
         {
             return new List<Symbol>() { Symbol };

@@ -809,15 +809,16 @@ namespace Engine
 
         public bool CanSpin(double bet, User user)
         {
-            return bet <= user.Credits;
+            return bet <= user.GetResource(LocalConfig.BetResource).Count;
         }
 
         public Spin Spin(double bet, User user, SpinOptions options)
         {
-            // The user's bet multiplier is applied before the credits are deducted and before
-            // experience is computed, so both use the scaled bet.
+            // The user's bet multiplier is applied before the bet is deducted and before
+            // experience is computed, so both use the scaled bet. A free spin costs one unit of
+            // the machine's bet resource instead.
             bet *= user.BetMultiplier;
-            user.Credits -= bet;
+            user.GetResource(LocalConfig.BetResource).Count -= options.FreeSpin ? 1 : bet;
             
             // This first roll selects the payout, loss or utter-loss bucket. Rolls above the last
             // running total leave selectedBucket null.
@@ -1299,7 +1300,7 @@ namespace Engine
         /// </summary>
         private Spin RetrySpin(Spin lostSpin, User user, SpinOptions options)
         {
-            user.Credits += lostSpin.BetAmount;
+            user.GetResource(LocalConfig.BetResource).Count += options.FreeSpin ? 1 : lostSpin.BetAmount;
             user.UpdateResource(new Resource { Name = "Exp", Count = -lostSpin.Result.SpinExp });
             return Spin(lostSpin.BetAmount / user.BetMultiplier, user, options);
         }

@@ -47,6 +47,10 @@ namespace Engine
         public double UltraWinThreshold { get; set; }
         public bool QuickBigWinAnimation { get; set; }
         public bool TransitionAutoSpin { get; set; }
+        public bool AnticipationSpinDisabled { get; set; }
+        public bool StickyWinningReset { get; set; }
+        public string StickyPattern { get; set; }
+        public string MachineType { get; set; }
         public List<WinSound> WinSounds { get; set; }
 
         public ExperimentalConfig<List<Payline>> PaylineVariants { get; set; }
@@ -59,6 +63,12 @@ namespace Engine
         public List<ChainLayout> ChainLayouts { get; set; }
         public List<LockedReelsConfig> LockedReelsConfigs { get; set; }
         public List<LockedReelsMultiplierConfig> LockedReelsMultiplierConfigs { get; set; }
+        public List<SuperSymbol> SuperSymbols { get; set; }
+
+        /// <summary>
+        /// A symbol's scatter value at each of its levels, keyed by symbol name.
+        /// </summary>
+        public Dictionary<string, List<double>> SymbolLevels { get; set; }
 
         public WeightedMachineLayout Layout
         {
@@ -78,6 +88,22 @@ namespace Engine
         public List<Symbol> Symbols
         {
             get { return SymbolVariants.Current; }
+        }
+
+        public List<uint> SeedConfig
+        {
+            get { return SeedConfigVariants.Current; }
+        }
+
+        /// <summary>
+        /// Starts every symbol's multi hit-sound cycle again from its first sound.
+        /// </summary>
+        public void ResetSymbolHitCounts()
+        {
+            foreach (Symbol symbol in Symbols)
+            {
+                symbol.ResetHitCount();
+            }
         }
 
         /// <summary>

@@ -69,6 +69,11 @@ namespace Engine
 
         public double BetMultiplier { get; set; }
 
+        /// <summary>
+        /// The first-time seeds this user has already played.
+        /// </summary>
+        public List<uint> UsedFTUESeeds { get; set; }
+
         public Level Level { get; set; }
 
         public double Credits

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Collapsing;
 using UnityEngine;
 
 public class MachineModifierCohort

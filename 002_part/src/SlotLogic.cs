@@ -682,8 +682,12 @@ public class SlotLogic
                     {
                         bool flag3 = false;
                         uint num3 = 1u;
-                        // Draws until an unused seed turns up; this never ends once every seed in
-                        // the list has been used.
+                        // Draws until an unused seed turns up; once every seed in the list has been
+                        // used, they are all used again.
+                        if (seeds.TrueForAll(user.UsedFTUESeeds.Contains))
+                        {
+                            user.UsedFTUESeeds.Clear();
+                        }
                         while (!flag3)
                         {
                             System.Random random = new System.Random();

@@ -63,7 +63,7 @@ namespace Engine.Tests
 
             User bonusWinner = new User() { Credits = 1000, BetAmount = 10 };
             SpinOnce(machine, bonusWinner, 40);
-            Assert.Equal(1, bonusWinner.GetResource("Bonus").Count);
+            Assert.Equal(5, bonusWinner.GetResource("FreeSpins").Count);
             Assert.Equal(990, bonusWinner.Credits);
 
             User loser = new User() { Credits = 1000, BetAmount = 10 };

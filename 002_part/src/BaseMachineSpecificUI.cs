@@ -1,0 +1,101 @@
+using Engine;
+using UnityEngine;
+
+/// <summary>
+/// The part of a machine's UI that is its own: it sets up the bottom UI and counts the win
+/// display up to each win.
+/// </summary>
+public class BaseMachineSpecificUI : MonoBehaviour
+{
+    public BaseBottomUI BottomUI;
+    public string InfoText;
+
+    private double m_winFrom;
+    private double m_winTarget;
+    private float m_winSeconds;
+    private float m_winElapsed;
+
+    /// <summary>
+    /// The win the display shows now, while it counts up.
+    /// </summary>
+    public double DisplayedWin { get; private set; }
+
+    /// <summary>
+    /// How long a win counts up, by its size against the bet: 1 second under the bet, then 1.5 under
+    /// three bets, 2.5 under a big win, and 4 for a big win.
+    /// </summary>
+    public static float GetRollupSecondsForMultiplier(double winRatio, SlotConfig config)
+    {
+        if (winRatio < 1)
+        {
+            return 1f;
+        }
+        if (winRatio < 3)
+        {
+            return 1.5f;
+        }
+        return config != null && winRatio < config.BigWinThreshold ? 2.5f : 4f;
+    }
+
+    public virtual void Init(SimpleMachineRoot root)
+    {
+        root.UI.CurrentSlotMachineUI = this;
+        BottomUI.InitOverrideUI(this, InfoText);
+    }
+
+    public virtual void OnSpinDown()
+    {
+    }
+
+    public virtual void OnSpinUp()
+    {
+    }
+
+    public virtual void ChallengeUI_OnClick()
+    {
+    }
+
+    /// <summary>
+    /// Counts the display to amount, or by amount on top of the last win with showDelta, over
+    /// seconds (0 takes the roll-up time for the win); instant shows it at once.
+    /// </summary>
+    public void UpdateWin(double amount, bool showDelta, bool instant, float seconds = 0f)
+    {
+        m_winFrom = DisplayedWin;
+        m_winTarget = showDelta ? m_winTarget + amount : amount;
+        m_winElapsed = 0f;
+        double bet = UserManager.Instance.User.BetAmount;
+        m_winSeconds = seconds > 0 ? seconds : GetRollupSecondsForMultiplier(bet > 0 ? m_winTarget / bet : 0, null);
+        if (instant)
+        {
+            CompleteUpdateWin();
+        }
+    }
+
+    public void CompleteUpdateWin()
+    {
+        m_winElapsed = m_winSeconds;
+        ShowWin(m_winTarget);
+    }
+
+    public void StartUpdateCreditsAnimations(double amount)
+    {
+        BottomUI.StartUpdateCreditsAnimations(amount);
+    }
+
+    private void Update()
+    {
+        if (m_winElapsed < m_winSeconds)
+        {
+            m_winElapsed += Time.deltaTime;
+            double share = Mathf.Clamp01(m_winElapsed / m_winSeconds);
+            ShowWin(m_winFrom + (m_winTarget - m_winFrom) * share);
+        }
+    }
+
+    private void ShowWin(double amount)
+    {
+        DisplayedWin = amount;
+        BottomUI.UpdateWinDisplay(Util.CreditFormat(amount, false, false, Util.DecimalFormat.NoDecimals));
+    }
+}

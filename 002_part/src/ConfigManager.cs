@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Engine;
+using Engine.Config;
+
+/// <summary>
+/// Reads the game's data from DataFolder: Game.json, and a workbook for each machine.
+/// </summary>
+public class ConfigManager
+{
+    private static ConfigManager instance;
+    private string m_dataFolder = "data";
+    private GameData m_data;
+
+    public static ConfigManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new ConfigManager();
+            }
+            return instance;
+        }
+    }
+
+    /// <summary>
+    /// Pointing at another folder reads the game's data from there anew.
+    /// </summary>
+    public string DataFolder
+    {
+        get { return m_dataFolder; }
+        set
+        {
+            m_dataFolder = value;
+            m_data = null;
+        }
+    }
+
+    /// <summary>
+    /// The game's settings; reading them also hands the engine's settings to GameConfig.
+    /// </summary>
+    public GameData Data
+    {
+        get
+        {
+            if (m_data == null)
+            {
+                m_data = JsonSerializer.Deserialize<GameData>(File.ReadAllText(Path.Combine(DataFolder, "Game.json")));
+                GameConfig.Instance.ProgressiveJackpotConfigs = m_data.ProgressiveJackpots ?? new List<ProgressiveJackpotConfig>();
+                GameConfig.Instance.DefaultToMinBet = m_data.DefaultToMinBet;
+                GameConfig.Instance.MaxFtueSeedsSpins = m_data.MaxFtueSeedsSpins;
+            }
+            return m_data;
+        }
+    }
+
+    public SlotConfig LoadSlotConfig(string machineName)
+    {
+        using (FileStream stream = File.OpenRead(Path.Combine(DataFolder, machineName + ".xls")))
+        {
+            return new SingleLineSlotConfig(stream);
+        }
+    }
+
+    public List<MachineConfig> LoadSecondaryConfigs(string machineName)
+    {
+        List<string> names;
+        if (Data.SecondaryMachines == null || !Data.SecondaryMachines.TryGetValue(machineName, out names))
+        {
+            return new List<MachineConfig>();
+        }
+        return names.Select(n => (MachineConfig)LoadSlotConfig(n)).ToList();
+    }
+
+    /// <summary>
+    /// The bets of the highest level entry at or below the level, for the machine: the entry
+    /// naming it, or with a null machine the entry naming none. Null when there is none.
+    /// </summary>
+    public List<Bet> GetBetsForLevel(int level, string machineName)
+    {
+        foreach (KeyValuePair<int, List<MachineBet>> entry in Data.BetsByLevel.Where(e => e.Key <= level).OrderByDescending(e => e.Key))
+        {
+            MachineBet bets = entry.Value.FirstOrDefault(b => machineName == null ? b.Names == null || b.Names.Count == 0 : b.Names != null && b.Names.Contains(machineName));
+            if (bets != null)
+            {
+                return bets.Bets;
+            }
+        }
+        return null;
+    }
+}

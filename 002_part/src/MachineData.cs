@@ -1,0 +1,7 @@
+/// <summary>
+/// A machine's own art.
+/// </summary>
+public class MachineData
+{
+    public tk2dSpriteCollectionData UISpriteCollectionData { get; set; }
+}

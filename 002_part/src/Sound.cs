@@ -1,0 +1,10 @@
+/// <summary>
+/// The machine's own sound cues.
+/// </summary>
+public enum Sound
+{
+    ReelSpin,
+    ReelStop,
+    Features,
+    Mission
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+
+/// <summary>
+/// Takes the machine screen's button presses: spin, bet up and down, and auto-spin.
+/// </summary>
+public class UILogic : MonoBehaviour
+{
+    public SimpleMachineRoot Root;
+
+    private bool m_spinDown;
+
+    public BaseMachineSpecificUI CurrentSlotMachineUI { get; set; }
+
+    public bool IsAutoSpinning { get; private set; }
+
+    public void UISpin_Down()
+    {
+        m_spinDown = true;
+    }
+
+    /// <summary>
+    /// Releasing a pressed spin button spins, or skips what the spin is showing.
+    /// </summary>
+    public void UISpin_Up()
+    {
+        if (m_spinDown)
+        {
+            m_spinDown = false;
+            Root.OnSpinPressed();
+        }
+    }
+
+    public void UIAddBet()
+    {
+        ChangeBet(1);
+    }
+
+    public void UISubBet()
+    {
+        ChangeBet(-1);
+    }
+
+    public void SetAutoSpin()
+    {
+        IsAutoSpinning = true;
+        CurrentSlotMachineUI.BottomUI.SetSpinButtonState("autospin");
+    }
+
+    public void StopAutoSpin()
+    {
+        IsAutoSpinning = false;
+        if (!Root.Logic.IsInFreeSpin())
+        {
+            CurrentSlotMachineUI.BottomUI.SetSpinButtonState("default");
+        }
+    }
+
+    /// <summary>
+    /// The help screen comes with the machine's help dialog.
+    /// </summary>
+    public void ShowHelpDialog()
+    {
+    }
+
+    /// <summary>
+    /// The bet changes only on the player's own machine, and not while the reels are stopping.
+    /// </summary>
+    private void ChangeBet(int direction)
+    {
+        if (Root.Queue.BlocksUIActions || Root.Logic.ShouldAutoSpin())
+        {
+            return;
+        }
+        Root.Logic.AdjustBet(direction);
+    }
+}

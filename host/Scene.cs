@@ -1,0 +1,162 @@
+// Plays Unity's part for the machine screen: it makes the objects that the screen's scene holds,
+// with the fields an inspector would set, and runs the frame loop. The game itself is in
+// 002_part and 001_Engine.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class Scene
+{
+    /// <summary>
+    /// One frame is a sixtieth of a second of the game's clock.
+    /// </summary>
+    public const float FRAME = 1f / 60f;
+
+    public SimpleMachineRoot Root { get; private set; }
+    public UILogic UI { get; private set; }
+    public BaseBottomUI BottomUI { get; private set; }
+
+    /// <summary>
+    /// Clears the scene and builds the machine screen for a machine of the data folder, with the
+    /// player saved in saveFolder. A seed makes the spins repeat from run to run.
+    /// </summary>
+    public static Scene Build(string dataFolder, string saveFolder, string machine, uint? seed)
+    {
+        UnityLoop.Reset();
+        ConfigManager.Instance.DataFolder = dataFolder;
+        UserManager.Instance.SaveFolder = saveFolder;
+        SlotLogic.SeedOverwrite = 0;
+        if (seed.HasValue)
+        {
+            SlotLogic.OverwriteSeed(seed.Value);
+        }
+
+        Scene scene = new Scene();
+        GameObject ui = new GameObject("UI");
+        scene.UI = ui.AddComponent<UILogic>();
+        scene.BottomUI = MakeBottomUI(ui.transform);
+        ClassicMachineSpecificUI machineUI = ui.AddComponent<ClassicMachineSpecificUI>();
+        machineUI.BottomUI = scene.BottomUI;
+        machineUI.InfoText = "LINE UP 3 TO WIN";
+
+        GameObject root = new GameObject("MachineRoot");
+        scene.Root = root.AddComponent<SimpleMachineRoot>();
+        scene.Root.MachineName = machine;
+        scene.Root.UI = scene.UI;
+        scene.Root.MachineUI = machineUI;
+        scene.Root.ArtSet = root.AddComponent<tk2dSpriteCollectionData>();
+        scene.Root.Transitions = new List<SimpleTransition>()
+        {
+            MakeTransition(root.transform, "EnterStandardWin", 0.5f, 1f),
+            MakeTransition(root.transform, "BigWin", 3f),
+            MakeTransition(root.transform, "CardTransition", 1f)
+        };
+        scene.UI.Root = scene.Root;
+
+        scene.Step();
+        return scene;
+    }
+
+    public void Step()
+    {
+        UnityLoop.Step(FRAME);
+    }
+
+    /// <summary>
+    /// Runs frames until the screen is idle, or until maxSpins spins have shown while spins go on
+    /// by themselves (auto-spin, free spins). onSpinShown is called as each spin finishes showing.
+    /// Returns how many spins showed.
+    /// </summary>
+    public int RunUntilIdle(int maxSpins, System.Action<SimpleMachineView> onSpinShown = null)
+    {
+        int spins = 0;
+        bool wasRunning = Root.Queue.IsRunning;
+        SimpleMachineView spinView = Root.CurrentView;
+        for (int frame = 0; frame < 1000000; frame++)
+        {
+            if (!wasRunning)
+            {
+                spinView = Root.CurrentView;
+            }
+            Step();
+            bool running = Root.Queue.IsRunning;
+            if (wasRunning && !running)
+            {
+                // A spin that moved to another machine is shown on the machine it played first.
+                if (onSpinShown != null && spinView != Root.CurrentView)
+                {
+                    onSpinShown(spinView);
+                }
+                if (onSpinShown != null)
+                {
+                    onSpinShown(Root.CurrentView);
+                }
+                if (++spins >= maxSpins)
+                {
+                    break;
+                }
+            }
+            wasRunning = running;
+            if (Root.IsIdle)
+            {
+                break;
+            }
+        }
+        return spins;
+    }
+
+    /// <summary>
+    /// What the screen shows: a machine's reel window (the one up now, by default), the bottom UI
+    /// and the player's credits.
+    /// </summary>
+    public string Describe(SimpleMachineView view = null)
+    {
+        view = view ?? Root.CurrentView;
+        List<string> lines = new List<string>() { view.Machine.Config.Name };
+        for (int row = 0; row < view.Reels[0].VisibleSymbolHeight; row++)
+        {
+            lines.Add("  " + string.Join(" ", view.Reels.Select(r => r.GetSymbolAtIndex(row).SymbolName.PadRight(8))).TrimEnd());
+        }
+        lines.Add(string.Format("  Bet {0}  Win {1}  Credits {2}  Auto {3}  Turbo {4}",
+            BottomUI.BetDisplay.text, BottomUI.WinDisplay.text == string.Empty ? "0" : BottomUI.WinDisplay.text,
+            UserManager.Instance.User.Credits, UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
+        lines.Add("  Info: " + BottomUI.InfoText.text);
+        return string.Join("\n", lines);
+    }
+
+    private static BaseBottomUI MakeBottomUI(Transform parent)
+    {
+        GameObject bottom = new GameObject("BottomUI");
+        bottom.transform.SetParent(parent, false);
+        BaseBottomUI bottomUI = bottom.AddComponent<BaseBottomUI>();
+        bottomUI.SpinButton = Make<tk2dUIItem>(bottom.transform, "SpinButton");
+        bottomUI.InfoButton = Make<tk2dUIItem>(bottom.transform, "InfoButton");
+        bottomUI.InfoText = Make<tk2dTextMesh>(bottom.transform, "InfoText");
+        bottomUI.BetAddButton = Make<tk2dUIItem>(bottom.transform, "BetAddButton");
+        bottomUI.BetSubtractButton = Make<tk2dUIItem>(bottom.transform, "BetSubtractButton");
+        bottomUI.BetDisplay = Make<tk2dTextMesh>(bottom.transform, "BetDisplay");
+        bottomUI.WinDisplay = Make<tk2dTextMesh>(bottom.transform, "WinDisplay");
+        bottomUI.AutoSpinContainer = new GameObject("AutoSpinContainer");
+        bottomUI.AutoSpinContainer.transform.SetParent(bottom.transform, false);
+        bottomUI.AutoSpinCheckbox = Make<tk2dUIItem>(bottomUI.AutoSpinContainer.transform, "AutoSpinCheckbox");
+        bottomUI.AutoSpinCheck = Make<tk2dSprite>(bottomUI.AutoSpinContainer.transform, "AutoSpinCheck").gameObject;
+        bottomUI.TurboSpinContainer = new GameObject("TurboSpinContainer");
+        bottomUI.TurboSpinContainer.transform.SetParent(bottom.transform, false);
+        return bottomUI;
+    }
+
+    private static T Make<T>(Transform parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go.AddComponent<T>();
+    }
+
+    private static SimpleTransition MakeTransition(Transform parent, string name, params float[] stepSeconds)
+    {
+        SimpleTransition transition = Make<SimpleTransition>(parent, name);
+        transition.Steps = stepSeconds.Select((s, i) => new SimpleTransition.TransitionStep() { Name = name + i, DurationSeconds = s, Swappable = i == stepSeconds.Length - 1 }).ToList();
+        transition.gameObject.SetActive(false);
+        return transition;
+    }
+}
