@@ -21,6 +21,14 @@ namespace Engine
             return new List<Buff>(ActiveBuffs);
         }
 
+        /// <summary>
+        /// Drops the buffs of the machine being left.
+        /// </summary>
+        public void ClearBuffs(string machineName, string betResource)
+        {
+            ActiveBuffs.Clear();
+        }
+
         public LockedReelBuff[] GetLockedReels(string machineName, string machineType = null)
         {
             return ActiveBuffs.OfType<LockedReelBuff>().ToArray();

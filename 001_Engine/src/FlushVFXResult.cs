@@ -1,9 +1,17 @@
+using System.Collections.Generic;
+
 namespace Engine
 {
     /// <summary>
-    /// A flush effect that a spin asks the view to play.
+    /// The flushes that a spin asks the view to show.
     /// </summary>
     public class FlushVFXResult
     {
+        public FlushVFXResult()
+        {
+            FlushSpawnData = new List<FlushSpawnDatum>();
+        }
+
+        public List<FlushSpawnDatum> FlushSpawnData { get; set; }
     }
 }

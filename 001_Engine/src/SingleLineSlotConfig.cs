@@ -154,6 +154,9 @@ namespace Engine
                         case "Anticipation":
                             PopulateAnticipationTable(excelReader, variant);
                             break;
+                        case "Hype":
+                            PopulateHypeTable(excelReader, variant);
+                            break;
                         case "Sounds":
                             PopulateSoundTable(excelReader);
                             break;

@@ -877,7 +877,8 @@ namespace Engine
                 }
 
                 //Add the jackpot to the results
-                winningJackpot = jackpotMachine.CalculateJackpotWin(spin.Result, user, Rand);
+                // A spin with a PRNG rolls its jackpot from it too, so a seeded spin repeats.
+                winningJackpot = jackpotMachine.CalculateJackpotWin(spin.Result, user, options.PRNG != null ? new Random(options.PRNG.NextInt()) : Rand);
                 if (winningJackpot != null)
                 {
                     spin.Result.Winnings.Add(winningJackpot);
@@ -1006,6 +1007,7 @@ namespace Engine
                         ReelIndex = result.NearHitHint.ReelIndex,
                     };
                 }
+                spin.Result.HypeResults = RollHype(spin.Result.HypeHint, payline, options);
 
                 if (awardedSpecialWinning == true)
                 {
@@ -1253,6 +1255,7 @@ namespace Engine
                 ChanceMap = payoutConfig.HypeChance,
                 Payout = payoutConfig.Payout,
             };
+            spin.Result.HypeResults = RollHype(spin.Result.HypeHint, actualWinningPayline, options);
 
             // Features run after the winnings are built and before scatter jackpots and payment,
             // so they can see the final result.
@@ -1293,6 +1296,41 @@ namespace Engine
             user.UpdateResources(spin.AllWinnings());
 
             return spin;
+        }
+
+        /// <summary>
+        /// Turns the spin's hype odds into the tease it plays: a roll picks a hype type by the
+        /// hint's chances, and the first hype rule of that type that the line sets off gives the
+        /// tease's seconds, sound and reels. Null when no tease plays.
+        /// </summary>
+        private HypeResults RollHype(HypeHint hint, PaylineSymbols line, SpinOptions options)
+        {
+            if (LocalConfig.Hypes == null || hint.ChanceMap == null || hint.ChanceMap.Count == 0)
+            {
+                return null;
+            }
+
+            double roll = NextDouble(options);
+            double sum = 0;
+            foreach (HypeType type in HypeTypeHelper.AllTypes().Where(t => hint.ChanceMap.ContainsKey(t)))
+            {
+                sum += hint.ChanceMap[type];
+                if (roll >= sum)
+                {
+                    continue;
+                }
+
+                foreach (SetLineHype hype in LocalConfig.Hypes.OfType<SetLineHype>().Where(h => h.HypeType == type.ToString()))
+                {
+                    List<bool> reelHypes;
+                    if (hype.IsHyped(line, LocalConfig, out reelHypes))
+                    {
+                        return new HypeResults() { Symbols = hype.Symbols, HypeSeconds = hype.HypeSeconds, HitSound = hype.HitSound, HypeType = hype.HypeType, ReelHypes = reelHypes };
+                    }
+                }
+                return null;
+            }
+            return null;
         }
 
         /// <summary>

@@ -61,9 +61,16 @@ namespace Engine
         public List<MysterySymbolConfig> MysterySymbolConfigs { get; set; }
         public List<MultiScatterJackpotConfig> MultiScatterJackpotConfigs { get; set; }
         public List<ChainLayout> ChainLayouts { get; set; }
+
+        /// <summary>
+        /// The teases a spin may play before its reels stop, from the Hype tab.
+        /// </summary>
+        public List<Hype> Hypes { get; set; }
         public List<LockedReelsConfig> LockedReelsConfigs { get; set; }
         public List<LockedReelsMultiplierConfig> LockedReelsMultiplierConfigs { get; set; }
         public List<SuperSymbol> SuperSymbols { get; set; }
+        public List<RacingConfig> RacingConfigs { get; set; }
+        public List<FlushVFXConfig> FlushVFXConfigs { get; set; }
 
         /// <summary>
         /// A symbol's scatter value at each of its levels, keyed by symbol name.
@@ -236,51 +243,22 @@ namespace Engine
         /// </summary>
         public void PopulateAnticipationTable(IExcelDataReader excelReader, int variant)
         {
-            List<Anticipation> anticipations = new List<Anticipation>();
-            Dictionary<int, PropertyInfo> columns = ReadHeader(excelReader, typeof(Anticipation), "Anticipation", "Type");
-            int typeColumn = columns.First(c => c.Value == null).Key;
-            int symbolsColumn = columns.First(c => c.Value != null && c.Value.Name == "Symbols").Key;
-            columns.Remove(typeColumn);
-            columns.Remove(symbolsColumn);
-
-            while (excelReader.Read())
-            {
-                if (excelReader.IsDBNull(0))
-                {
-                    continue;
-                }
-
-                Anticipation anticipation;
-                string type = excelReader.GetString(typeColumn);
-                switch (type)
-                {
-                    case "Line":
-                        anticipation = new LineAnticipation();
-                        break;
-                    case "SetLine":
-                        anticipation = new SetLineAnticipation();
-                        break;
-                    case "OrderedLine":
-                        anticipation = new OrderedLineAnticipation();
-                        break;
-                    case "SuperSymbol":
-                        anticipation = new SuperSymbolAnticipation();
-                        break;
-                    default:
-                        throw new Exception("Unknown anticipation type " + type);
-                }
-
-                ReadRow(excelReader, columns, anticipation);
-                anticipation.Symbols = FindSymbols(excelReader.GetString(symbolsColumn), variant);
-                anticipations.Add(anticipation);
-            }
-
+            List<Anticipation> anticipations = ReadRules<Anticipation>(excelReader, variant, "Anticipation");
             if (AnticipationVariant.ConfigData.Count != variant)
             {
                 throw new Exception("Anticipation tabs are not in order");
             }
 
             AnticipationVariant.ConfigData.Add(anticipations);
+        }
+
+        /// <summary>
+        /// Reads a Hype tab, laid out as the Anticipation tab: Type (Line, SetLine or OrderedLine),
+        /// Symbols, then Hype properties such as Count, HypeType, HypeSeconds and HitSound.
+        /// </summary>
+        public void PopulateHypeTable(IExcelDataReader excelReader, int variant)
+        {
+            Hypes = ReadRules<Hype>(excelReader, variant, "Hype");
         }
 
         /// <summary>
@@ -394,6 +372,42 @@ namespace Engine
                     rows.Clear();
                 }
             }
+        }
+
+        /// <summary>
+        /// Reads rule rows whose Type column names the rule's class, Type followed by the tab's
+        /// name (Line on the Hype tab is LineHype), and whose Symbols column names its symbols.
+        /// </summary>
+        private List<T> ReadRules<T>(IExcelDataReader excelReader, int variant, string tab) where T : class
+        {
+            List<T> rules = new List<T>();
+            Dictionary<int, PropertyInfo> columns = ReadHeader(excelReader, typeof(T), tab, "Type");
+            int typeColumn = columns.First(c => c.Value == null).Key;
+            int symbolsColumn = columns.First(c => c.Value != null && c.Value.Name == "Symbols").Key;
+            PropertyInfo symbols = columns[symbolsColumn];
+            columns.Remove(typeColumn);
+            columns.Remove(symbolsColumn);
+
+            while (excelReader.Read())
+            {
+                if (excelReader.IsDBNull(0))
+                {
+                    continue;
+                }
+
+                string type = excelReader.GetString(typeColumn);
+                Type ruleType = typeof(T).Assembly.GetType("Engine." + type + tab);
+                if (ruleType == null || !typeof(T).IsAssignableFrom(ruleType))
+                {
+                    throw new Exception("Unknown " + tab + " type " + type);
+                }
+
+                T rule = (T)Activator.CreateInstance(ruleType);
+                ReadRow(excelReader, columns, rule);
+                symbols.SetValue(rule, FindSymbols(excelReader.GetString(symbolsColumn), variant), null);
+                rules.Add(rule);
+            }
+            return rules;
         }
 
         private List<Symbol> FindSymbols(string names, int variant)

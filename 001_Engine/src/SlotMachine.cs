@@ -8,7 +8,8 @@ namespace Engine
     /// The machine for a plain SlotConfig: every reel of Layout stops at a stop drawn with equal
     /// chance, each payline of Paylines pays its best LinePayout and each scatter symbol its best
     /// ScatterPayout. A config with LockedReelsConfigs starts a LockedReelsFeature, whose buffs
-    /// hold their reels in place on the spins after a trigger.
+    /// hold their reels in place on the spins after a trigger, and one with RacingConfigs starts a
+    /// RacingFeature.
     /// </summary>
     public class SlotMachine : ISlotMachine
     {
@@ -43,6 +44,11 @@ namespace Engine
             if (config.LockedReelsConfigs != null && config.LockedReelsConfigs.Count > 0)
             {
                 features.Add(new LockedReelsFeature(config));
+            }
+
+            if (config.RacingConfigs != null && config.RacingConfigs.Count > 0)
+            {
+                features.Add(new RacingFeature(config.RacingConfigs[0]));
             }
         }
 

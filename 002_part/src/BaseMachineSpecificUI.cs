@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Linq;
 using Engine;
 using UnityEngine;
 
@@ -9,6 +11,7 @@ public class BaseMachineSpecificUI : MonoBehaviour
 {
     public BaseBottomUI BottomUI;
     public string InfoText;
+    public float JackpotBannerSeconds = 2f;
 
     private double m_winFrom;
     private double m_winTarget;
@@ -76,6 +79,55 @@ public class BaseMachineSpecificUI : MonoBehaviour
     {
         m_winElapsed = m_winSeconds;
         ShowWin(m_winTarget);
+    }
+
+    /// <summary>
+    /// Counts the won jackpot's meter down into the win over the given seconds, then calls onDone.
+    /// The pot starts to fill again from empty.
+    /// </summary>
+    public void DrainJackpot(float seconds, System.Action onDone)
+    {
+        StartCoroutine(Drain(seconds, onDone));
+    }
+
+    /// <summary>
+    /// Shows the jackpot's tier and amount over the info text for a while, then calls onDone.
+    /// </summary>
+    public void ShowProgressiveJackpotWin(System.Action onDone)
+    {
+        StartCoroutine(ShowJackpot(onDone));
+    }
+
+    private WinningProgressiveJackpot LastJackpot(out SimpleMachineRoot root)
+    {
+        root = FindObjectOfType<SimpleMachineRoot>();
+        return root.CurrentView.LastSpinResult.Spin.Result.Winnings.OfType<WinningProgressiveJackpot>().First();
+    }
+
+    private IEnumerator Drain(float seconds, System.Action onDone)
+    {
+        SimpleMachineRoot root;
+        WinningProgressiveJackpot jackpot = LastJackpot(out root);
+        Engine.User.JackpotData pot = root.GetJackpotPot(jackpot.JackpotType);
+        double full = pot.Value;
+        for (float elapsed = 0; elapsed < seconds; elapsed += Time.deltaTime)
+        {
+            pot.Value = full * (1 - elapsed / seconds);
+            yield return null;
+        }
+        pot.Value = 0;
+        onDone();
+    }
+
+    private IEnumerator ShowJackpot(System.Action onDone)
+    {
+        SimpleMachineRoot root;
+        WinningProgressiveJackpot jackpot = LastJackpot(out root);
+        string info = BottomUI.InfoText.text;
+        BottomUI.InfoText.text = jackpot.JackpotType + " " + Util.CreditFormat(jackpot.Payout.Amount, false, true, Util.DecimalFormat.NoDecimals);
+        yield return new WaitForSeconds(JackpotBannerSeconds);
+        BottomUI.InfoText.text = info;
+        onDone();
     }
 
     public void StartUpdateCreditsAnimations(double amount)

@@ -21,6 +21,15 @@ public class SimpleMachineRoot : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// The animation shown for a progressive jackpot tier.
+    /// </summary>
+    [Serializable]
+    public class WinAnimation
+    {
+        public GameObject Prefab;
+    }
+
     public string MachineName;
     public UILogic UI;
     public BaseMachineSpecificUI MachineUI;
@@ -30,6 +39,15 @@ public class SimpleMachineRoot : MonoBehaviour
     public bool DisableDefaultAnticipationSound;
     public Color? AnticipationColorOverride;
     public bool TurboMode;
+    public WinAnimation MiniJackpotWinAnimation = new WinAnimation();
+    public WinAnimation MajorJackpotWinAnimation = new WinAnimation();
+    public WinAnimation GrandJackpotWinAnimation = new WinAnimation();
+
+    /// <summary>
+    /// Seconds a jackpot's animation shows, and a jackpot meter takes to drain into the win.
+    /// </summary>
+    public float JackpotAnimationSeconds = 2f;
+    public float JackpotDrainSeconds = 2f;
 
     /// <summary>
     /// How far the machine moves up while a challenge bar shows under it.
@@ -69,6 +87,7 @@ public class SimpleMachineRoot : MonoBehaviour
     private void Start()
     {
         Sound = new SimpleSound(MachineName);
+        IsProgressive = GameLogic.IsMachineProgressive(MachineName);
         CFStateContainer = new CrossFeatureStateContainer();
         Queue = new MachineOperationQueue();
 
@@ -81,7 +100,7 @@ public class SimpleMachineRoot : MonoBehaviour
         {
             GameObject viewObject = new GameObject(machine.Config.Name);
             viewObject.transform.SetParent(transform, false);
-            SimpleMachineView view = viewObject.AddComponent<SimpleMachineView>();
+            SimpleMachineView view = machine.Config.Hypes != null ? viewObject.AddComponent<HypeMachine>() : viewObject.AddComponent<SimpleMachineView>();
             view.Init(this, machine, ArtSet);
             view.IsProgressive = IsProgressive;
             m_views.Add(view);
@@ -94,6 +113,7 @@ public class SimpleMachineRoot : MonoBehaviour
     private void Update()
     {
         IdleElapsedTime += Time.deltaTime;
+        FillJackpots();
         if (Logic != null && !Queue.IsRunning && ShouldSpinByItself())
         {
             StartSpin();
@@ -113,6 +133,11 @@ public class SimpleMachineRoot : MonoBehaviour
         {
             StartSpin();
         }
+    }
+
+    public string GetMachineName()
+    {
+        return MachineName;
     }
 
     public bool IsTurboModeEnabled()
@@ -171,6 +196,50 @@ public class SimpleMachineRoot : MonoBehaviour
         UI.StopAutoSpin();
     }
 
+    /// <summary>
+    /// The machine's progressive pots fill as time goes by: each tier's pot reaches its cap over
+    /// the tier's cap time, from 0 for a new player or a pot just won.
+    /// </summary>
+    private void FillJackpots()
+    {
+        ProgressiveJackpotConfig config = GameConfig.Instance.GetProgressiveConfigForMachine(MachineName);
+        if (config == null)
+        {
+            return;
+        }
+
+        FillJackpot("MiniJackpot", config.MiniJackpotCap, ProgressiveJackpotConfig.MiniJackpotCapTime);
+        FillJackpot("MajorJackpot", config.MajorJackpotCap, ProgressiveJackpotConfig.MajorJackpotCapTime);
+        FillJackpot("GrandJackpot", config.GrandJackpotCap, ProgressiveJackpotConfig.GrandJackpotCapTime);
+    }
+
+    private void FillJackpot(string tier, double cap, double capSeconds)
+    {
+        User.JackpotData pot = GetJackpotPot(tier);
+        pot.Value = Math.Min(cap, pot.Value + cap * Time.deltaTime / capSeconds);
+    }
+
+    /// <summary>
+    /// The player's pot of a jackpot tier on this machine, made empty if there was none.
+    /// </summary>
+    public User.JackpotData GetJackpotPot(string tier)
+    {
+        Dictionary<string, User.JackpotData> pots;
+        User user = UserManager.Instance.User;
+        if (!user.Jackpots.TryGetValue(MachineName, out pots))
+        {
+            pots = new Dictionary<string, User.JackpotData>();
+            user.Jackpots[MachineName] = pots;
+        }
+        User.JackpotData pot;
+        if (!pots.TryGetValue(tier, out pot))
+        {
+            pot = new User.JackpotData();
+            pots[tier] = pot;
+        }
+        return pot;
+    }
+
     private bool ShouldSpinByItself()
     {
         return Logic != null && (UI.IsAutoSpinning || Logic.ShouldAutoSpin());
@@ -195,40 +264,101 @@ public class SimpleMachineRoot : MonoBehaviour
 
     /// <summary>
     /// The spin's operations in the order they show it: clear the last spin, spin and stop the
-    /// reels, slide shifted reels, show the win, then move to the next machine if it changed.
+    /// reels, slide shifted reels, show what the spin's features did, the replays, the jackpot and
+    /// the win, move the race on, then move to the next machine if it changed.
     /// </summary>
     private void QueueSpinOperations(SimpleMachineView view, FeatureActionResult result)
     {
         Spin spin = result.Spin;
+        SpinResult spinResult = spin.Result;
+        SlotConfig config = view.Machine.Config;
         Queue.Enqueue(new ClearVFXInstanceOperation(view, view.SymbolVFXInstances));
+        Queue.Enqueue(new ClearFlushVFXOperation(view, view.FlushVFXInstances, view.FinalFlushSpawnData));
+        Queue.Enqueue(new ClearWildBurstVFXInstanceOperation(view));
         if (result.IsPrimaryMachine)
         {
             Queue.Enqueue(new HideWinsOperation(view));
         }
-        Queue.Enqueue(new SpinAllReelsOperation(view));
-        Queue.Enqueue(new StopAllReelsOperation(view));
-        if (spin.Result.PositionShifts != null && spin.Result.PositionShifts.Any(s => s != 0))
+        if (UserManager.Instance.User.BuffManager.GetLockedReels(config.Name).Length == 0)
         {
-            Queue.Enqueue(new SlidingSymbolOperation(view, spin.Result.PositionShifts));
+            Queue.Enqueue(new HideRespinOperation(view));
+        }
+        Queue.Enqueue(new SpinAllReelsOperation(view));
+        if (spinResult.FlushVFXResults.Count > 0)
+        {
+            Queue.Enqueue(new CalculateFlushVFXOperation(view, spin, view.FinalFlushSpawnData));
+        }
+        if (config.FlushVFXConfigs != null)
+        {
+            Queue.Enqueue(new ShowReelStartFlushOperation(view, view.FlushVFXInstances, view.FinalFlushSpawnData));
+        }
+        Queue.Enqueue(view is HypeMachine ? new StopAllReelsHypeOperation(view) : new StopAllReelsOperation(view));
+        if (spinResult.PositionShifts != null && spinResult.PositionShifts.Any(s => s != 0))
+        {
+            Queue.Enqueue(new SlidingSymbolOperation(view, spinResult.PositionShifts));
         }
 
-        if (spin.GetCreditsAwarded() > 0)
+        foreach (WildBurstDisplayMechanic burst in spinResult.DisplayMechanics.OfType<WildBurstDisplayMechanic>())
         {
-            if (spin.BetAmount > 0 && spin.GetCreditsAwarded() / spin.BetAmount >= view.Machine.Config.BigWinThreshold)
+            Queue.Enqueue(new ShowWildBurstOperation(view, burst));
+        }
+        foreach (RandomWildMultiplierDisplayMechanic multiplier in spinResult.DisplayMechanics.OfType<RandomWildMultiplierDisplayMechanic>())
+        {
+            Queue.Enqueue(new ShowRandomWildMultiplierOperation(view, multiplier));
+        }
+        Queue.Enqueue(new ShowStickyWildOperation(view));
+        if (UserManager.Instance.User.BuffManager.GetLockedReels(config.Name).Length > 0)
+        {
+            Queue.Enqueue(new ShowRespinOperation(view));
+        }
+
+        WinningProgressiveJackpot jackpot = spinResult.Winnings.OfType<WinningProgressiveJackpot>().FirstOrDefault();
+        if (jackpot != null)
+        {
+            Queue.Enqueue(new ShowProgressiveJackpotWinOperation(view, jackpot.JackpotType, JackpotAnimationSeconds));
+            Queue.Enqueue(new DrainJackpotOperation(view, JackpotDrainSeconds));
+            Queue.Enqueue(new ShowProgressiveJackpotWinDialogOperation(view));
+        }
+
+        if (spinResult.ReplayCount > 0 && spin.GetCreditsAwarded() > 0)
+        {
+            // The win shows in equal shares: the spin's own, then one after each replay.
+            int replays = (int)spinResult.ReplayCount;
+            Queue.Enqueue(new ShowReplayWinOperation(view, true, replays));
+            for (int replay = 0; replay < replays; replay++)
+            {
+                Queue.Enqueue(new ShowReplayOperation(view));
+                Queue.Enqueue(new ShowReplayWinOperation(view, true, replays));
+            }
+            Queue.Enqueue(new CompleteReplayWinOperation(view));
+        }
+        else if (spin.GetCreditsAwarded() > 0)
+        {
+            if (spin.BetAmount > 0 && spin.GetCreditsAwarded() / spin.BetAmount >= config.BigWinThreshold)
             {
                 Queue.Enqueue(new ShowTransitionOperation(FindTransition("BigWin"), view));
             }
             else
             {
-                Queue.Enqueue(new ShowStandardWinOperation(view));
+                Queue.Enqueue(new ShowStandardWinOperation(view, jackpot));
             }
             Queue.Enqueue(new ShowWinsOperation(view));
             Queue.Enqueue(new CompleteWinsOperation(view));
         }
 
+        if (config.RacingConfigs != null)
+        {
+            Queue.Enqueue(new ShowRacingOperation(view));
+            Queue.Enqueue(new ShowRacingReachedGoalOperation(view));
+        }
+
         if (result.ChangedMachine != null)
         {
             SimpleMachineView next = (SimpleMachineView)GetMachineViewForMachine(result.ChangedMachine);
+            if (result.ChangedMachine == Logic.PrimaryMachine)
+            {
+                Queue.Enqueue(new ClearStickyWildOperation(view));
+            }
             Queue.Enqueue(new FadeOutCurrentMachineMusicOperation(view));
             Queue.Enqueue(new ShowTransitionOperation(FindTransition("CardTransition"), view));
             Queue.Enqueue(new LambdaOperation(() => ShowView(next)));

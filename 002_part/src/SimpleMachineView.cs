@@ -33,9 +33,46 @@ public class SimpleMachineView : SimpleMachineFeature
 
     public GameObject PrefabOnBonusWin { get; set; }
 
+    /// <summary>
+    /// The image that pops up over the machine, as for a replay.
+    /// </summary>
+    public GameObject GUIGraphic { get; set; }
+
+    /// <summary>
+    /// The sorting order that symbols draw at, and the one winning symbols' effects draw at.
+    /// </summary>
+    public int SymbolSortOrder { get; set; }
+    public int WinningSymbolSortOrderOverride { get; set; }
+
+    /// <summary>
+    /// The machine's bonus symbol: its first symbol of the bonus type.
+    /// </summary>
+    public string BonusSymbolName
+    {
+        get
+        {
+            Symbol bonus = Machine.Config.Symbols.FirstOrDefault(s => s.Type == MachineConfig.MACHINE_TYPE_BONUS);
+            return bonus != null ? bonus.Name : null;
+        }
+    }
+
+    /// <summary>
+    /// The fewest bonus symbols that pay: the least count of the bonus symbol's payouts.
+    /// </summary>
+    public int MinBonusTriggerCount
+    {
+        get
+        {
+            IEnumerable<int> counts = Machine.Config.Payouts.Where(p => p.IsBonus).Select(p => p.Count);
+            return counts.Any() ? counts.Min() : 0;
+        }
+    }
+
     public List<NamedPrefab> SymbolAnticipations { get; private set; }
 
     public List<GameObject> SymbolVFXInstances { get; private set; }
+
+    public List<GameObject> FlushVFXInstances { get; private set; }
 
     public List<GameObject> MissionCollectVFXInstances { get; private set; }
 
@@ -74,6 +111,7 @@ public class SimpleMachineView : SimpleMachineFeature
         Reels = new List<SimpleReelView>();
         SymbolAnticipations = new List<NamedPrefab>();
         SymbolVFXInstances = new List<GameObject>();
+        FlushVFXInstances = new List<GameObject>();
         MissionCollectVFXInstances = new List<GameObject>();
         FinalFlushSpawnData = new List<FlushSpawnDatum>();
 
@@ -108,6 +146,22 @@ public class SimpleMachineView : SimpleMachineFeature
             m_assets[path] = asset;
         }
         return asset as T;
+    }
+
+    public bool IsSecondaryMachine()
+    {
+        return Machine != Root.Logic.PrimaryMachine;
+    }
+
+    /// <summary>
+    /// Draws an effect in among the symbols.
+    /// </summary>
+    public void PutGameObjectInSymbolSortOrder(GameObject go)
+    {
+        foreach (Renderer renderer in go.GetComponentsInChildren<Renderer>())
+        {
+            renderer.sortingOrder = SymbolSortOrder;
+        }
     }
 
     /// <summary>

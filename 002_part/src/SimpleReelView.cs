@@ -89,6 +89,54 @@ public class SimpleReelView : MonoBehaviour
         onDone();
     }
 
+    /// <summary>
+    /// Shows the stop in the window's top row at once.
+    /// </summary>
+    public void SetPosition(int position)
+    {
+        ShowPosition(position);
+    }
+
+    /// <summary>
+    /// Draws the symbols with their art's variant of that suffix ("_spin" is the blurred one), or
+    /// the plain art with an empty suffix.
+    /// </summary>
+    public void SetSymbolImageSuffix(string suffix)
+    {
+        SymbolImageSuffix = suffix;
+        ShowPosition(Position);
+    }
+
+    public string SymbolImageSuffix { get; private set; }
+
+    /// <summary>
+    /// Where a row of the window sits on the reel, along its height.
+    /// </summary>
+    public float GetVisibleStopPosition(int visibleIndex)
+    {
+        return -visibleIndex;
+    }
+
+    /// <summary>
+    /// Shakes the reel sideways by amount, in the direction given, for the given seconds.
+    /// </summary>
+    public void ShakeReel(float amount, float seconds, int direction)
+    {
+        StartCoroutine(Shake(amount * direction, seconds));
+    }
+
+    private IEnumerator Shake(float offset, float seconds)
+    {
+        Vector3 home = transform.localPosition;
+        for (float elapsed = 0; elapsed < seconds; elapsed += Time.deltaTime)
+        {
+            offset = -offset;
+            transform.localPosition = new Vector3(home.x + offset, home.y, home.z);
+            yield return null;
+        }
+        transform.localPosition = home;
+    }
+
     public List<SimpleSymbol> GetSymbolViews()
     {
         return m_symbols;
@@ -146,6 +194,7 @@ public class SimpleReelView : MonoBehaviour
         int top = (int)Position;
         for (int row = 0; row < m_symbols.Count; ++row)
         {
+            m_symbols[row].ImageSuffix = SymbolImageSuffix;
             m_symbols[row].WeightedSymbol = Layout[(top + row) % Layout.Count];
         }
     }

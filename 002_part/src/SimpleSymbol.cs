@@ -11,6 +11,11 @@ public class SimpleSymbol : MonoBehaviour
     public tk2dSpriteCollectionData ArtSet { get; set; }
 
     /// <summary>
+    /// Picks a variant of the symbol's art, such as "_spin".
+    /// </summary>
+    public string ImageSuffix { get; set; }
+
+    /// <summary>
     /// Setting the stop shows its symbol's art.
     /// </summary>
     public WeightedSymbol WeightedSymbol
@@ -22,7 +27,7 @@ public class SimpleSymbol : MonoBehaviour
             tk2dSprite sprite = GetComponent<tk2dSprite>();
             if (sprite != null && value != null)
             {
-                sprite.SetSprite(ArtSet, value.Symbol.ArtAsset);
+                sprite.SetSprite(ArtSet, value.Symbol.ArtAsset + ImageSuffix);
             }
         }
     }

@@ -6,5 +6,7 @@ public enum Sound
     ReelSpin,
     ReelStop,
     Features,
-    Mission
+    Mission,
+    HypeTease,
+    HypeBurst
 }

@@ -18,12 +18,11 @@ public class StopAllReelsHypeOperation : StopAllReelsOperation
     /// Cannot be skipped and does not complete on its own.
     /// </summary>
     public StopAllReelsHypeOperation(SimpleMachineView view, float secondsBetweenStops = 0.5f)
-        : base(view)
+        : base(view, secondsBetweenStops)
     {
         HighlightBonusSymbols = true;
         AutoComplete = false;
         Skippable = false;
-        StopTimeSeconds = secondsBetweenStops;
 
         SoundFX = new SimpleSound(View.Machine.Config.Name);
     }
