@@ -51,6 +51,9 @@ public class Scene
             MakeTransition(root.transform, "BigWin", 3f),
             MakeTransition(root.transform, "CardTransition", 1f)
         };
+        scene.Root.MiniJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("MiniJackpotWin"));
+        scene.Root.MajorJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("MajorJackpotWin"));
+        scene.Root.GrandJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("GrandJackpotWin"));
         scene.UI.Root = scene.Root;
 
         scene.Step();
@@ -121,7 +124,53 @@ public class Scene
             BottomUI.BetDisplay.text, BottomUI.WinDisplay.text == string.Empty ? "0" : BottomUI.WinDisplay.text,
             UserManager.Instance.User.Credits, UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
         lines.Add("  Info: " + BottomUI.InfoText.text);
+        string shown = DescribeFeatures(view);
+        if (shown.Length > 0)
+        {
+            lines.Add("  Shown:" + shown);
+        }
         return string.Join("\n", lines);
+    }
+
+    /// <summary>
+    /// What the last spin's features showed on this machine.
+    /// </summary>
+    private string DescribeFeatures(SimpleMachineView view)
+    {
+        string shown = string.Empty;
+        Engine.SpinResult result = view.LastSpinResult == null ? null : view.LastSpinResult.Spin.Result;
+        if (result != null && result.HypeResults != null)
+        {
+            shown += " tease " + result.HypeResults.HypeType + " on reel " + result.HypeResults.ReelHypes.IndexOf(true);
+        }
+        if (result != null && result.ReplayCount > 0)
+        {
+            shown += " replay x" + result.ReplayCount;
+        }
+        foreach (Engine.WinningProgressiveJackpot jackpot in result == null ? Enumerable.Empty<Engine.WinningProgressiveJackpot>() : result.Winnings.OfType<Engine.WinningProgressiveJackpot>())
+        {
+            shown += " " + jackpot.JackpotType + " " + jackpot.Payout.Amount.ToString("0");
+        }
+        Engine.LockedReelBuff[] locked = UserManager.Instance.User.BuffManager.GetLockedReels(view.Machine.Config.Name);
+        if (locked.Length > 0)
+        {
+            shown += " locked reels " + string.Join(",", locked.Select(b => b.ReelIndex));
+        }
+        RacingFeatureView race = view.GetComponent<RacingFeatureView>();
+        if (race != null && race.ProgressText != null)
+        {
+            shown += " race " + race.ProgressText.text;
+        }
+        StickyWildsFeatureView sticky = view.GetComponent<StickyWildsFeatureView>();
+        if (sticky != null && sticky.StickyWildInstances.Count > 0)
+        {
+            shown += " sticky wilds " + sticky.StickyWildInstances.Count;
+        }
+        if (Root.IsProgressive)
+        {
+            shown += " pots " + string.Join("/", new[] { "MiniJackpot", "MajorJackpot", "GrandJackpot" }.Select(t => Root.GetJackpotPot(t).Value.ToString("0")));
+        }
+        return shown;
     }
 
     private static BaseBottomUI MakeBottomUI(Transform parent)

@@ -5,8 +5,7 @@ using Engine.Config;
 namespace Engine
 {
     /// <summary>
-    /// The game-wide settings, filled by the program's start. A machine's progressive jackpot
-    /// config is the one whose Id is the machine's name.
+    /// The game-wide settings, filled by the program's start.
     /// </summary>
     public class GameConfig
     {
@@ -27,11 +26,15 @@ namespace Engine
         public GameConfig()
         {
             MaxFtueSeedsSpins = -1;
-            ProgressiveJackpotConfigs = new List<ProgressiveJackpotConfig>();
+            ProgressiveJackpotConfigs = new Dictionary<string, ProgressiveJackpotConfig>();
             ManagedGameConfig = new ManagedGameConfig();
         }
 
-        public List<ProgressiveJackpotConfig> ProgressiveJackpotConfigs { get; set; }
+        /// <summary>
+        /// The progressive jackpot each machine plays, by machine name. Machines whose configs
+        /// share an Id share its pots, as a free-spins machine shares its machine's.
+        /// </summary>
+        public Dictionary<string, ProgressiveJackpotConfig> ProgressiveJackpotConfigs { get; set; }
 
         public ManagedGameConfig ManagedGameConfig { get; set; }
 
@@ -75,7 +78,8 @@ namespace Engine
 
         public ProgressiveJackpotConfig GetProgressiveConfigForMachine(string machineName)
         {
-            return ProgressiveJackpotConfigs.FirstOrDefault(c => c.Id == machineName);
+            ProgressiveJackpotConfig config;
+            return ProgressiveJackpotConfigs.TryGetValue(machineName, out config) ? config : null;
         }
     }
 }

@@ -13,6 +13,7 @@ public class ConfigManager
     private static ConfigManager instance;
     private string m_dataFolder = "data";
     private GameData m_data;
+    private readonly Dictionary<string, SlotConfig> m_configs = new Dictionary<string, SlotConfig>();
 
     public static ConfigManager Instance
     {
@@ -27,15 +28,19 @@ public class ConfigManager
     }
 
     /// <summary>
-    /// Pointing at another folder reads the game's data from there anew.
+    /// Pointing at another folder reads the game's data and machines from there anew.
     /// </summary>
     public string DataFolder
     {
         get { return m_dataFolder; }
         set
         {
-            m_dataFolder = value;
-            m_data = null;
+            if (value != m_dataFolder)
+            {
+                m_dataFolder = value;
+                m_data = null;
+                m_configs.Clear();
+            }
         }
     }
 
@@ -49,7 +54,7 @@ public class ConfigManager
             if (m_data == null)
             {
                 m_data = JsonSerializer.Deserialize<GameData>(File.ReadAllText(Path.Combine(DataFolder, "Game.json")));
-                GameConfig.Instance.ProgressiveJackpotConfigs = m_data.ProgressiveJackpots ?? new List<ProgressiveJackpotConfig>();
+                GameConfig.Instance.ProgressiveJackpotConfigs = m_data.ProgressiveJackpots ?? new Dictionary<string, ProgressiveJackpotConfig>();
                 GameConfig.Instance.DefaultToMinBet = m_data.DefaultToMinBet;
                 GameConfig.Instance.MaxFtueSeedsSpins = m_data.MaxFtueSeedsSpins;
             }
@@ -57,12 +62,29 @@ public class ConfigManager
         }
     }
 
+    /// <summary>
+    /// The machines' configs read so far, by machine name; a machine built in code is added here.
+    /// </summary>
+    public Dictionary<string, SlotConfig> Configs
+    {
+        get { return m_configs; }
+    }
+
+    /// <summary>
+    /// A machine's config, read from its workbook the first time it is asked for.
+    /// </summary>
     public SlotConfig LoadSlotConfig(string machineName)
     {
-        using (FileStream stream = File.OpenRead(Path.Combine(DataFolder, machineName + ".xls")))
+        SlotConfig config;
+        if (!m_configs.TryGetValue(machineName, out config))
         {
-            return new SingleLineSlotConfig(stream);
+            using (FileStream stream = File.OpenRead(Path.Combine(DataFolder, machineName + ".xls")))
+            {
+                config = new SingleLineSlotConfig(stream);
+            }
+            m_configs[machineName] = config;
         }
+        return config;
     }
 
     public List<MachineConfig> LoadSecondaryConfigs(string machineName)

@@ -23,7 +23,10 @@ public class GameData
 
     public Dictionary<string, int> Experiments { get; set; }
 
-    public List<ProgressiveJackpotConfig> ProgressiveJackpots { get; set; }
+    /// <summary>
+    /// The progressive jackpot of each machine, by machine name.
+    /// </summary>
+    public Dictionary<string, ProgressiveJackpotConfig> ProgressiveJackpots { get; set; }
 
     public bool DefaultToMinBet { get; set; }
 

@@ -103,6 +103,7 @@ public class SimpleMachineRoot : MonoBehaviour
             SimpleMachineView view = machine.Config.Hypes != null ? viewObject.AddComponent<HypeMachine>() : viewObject.AddComponent<SimpleMachineView>();
             view.Init(this, machine, ArtSet);
             view.IsProgressive = IsProgressive;
+            AddFeatureViews(view);
             m_views.Add(view);
         }
         MachineUI.Init(this);
@@ -220,16 +221,18 @@ public class SimpleMachineRoot : MonoBehaviour
     }
 
     /// <summary>
-    /// The player's pot of a jackpot tier on this machine, made empty if there was none.
+    /// The player's pot of a jackpot tier of this machine's progressive jackpot (its config's Id),
+    /// made empty if there was none.
     /// </summary>
     public User.JackpotData GetJackpotPot(string tier)
     {
         Dictionary<string, User.JackpotData> pots;
         User user = UserManager.Instance.User;
-        if (!user.Jackpots.TryGetValue(MachineName, out pots))
+        string id = GameConfig.Instance.GetProgressiveConfigForMachine(MachineName).Id;
+        if (!user.Jackpots.TryGetValue(id, out pots))
         {
             pots = new Dictionary<string, User.JackpotData>();
-            user.Jackpots[MachineName] = pots;
+            user.Jackpots[id] = pots;
         }
         User.JackpotData pot;
         if (!pots.TryGetValue(tier, out pot))
@@ -368,6 +371,38 @@ public class SimpleMachineRoot : MonoBehaviour
         {
             Queue.Enqueue(new LambdaOperation(ShowSpinState));
         }
+    }
+
+    /// <summary>
+    /// Gives a view the feature views its machine's features need.
+    /// </summary>
+    private void AddFeatureViews(SimpleMachineView view)
+    {
+        if (view.Machine.GetFeature<LockedReelsFeature>() != null)
+        {
+            view.gameObject.AddComponent<LockedReelsFeatureView>();
+        }
+        if (!string.IsNullOrEmpty(view.Machine.Config.StickyPattern))
+        {
+            view.gameObject.AddComponent<StickyWildsFeatureView>();
+        }
+        if (view.Machine.GetFeature<RacingFeature>() != null)
+        {
+            view.gameObject.AddComponent<RacingFeatureView>().ProgressText = MakeChild<tk2dTextMesh>(view.transform, "RaceProgress");
+            RacingFeatureDialogView dialog = view.gameObject.AddComponent<RacingFeatureDialogView>();
+            dialog.EndGoalReachedDialog = new GameObject("RaceGoalDialog");
+            dialog.EndGoalReachedDialog.transform.SetParent(view.transform, false);
+            dialog.PlacementText = MakeChild<tk2dTextMesh>(dialog.EndGoalReachedDialog.transform, "Placement");
+            dialog.CollectButton = MakeChild<tk2dUIItem>(dialog.EndGoalReachedDialog.transform, "Collect");
+            dialog.EndGoalReachedDialog.SetActive(false);
+        }
+    }
+
+    private static T MakeChild<T>(Transform parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        return child.AddComponent<T>();
     }
 
     private void ShowView(SimpleMachineView view)

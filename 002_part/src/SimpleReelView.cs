@@ -52,8 +52,8 @@ public class SimpleReelView : MonoBehaviour
             GameObject symbolObject = new GameObject("Symbol" + row);
             symbolObject.transform.SetParent(transform, false);
             symbolObject.transform.localPosition = new Vector3(0, -row, 0);
-            symbolObject.AddComponent<tk2dSprite>();
-            SimpleSymbol symbol = symbolObject.AddComponent<SimpleSymbol>();
+            GenericSymbol symbol = symbolObject.AddComponent<GenericSymbol>();
+            symbol.OriginalSprite = symbolObject.AddComponent<tk2dSprite>();
             symbol.ArtSet = artSet;
             symbol.VisibleIndex = row;
             m_symbols.Add(symbol);

@@ -24,7 +24,7 @@ public class SimpleSymbol : MonoBehaviour
         set
         {
             m_weightedSymbol = value;
-            tk2dSprite sprite = GetComponent<tk2dSprite>();
+            tk2dSprite sprite = GetComponentInChildren<tk2dSprite>(true);
             if (sprite != null && value != null)
             {
                 sprite.SetSprite(ArtSet, value.Symbol.ArtAsset + ImageSuffix);

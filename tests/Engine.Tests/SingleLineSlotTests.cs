@@ -135,7 +135,7 @@ namespace Engine.Tests
         public void ProgressiveJackpotPaysTheMachinesPotScaledByTheBet()
         {
             ProgressiveJackpotConfig jackpot = new ProgressiveJackpotConfig() { Id = "Classic", MinBet = 10, GrandJackpotCap = 100000, GrandWinChance = 1, EnableScale = true };
-            GameConfig.Instance.ProgressiveJackpotConfigs.Add(jackpot);
+            GameConfig.Instance.ProgressiveJackpotConfigs["Classic"] = jackpot;
             try
             {
                 SingleLineSlotMachine machine = new SingleLineSlotMachine(Load("Classic"));
@@ -150,7 +150,7 @@ namespace Engine.Tests
             }
             finally
             {
-                GameConfig.Instance.ProgressiveJackpotConfigs.Remove(jackpot);
+                GameConfig.Instance.ProgressiveJackpotConfigs.Remove("Classic");
             }
         }
     }
