@@ -5,7 +5,7 @@ using System.Linq;
 
 public static class Program
 {
-    private const string HELP = "Commands: spin, bet+, bet-, auto, turbo, info, quit. Several on one line press one after another, e.g. \"spin spin\" spins and skips.";
+    private const string HELP = "Commands: spin, bet+, bet-, auto, turbo, info, challenge, daily, press <dialog button>, quit. Several on one line press one after another, e.g. \"spin spin\" spins and skips.";
 
     public static int Main(string[] args)
     {
@@ -14,8 +14,9 @@ public static class Program
         string save = Option(args, "--save", "save");
         string seedText = Option(args, "--seed", null);
         uint? seed = seedText == null ? (uint?)null : uint.Parse(seedText);
+        PlatformConstants.REMOTE_GAME_BASE = Option(args, "--remote", PlatformConstants.REMOTE_GAME_BASE);
 
-        Scene scene = Scene.Build(data, save, machine, seed);
+        Scene scene = Scene.Build(data, save, machine, seed, Option(args, "--mission", null));
         Console.WriteLine(HELP);
         Console.WriteLine(scene.Describe());
         ReportErrors();
@@ -31,7 +32,14 @@ public static class Program
 
             for (int i = 0; i < commands.Length; i++)
             {
-                if (!Press(scene, commands[i]))
+                if (commands[i] == "press" && i + 1 < commands.Length)
+                {
+                    if (!scene.PressDialogButton(commands[++i]))
+                    {
+                        Console.WriteLine("No dialog button " + commands[i] + ".");
+                    }
+                }
+                else if (!Press(scene, commands[i]))
                 {
                     Console.WriteLine("Unknown command " + commands[i] + ". " + HELP);
                 }
@@ -74,6 +82,10 @@ public static class Program
                 return scene.BottomUI.AutoSpinCheckbox.Press() || true;
             case "info":
                 return scene.BottomUI.InfoButton.Press() || true;
+            case "challenge":
+                return scene.BottomUI.ChallengeUI.Press() || true;
+            case "daily":
+                return scene.BottomUI.DailyChallenge.Press() || true;
             case "turbo":
                 scene.Root.TurboMode = !scene.Root.TurboMode;
                 return true;

@@ -18,9 +18,10 @@ public class Scene
 
     /// <summary>
     /// Clears the scene and builds the machine screen for a machine of the data folder, with the
-    /// player saved in saveFolder. A seed makes the spins repeat from run to run.
+    /// player saved in saveFolder. A seed makes the spins repeat from run to run. With a mission
+    /// the player picks that mission first, and the screen is the mission's.
     /// </summary>
-    public static Scene Build(string dataFolder, string saveFolder, string machine, uint? seed)
+    public static Scene Build(string dataFolder, string saveFolder, string machine, uint? seed, string mission = null)
     {
         UnityLoop.Reset();
         ConfigManager.Instance.DataFolder = dataFolder;
@@ -31,11 +32,16 @@ public class Scene
             SlotLogic.OverwriteSeed(seed.Value);
         }
 
+        if (mission != null)
+        {
+            MissionManager.Instance.StartMission(mission);
+        }
+
         Scene scene = new Scene();
         GameObject ui = new GameObject("UI");
         scene.UI = ui.AddComponent<UILogic>();
         scene.BottomUI = MakeBottomUI(ui.transform);
-        ClassicMachineSpecificUI machineUI = ui.AddComponent<ClassicMachineSpecificUI>();
+        BaseMachineSpecificUI machineUI = MissionManager.Instance.ActiveMission != null ? (BaseMachineSpecificUI)ui.AddComponent<MissionMachineSpecificUI>() : ui.AddComponent<ClassicMachineSpecificUI>();
         machineUI.BottomUI = scene.BottomUI;
         machineUI.InfoText = "LINE UP 3 TO WIN";
 
@@ -66,9 +72,9 @@ public class Scene
     }
 
     /// <summary>
-    /// Runs frames until the screen is idle, or until maxSpins spins have shown while spins go on
-    /// by themselves (auto-spin, free spins). onSpinShown is called as each spin finishes showing.
-    /// Returns how many spins showed.
+    /// Runs frames until the screen is idle or shows a dialog, or until maxSpins spins have shown
+    /// while spins go on by themselves (auto-spin, free spins). onSpinShown is called as each spin
+    /// finishes showing. Returns how many spins showed.
     /// </summary>
     public int RunUntilIdle(int maxSpins, System.Action<SimpleMachineView> onSpinShown = null)
     {
@@ -100,7 +106,7 @@ public class Scene
                 }
             }
             wasRunning = running;
-            if (Root.IsIdle)
+            if (Root.IsIdle || UI.DialogManager.GetCurrentDialogs().Count > 0)
             {
                 break;
             }
@@ -124,6 +130,26 @@ public class Scene
             BottomUI.BetDisplay.text, BottomUI.WinDisplay.text == string.Empty ? "0" : BottomUI.WinDisplay.text,
             UserManager.Instance.User.Credits, UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
         lines.Add("  Info: " + BottomUI.InfoText.text);
+        if (BottomUI.ChallengeContainer.activeSelf)
+        {
+            lines.Add("  Challenge: " + (BottomUI.ChallengeProgressBar.activeSelf ? BottomUI.ChallengeProgressPercent.text : BottomUI.ChallengeIneligibleText.text));
+        }
+        if (BottomUI.DailyChallengeContainer.activeSelf)
+        {
+            lines.Add("  Daily challenges: " + BottomUI.DailyChallengeCompleted.text + BottomUI.DailyChallengeTotal.text + " (" + BottomUI.DailyChallengeMinBet.text + ")");
+        }
+        Assets.SlotMachineLogic.Mission mission = MissionManager.Instance.ActiveMission;
+        if (mission != null)
+        {
+            Engine.MissionData data = MissionManager.Instance.GetMissionData(UserManager.Instance.User, mission);
+            lines.Add("  Mission " + mission.Name + ": spins " + data.SpinsCompleted + "/" + mission.SpinLimit + ", collected " + data.Collected + (data.Failed ? ", failed" : string.Empty));
+        }
+        Engine.User user = UserManager.Instance.User;
+        lines.Add("  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
+        foreach (DialogView dialog in UI.DialogManager.GetCurrentDialogs())
+        {
+            lines.Add("  Dialog: " + dialog.Title + " - " + dialog.Text + "  [" + string.Join("] [", dialog.Buttons.Keys) + "]");
+        }
         string shown = DescribeFeatures(view);
         if (shown.Length > 0)
         {
@@ -191,6 +217,20 @@ public class Scene
         bottomUI.AutoSpinCheck = Make<tk2dSprite>(bottomUI.AutoSpinContainer.transform, "AutoSpinCheck").gameObject;
         bottomUI.TurboSpinContainer = new GameObject("TurboSpinContainer");
         bottomUI.TurboSpinContainer.transform.SetParent(bottom.transform, false);
+
+        bottomUI.ChallengeContainer = Make<Transform>(bottom.transform, "ChallengeContainer").gameObject;
+        bottomUI.ChallengeUI = Make<tk2dUIItem>(bottomUI.ChallengeContainer.transform, "ChallengeUI");
+        bottomUI.ChallengeProgressBar = Make<Transform>(bottomUI.ChallengeContainer.transform, "ChallengeProgressBar").gameObject;
+        bottomUI.ChallengeProgressPercent = Make<tk2dTextMesh>(bottomUI.ChallengeContainer.transform, "ChallengeProgressPercent");
+        bottomUI.ChallengeIneligibleText = Make<tk2dTextMesh>(bottomUI.ChallengeContainer.transform, "ChallengeIneligibleText");
+        bottomUI.ChallengeProgressSprite = Make<tk2dSlicedSprite>(bottomUI.ChallengeProgressBar.transform, "ChallengeProgressSprite");
+        bottomUI.ChallengeProgressSprite.dimensions = new Vector2(200, 20);
+        bottomUI.ChallengeProgressGlow = Make<tk2dSlicedSprite>(bottomUI.ChallengeProgressBar.transform, "ChallengeProgressGlow");
+        bottomUI.DailyChallengeContainer = Make<Transform>(bottom.transform, "DailyChallengeContainer").gameObject;
+        bottomUI.DailyChallenge = Make<tk2dUIItem>(bottomUI.DailyChallengeContainer.transform, "DailyChallenge");
+        bottomUI.DailyChallengeCompleted = Make<tk2dTextMesh>(bottomUI.DailyChallengeContainer.transform, "DailyChallengeCompleted");
+        bottomUI.DailyChallengeTotal = Make<tk2dTextMesh>(bottomUI.DailyChallengeContainer.transform, "DailyChallengeTotal");
+        bottomUI.DailyChallengeMinBet = Make<tk2dTextMesh>(bottomUI.DailyChallengeContainer.transform, "DailyChallengeMinBet");
         return bottomUI;
     }
 
@@ -198,7 +238,17 @@ public class Scene
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Presses a button of the dialog showing; false when it has no such button.
+    /// </summary>
+    public bool PressDialogButton(string button)
+    {
+        DialogView dialog = UI.DialogManager.GetCurrentDialogs().FirstOrDefault();
+        tk2dUIItem item;
+        return dialog != null && dialog.Buttons.TryGetValue(button, out item) && item.Press();
     }
 
     private static SimpleTransition MakeTransition(Transform parent, string name, params float[] stepSeconds)

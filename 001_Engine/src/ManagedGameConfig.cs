@@ -6,5 +6,10 @@ namespace Engine
     public class ManagedGameConfig
     {
         public bool NoExpOnSpin { get; set; }
+
+        /// <summary>
+        /// How many daily challenges make the day's set.
+        /// </summary>
+        public int DailyChallengeRequiredNum { get; set; }
     }
 }

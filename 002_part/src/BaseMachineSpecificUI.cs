@@ -54,8 +54,21 @@ public class BaseMachineSpecificUI : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Opens the timed challenge's dialog.
+    /// </summary>
     public virtual void ChallengeUI_OnClick()
     {
+        Challenge challenge = ChallengeManager.Instance.ActiveChallenge;
+        if (challenge != null)
+        {
+            ChallengeManager.Instance.InitChallengeDialog(FindObjectOfType<UILogic>(), challenge, FindObjectOfType<SimpleMachineRoot>().GetMachineName(), null);
+        }
+    }
+
+    public void UpdateChallengeUI()
+    {
+        ChallengeManager.Instance.UpdateChallengeUI(FindObjectOfType<UILogic>());
     }
 
     /// <summary>

@@ -56,6 +56,7 @@ public class ConfigManager
                 m_data = JsonSerializer.Deserialize<GameData>(File.ReadAllText(Path.Combine(DataFolder, "Game.json")));
                 GameConfig.Instance.ProgressiveJackpotConfigs = m_data.ProgressiveJackpots ?? new Dictionary<string, ProgressiveJackpotConfig>();
                 GameConfig.Instance.DefaultToMinBet = m_data.DefaultToMinBet;
+                GameConfig.Instance.ManagedGameConfig = m_data.ManagedGameConfig ?? new ManagedGameConfig();
                 GameConfig.Instance.MaxFtueSeedsSpins = m_data.MaxFtueSeedsSpins;
             }
             return m_data;

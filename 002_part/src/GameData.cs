@@ -11,6 +11,16 @@ public class GameData
 {
     public double StartingCredits { get; set; }
 
+    /// <summary>
+    /// What else a new player holds, such as energy.
+    /// </summary>
+    public Dictionary<string, double> StartingResources { get; set; }
+
+    /// <summary>
+    /// The credits bet that earn one rocket card.
+    /// </summary>
+    public int RocketCardBet { get; set; }
+
     public List<Level> Levels { get; set; }
 
     /// <summary>
@@ -27,6 +37,8 @@ public class GameData
     /// The progressive jackpot of each machine, by machine name.
     /// </summary>
     public Dictionary<string, ProgressiveJackpotConfig> ProgressiveJackpots { get; set; }
+
+    public ManagedGameConfig ManagedGameConfig { get; set; }
 
     public bool DefaultToMinBet { get; set; }
 

@@ -4,6 +4,15 @@
 /// </summary>
 public static class PlatformConstants
 {
-    public static string REMOTE_GAME_BASE = "remote";
+    public static string REMOTE_GAME_BASE = "data/remote";
     public const string GAME_VERSION = "1.0";
+
+    /// <summary>
+    /// An app config: the JSON file named after its type in the data folder.
+    /// </summary>
+    public static T GetConfig<T>()
+    {
+        string path = System.IO.Path.Combine(ConfigManager.Instance.DataFolder, typeof(T).Name + ".json");
+        return System.Text.Json.JsonSerializer.Deserialize<T>(System.IO.File.ReadAllText(path));
+    }
 }

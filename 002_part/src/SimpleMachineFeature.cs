@@ -11,4 +11,9 @@ public class SimpleMachineFeature : MonoBehaviour
     /// Whether this screen plays the machine's progressive jackpot.
     /// </summary>
     public bool IsProgressive { get; set; }
+
+    /// <summary>
+    /// Set when the player is to leave this screen, as when a mission is over.
+    /// </summary>
+    public bool ShouldExit { get; set; }
 }

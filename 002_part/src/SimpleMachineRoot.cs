@@ -108,6 +108,7 @@ public class SimpleMachineRoot : MonoBehaviour
         }
         MachineUI.Init(this);
         ShowView(m_views[0]);
+        MachineUI.UpdateChallengeUI();
         PlayMachineMusic(CurrentView.LoadAsset<AudioClip>(MachineName + "Audio/Music"), 0f, null, true);
     }
 
@@ -115,6 +116,10 @@ public class SimpleMachineRoot : MonoBehaviour
     {
         IdleElapsedTime += Time.deltaTime;
         FillJackpots();
+        if (Logic != null && !Queue.IsRunning && CurrentView.ShouldExit)
+        {
+            LeaveMission();
+        }
         if (Logic != null && !Queue.IsRunning && ShouldSpinByItself())
         {
             StartSpin();
@@ -139,6 +144,20 @@ public class SimpleMachineRoot : MonoBehaviour
     public string GetMachineName()
     {
         return MachineName;
+    }
+
+    /// <summary>
+    /// The mission is over: it leaves play, the player's auto-spin stops and the game is saved.
+    /// </summary>
+    private void LeaveMission()
+    {
+        CurrentView.ShouldExit = false;
+        MissionManager.Instance.EndActiveMission();
+        if (UI.IsAutoSpinning)
+        {
+            UI.StopAutoSpin();
+        }
+        UserManager.Instance.Save(true);
     }
 
     public bool IsTurboModeEnabled()
@@ -259,6 +278,7 @@ public class SimpleMachineRoot : MonoBehaviour
         Logic.FreeSpin = Logic.IsInFreeSpin();
         SimpleMachineView view = CurrentView;
         FeatureActionResult result = Logic.Spin();
+        MissionManager.Instance.RecordSpin(UserManager.Instance.User, result.Spin, view.Machine);
         result.CurrentView = view;
         view.LastSpinResult = result;
         view.AutoSpinHint = false;
@@ -268,7 +288,8 @@ public class SimpleMachineRoot : MonoBehaviour
     /// <summary>
     /// The spin's operations in the order they show it: clear the last spin, spin and stop the
     /// reels, slide shifted reels, show what the spin's features did, the replays, the jackpot and
-    /// the win, move the race on, then move to the next machine if it changed.
+    /// the win, move the race on, move to the next machine if it changed, then grant the spin's
+    /// rocket cards and show its challenges, mission and offers.
     /// </summary>
     private void QueueSpinOperations(SimpleMachineView view, FeatureActionResult result)
     {
@@ -355,6 +376,7 @@ public class SimpleMachineRoot : MonoBehaviour
             Queue.Enqueue(new ShowRacingReachedGoalOperation(view));
         }
 
+
         if (result.ChangedMachine != null)
         {
             SimpleMachineView next = (SimpleMachineView)GetMachineViewForMachine(result.ChangedMachine);
@@ -371,6 +393,12 @@ public class SimpleMachineRoot : MonoBehaviour
         {
             Queue.Enqueue(new LambdaOperation(ShowSpinState));
         }
+
+        User user = UserManager.Instance.User;
+        Queue.Enqueue(new DropRocketCardOperation(view, spin, user));
+        Queue.Enqueue(new ChallengeOnSpinResultOperation(view, spin, user));
+        Queue.Enqueue(new MissionOnCompletionOperation(view, Logic, user));
+        Queue.Enqueue(new SpecialOfferOnSpinResultOperation(view, user));
     }
 
     /// <summary>

@@ -11,6 +11,8 @@ public class UILogic : MonoBehaviour
 
     public BaseMachineSpecificUI CurrentSlotMachineUI { get; set; }
 
+    public DialogManager DialogManager { get; private set; } = new DialogManager();
+
     public bool IsAutoSpinning { get; private set; }
 
     public void UISpin_Down()

@@ -7,8 +7,9 @@ using System.Text.Json.Serialization.Metadata;
 using Engine;
 
 /// <summary>
-/// The player of this session, saved as Player.json in SaveFolder. A player with no save starts
-/// with the game data's credits and first level.
+/// The player of this session, saved as Player.json in SaveFolder with the player's missions and
+/// challenges. A player with no save starts with the game data's credits, resources and first
+/// level.
 /// </summary>
 public class UserManager
 {
@@ -149,6 +150,8 @@ public class UserManager
     {
         Directory.CreateDirectory(SaveFolder);
         File.WriteAllText(Path.Combine(SaveFolder, SAVE_FILE), JsonSerializer.Serialize(User, SaveOptions()));
+        MissionManager.Instance.Save();
+        ChallengeManager.Instance.Save();
     }
 
     private User Load()
@@ -162,6 +165,10 @@ public class UserManager
         GameData data = ConfigManager.Instance.Data;
         User user = new User() { Level = data.Levels.First().DeepCopy() };
         user.Credits = data.StartingCredits;
+        foreach (KeyValuePair<string, double> resource in data.StartingResources ?? new Dictionary<string, double>())
+        {
+            user.SetResource(resource.Key, resource.Value);
+        }
         user.Stats.InstallDate = DateTime.Now;
         return user;
     }

@@ -14,6 +14,7 @@ namespace Game.Tests
         {
             Scene scene = Scene.Build("data", Path.Combine(Path.GetTempPath(), "slot-tests-" + Path.GetRandomFileName()), machine, seed);
             scene.Root.TurboMode = true;
+            MachineScreenTests.FinishChallenges();
             return scene;
         }
 
@@ -114,6 +115,7 @@ namespace Game.Tests
             ConfigManager.Instance.Configs["Locked"] = config;
             Scene scene = Scene.Build("data", Path.Combine(Path.GetTempPath(), "slot-tests-" + Path.GetRandomFileName()), "Locked", 7);
             scene.Root.TurboMode = true;
+            MachineScreenTests.FinishChallenges();
 
             SimpleMachineView view = scene.Root.CurrentView;
             LockedReelsFeature feature = view.Machine.GetFeature<LockedReelsFeature>();

@@ -18,7 +18,19 @@ namespace Game.Tests
             Scene scene = Scene.Build("data", save, "Classic", seed);
             // Turbo shortens the reel stops, which wait on the wall clock.
             scene.Root.TurboMode = true;
+            FinishChallenges();
             return scene;
+        }
+
+        /// <summary>
+        /// A player who has done the timed challenges, so that no challenge dialog waits on a spin.
+        /// </summary>
+        public static void FinishChallenges()
+        {
+            foreach (Challenge challenge in ChallengeManager.Instance.GetChallenges())
+            {
+                ChallengeManager.Instance.FetchOrCreateUserData(UserManager.Instance.User, challenge).Redeemed = true;
+            }
         }
 
         private static string Window(SimpleMachineView view)
