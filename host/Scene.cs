@@ -44,6 +44,7 @@ public class Scene
         BaseMachineSpecificUI machineUI = MissionManager.Instance.ActiveMission != null ? (BaseMachineSpecificUI)ui.AddComponent<MissionMachineSpecificUI>() : ui.AddComponent<ClassicMachineSpecificUI>();
         machineUI.BottomUI = scene.BottomUI;
         machineUI.InfoText = "LINE UP 3 TO WIN";
+        machineUI.MasteryWidget = MakeMasteryWidget(ui.transform);
 
         GameObject root = new GameObject("MachineRoot");
         scene.Root = root.AddComponent<SimpleMachineRoot>();
@@ -146,6 +147,13 @@ public class Scene
         }
         Engine.User user = UserManager.Instance.User;
         lines.Add("  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
+        MachineMasteryUIWidget mastery = Root.MachineUI.MasteryWidget;
+        MachineMasterySet set = mastery.MasterySetLevels.FirstOrDefault(s => s.gameObject.activeSelf);
+        if (set != null)
+        {
+            tk2dSprite next = mastery.NextLevelIcons.FirstOrDefault(i => i.gameObject.activeSelf);
+            lines.Add("  Mastery " + set.MasterySetName + " " + set.Levels.Count(l => l.StateAchieved.activeSelf) + "/" + set.Levels.Count + "  Biggest win " + mastery.BiggestWinText.text + (next != null ? "  Next " + next.name : string.Empty));
+        }
         foreach (DialogView dialog in UI.DialogManager.GetCurrentDialogs())
         {
             lines.Add("  Dialog: " + dialog.Title + " - " + dialog.Text + "  [" + string.Join("] [", dialog.Buttons.Keys) + "]");
@@ -232,6 +240,49 @@ public class Scene
         bottomUI.DailyChallengeTotal = Make<tk2dTextMesh>(bottomUI.DailyChallengeContainer.transform, "DailyChallengeTotal");
         bottomUI.DailyChallengeMinBet = Make<tk2dTextMesh>(bottomUI.DailyChallengeContainer.transform, "DailyChallengeMinBet");
         return bottomUI;
+    }
+
+    /// <summary>
+    /// The mastery box: one set of level states per tier of the game data, its level texts, the
+    /// tiers' icons, the next tier's icon and the info overlay.
+    /// </summary>
+    private static MachineMasteryUIWidget MakeMasteryWidget(Transform parent)
+    {
+        MachineMasteryUIWidget widget = Make<MachineMasteryUIWidget>(parent, "MasteryWidget");
+        Transform box = widget.transform;
+        widget.Container = box.gameObject;
+        widget.ContainerBox = Make<tk2dUIItem>(box, "ContainerBox");
+        widget.BiggestWinText = Make<tk2dTextMesh>(box, "BiggestWin");
+        widget.MasteryInfoOverlay = Make<Transform>(box, "MasteryInfoOverlay").gameObject;
+        Transform overlay = widget.MasteryInfoOverlay.transform;
+        widget.XButton = Make<tk2dUIItem>(overlay, "XButton");
+        widget.NextLevelText = Make<tk2dTextMesh>(overlay, "NextLevelText");
+        widget.BiggestWinDialogText = Make<tk2dTextMesh>(overlay, "BiggestWin");
+        widget.MasterySetLevels = new List<MachineMasterySet>();
+        widget.LevelTextList = new List<tk2dTextMesh>();
+        widget.NextLevelIcons = new List<tk2dSprite>();
+        widget.LevelIcons = new List<MasteryLevelIconContainer>();
+        List<Engine.MachineMasteryLevel> tiers = ConfigManager.Instance.Data.MasteryTiers;
+        for (int tier = 0; tier < tiers.Count; tier++)
+        {
+            MachineMasterySet set = Make<MachineMasterySet>(box, tiers[tier].Name);
+            set.MasterySetName = tiers[tier].Name;
+            widget.MasterySetLevels.Add(set);
+            MasteryLevelIconContainer icons = Make<MasteryLevelIconContainer>(overlay, tiers[tier].Name + "Icons");
+            icons.LevelName = tiers[tier].Name;
+            icons.Icons = new List<tk2dSprite>() { Make<tk2dSprite>(icons.transform, tiers[tier].Name + "Icon") };
+            widget.LevelIcons.Add(icons);
+            widget.NextLevelIcons.Add(Make<tk2dSprite>(overlay, "NextLevel" + (tier + 1)));
+            for (int level = 0; level < tiers[tier].Thresholds.Count; level++)
+            {
+                set.Levels.Add(new MasteryLevelState() { StateAchieved = Make<Transform>(set.transform, "Achieved" + level).gameObject, StateUnachieved = Make<Transform>(set.transform, "Unachieved" + level).gameObject });
+            }
+        }
+        for (int level = 0; level < tiers.Max(t => t.Thresholds.Count); level++)
+        {
+            widget.LevelTextList.Add(Make<tk2dTextMesh>(overlay, "Level" + level));
+        }
+        return widget;
     }
 
     private static T Make<T>(Transform parent, string name) where T : Component

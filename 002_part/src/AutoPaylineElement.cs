@@ -141,16 +141,14 @@ public class AutoPaylineElement : MonoBehaviour
             props.Start = new Vector3(minX + xPos, minY, depth);
             props.End = new Vector3(minX + xPos, maxY, depth);
             gridRenderer.AddLine(props, false, false);
+        }
 
-            // This inner loop runs once for each vertical line, so every horizontal line is added
-            // m_width + 1 times.
-            for (int y = 0; y < (m_height + 1); y++)
-            {
-                float yPos = y * cellHeight;
-                props.Start = new Vector3(minX, minY + yPos, depth);
-                props.End = new Vector3(maxX, minY + yPos, depth);
-                gridRenderer.AddLine(props, true, true);
-            }
+        for (int y = 0; y < (m_height + 1); y++)
+        {
+            float yPos = y * cellHeight;
+            props.Start = new Vector3(minX, minY + yPos, depth);
+            props.End = new Vector3(maxX, minY + yPos, depth);
+            gridRenderer.AddLine(props, true, true);
         }
     }
 }

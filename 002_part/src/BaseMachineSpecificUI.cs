@@ -12,6 +12,7 @@ public class BaseMachineSpecificUI : MonoBehaviour
     public BaseBottomUI BottomUI;
     public string InfoText;
     public float JackpotBannerSeconds = 2f;
+    public MachineMasteryUIWidget MasteryWidget;
 
     private double m_winFrom;
     private double m_winTarget;
@@ -44,6 +45,10 @@ public class BaseMachineSpecificUI : MonoBehaviour
     {
         root.UI.CurrentSlotMachineUI = this;
         BottomUI.InitOverrideUI(this, InfoText);
+        if (MasteryWidget != null)
+        {
+            MasteryWidget.Init(root.MachineName);
+        }
     }
 
     public virtual void OnSpinDown()

@@ -91,6 +91,7 @@ public class SimpleMachineRoot : MonoBehaviour
         CFStateContainer = new CrossFeatureStateContainer();
         Queue = new MachineOperationQueue();
 
+        MachineModifierManager.Instance.Init();
         SlotConfig config = ConfigManager.Instance.LoadSlotConfig(MachineName);
         Logic = new SlotLogic(this, config, ConfigManager.Instance.LoadSecondaryConfigs(MachineName));
         Logic.OnBetChange += OnBetChanged;
@@ -287,9 +288,9 @@ public class SimpleMachineRoot : MonoBehaviour
 
     /// <summary>
     /// The spin's operations in the order they show it: clear the last spin, spin and stop the
-    /// reels, slide shifted reels, show what the spin's features did, the replays, the jackpot and
-    /// the win, move the race on, move to the next machine if it changed, then grant the spin's
-    /// rocket cards and show its challenges, mission and offers.
+    /// reels, slide shifted reels, show what the spin's features did, the replays, the jackpot, the
+    /// win and the machine mastery, move the race on, move to the next machine if it changed, then
+    /// grant the spin's rocket cards and show its challenges, mission and offers.
     /// </summary>
     private void QueueSpinOperations(SimpleMachineView view, FeatureActionResult result)
     {
@@ -368,6 +369,11 @@ public class SimpleMachineRoot : MonoBehaviour
             }
             Queue.Enqueue(new ShowWinsOperation(view));
             Queue.Enqueue(new CompleteWinsOperation(view));
+        }
+
+        if (result.UpdatedMastery && MachineUI.MasteryWidget != null)
+        {
+            Queue.Enqueue(new LambdaOperation(MachineUI.MasteryWidget.UpdateState));
         }
 
         if (config.RacingConfigs != null)

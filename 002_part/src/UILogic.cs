@@ -58,10 +58,13 @@ public class UILogic : MonoBehaviour
     }
 
     /// <summary>
-    /// The help screen comes with the machine's help dialog.
+    /// Opens the help dialog with the paytable of the machine up now.
     /// </summary>
     public void ShowHelpDialog()
     {
+        HelpDialog help = DialogManager.CreateDialog<HelpDialog>("HelpDialog");
+        help.Init(Root.CurrentView.Machine.Config, Root.ArtSet);
+        DialogManager.Queue(help);
     }
 
     /// <summary>

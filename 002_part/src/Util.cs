@@ -39,6 +39,29 @@ public static class Util
         return amount.ToString(pattern, CultureInfo.InvariantCulture) + suffix;
     }
 
+    /// <summary>
+    /// The box around everything an object and its children draw, in world space.
+    /// </summary>
+    public static Bounds CalculateBounds(GameObject go)
+    {
+        Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+        if (renderers.Length == 0)
+        {
+            return new Bounds(go.transform.position, Vector3.zero);
+        }
+        Bounds bounds = renderers[0].bounds;
+        foreach (Renderer renderer in renderers.Skip(1))
+        {
+            bounds.Encapsulate(renderer.bounds);
+        }
+        return bounds;
+    }
+
+    public static Bounds CalculateBounds(Component component)
+    {
+        return CalculateBounds(component.gameObject);
+    }
+
     public static GameObject InstantiateOnParent(GameObject prefab, Transform parent)
     {
         return UnityEngine.Object.Instantiate(prefab, parent);
