@@ -1,12 +1,7 @@
 /// <summary>
-/// Which of the game's screens is up.
+/// The state machine a screen belongs to. The screens that set it are not part of this source,
+/// so ScreenBehavior only hands it on.
 /// </summary>
 public class ScreenStateMachine
 {
-    public ScreenBehavior CurrentScreen { get; private set; }
-
-    public void ChangeScreen(ScreenBehavior screen)
-    {
-        CurrentScreen = screen;
-    }
 }
