@@ -51,7 +51,8 @@ public static class Program
                 }
             }
 
-            if (scene.RunUntilIdle(10, view => Console.WriteLine(scene.Describe(view))) == 0)
+            // A dialog that opens while a spin shows stops it half way: the screen is printed too.
+            if (scene.RunUntilIdle(10, view => Console.WriteLine(scene.Describe(view))) == 0 || scene.Root.Queue.IsRunning)
             {
                 Console.WriteLine(scene.Describe());
             }
