@@ -107,7 +107,7 @@ public class Scene
                 }
             }
             wasRunning = running;
-            if (Root.IsIdle || UI.DialogManager.GetCurrentDialogs().Count > 0)
+            if (Root.IsIdle || UI.DialogManager.GetCurrentDialogs().Count > 0 || RaceDialog() != null)
             {
                 break;
             }
@@ -158,6 +158,11 @@ public class Scene
         {
             lines.Add("  Dialog: " + dialog.Title + " - " + dialog.Text + "  [" + string.Join("] [", dialog.Buttons.Keys) + "]");
         }
+        RacingFeatureDialogView race = RaceDialog();
+        if (race != null)
+        {
+            lines.Add("  Dialog: Race over - " + race.PlacementText.text + ", prize " + view.Machine.GetFeature<Engine.RacingFeature>().GetPrize() + "  [collect]");
+        }
         string shown = DescribeFeatures(view);
         if (shown.Length > 0)
         {
@@ -185,10 +190,18 @@ public class Scene
         {
             shown += " " + jackpot.JackpotType + " " + jackpot.Payout.Amount.ToString("0");
         }
+        if (result != null && result.PositionShifts != null && result.PositionShifts.Any(s => s != 0))
+        {
+            shown += " slide " + string.Join(",", result.PositionShifts);
+        }
+        foreach (Engine.FlushSpawnDatum flush in view.FinalFlushSpawnData)
+        {
+            shown += " flush reel " + flush.X + " rows " + flush.Y + "-" + (flush.Y + flush.Height - 1);
+        }
         Engine.LockedReelBuff[] locked = UserManager.Instance.User.BuffManager.GetLockedReels(view.Machine.Config.Name);
         if (locked.Length > 0)
         {
-            shown += " locked reels " + string.Join(",", locked.Select(b => b.ReelIndex));
+            shown += " locked reels " + string.Join(",", locked.Select(b => b.ReelIndex)) + " respin x" + view.Machine.GetFeature<Engine.LockedReelsFeature>().CurrentMultiplier;
         }
         RacingFeatureView race = view.GetComponent<RacingFeatureView>();
         if (race != null && race.ProgressText != null)
@@ -297,12 +310,25 @@ public class Scene
     /// </summary>
     public bool PressDialogButton(string button)
     {
+        if (RaceDialog() != null && button == "collect")
+        {
+            return RaceDialog().CollectButton.Press();
+        }
         DialogView dialog = UI.DialogManager.GetCurrentDialogs().FirstOrDefault();
         tk2dUIItem item;
         return dialog != null && dialog.Buttons.TryGetValue(button, out item) && item.Press();
     }
 
-    private static SimpleTransition MakeTransition(Transform parent, string name, params float[] stepSeconds)
+    /// <summary>
+    /// The race's goal dialog when it shows on the machine up now.
+    /// </summary>
+    private RacingFeatureDialogView RaceDialog()
+    {
+        RacingFeatureDialogView race = Root.CurrentView.GetComponent<RacingFeatureDialogView>();
+        return race != null && race.EndGoalReachedDialog.activeSelf ? race : null;
+    }
+
+        private static SimpleTransition MakeTransition(Transform parent, string name, params float[] stepSeconds)
     {
         SimpleTransition transition = Make<SimpleTransition>(parent, name);
         transition.Steps = stepSeconds.Select((s, i) => new SimpleTransition.TransitionStep() { Name = name + i, DurationSeconds = s, Swappable = i == stepSeconds.Length - 1 }).ToList();

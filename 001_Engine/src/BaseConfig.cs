@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using Excel;
 
@@ -37,8 +39,8 @@ namespace Engine
         }
 
         /// <summary>
-        /// Sets the property from one cell, read as the property's type. A list of strings is
-        /// written as names separated by ':'.
+        /// Sets the property from one cell, read as the property's type. A list or array is
+        /// written as its items separated by ':'.
         /// </summary>
         protected static void SetFromCell(object target, PropertyInfo property, IExcelDataReader excelReader, int column)
         {
@@ -60,6 +62,12 @@ namespace Engine
                 value = Enum.Parse(type, excelReader.GetString(column));
             else if (type == typeof(List<string>))
                 value = new List<string>(excelReader.GetString(column).Split(':'));
+            else if (type == typeof(string[]))
+                value = excelReader.GetString(column).Split(':');
+            else if (type == typeof(List<int>))
+                value = excelReader.GetString(column).Split(':').Select(int.Parse).ToList();
+            else if (type == typeof(List<double>))
+                value = excelReader.GetString(column).Split(':').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToList();
             else if (type == typeof(string))
                 value = excelReader.GetString(column);
             else

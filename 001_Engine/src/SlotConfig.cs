@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Engine.Config;
@@ -23,6 +24,68 @@ namespace Engine
             SeedConfigVariants = new ExperimentalConfig<List<uint>>();
             MysterySymbolConfigs = new List<MysterySymbolConfig>();
             ChainLayouts = new List<ChainLayout>();
+        }
+
+        /// <summary>
+        /// Reads a multi-line machine's workbook. The tabs it shares with the single-line workbook
+        /// (Machine, Symbols, Reel, Anticipation, Sounds, Seeds, Chains) are read as there; its
+        /// own tabs are plain, each with a header row: Paylines (a payline a row, the row it reads
+        /// on each reel), Payouts (Symbol, Type, Count, RewardType, Amount, IsFixed), and
+        /// LockedReels, LockedReelsMultiplier, Racing and FlushVFX, whose headers name the
+        /// properties of their rows.
+        /// </summary>
+        public SlotConfig(Stream fileStream) : this()
+        {
+            using (IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(fileStream, ReadOption.Strict))
+            {
+                do
+                {
+                    KeyValuePair<string, int> sheet = TryParseSheetVariant(excelReader.Name);
+                    switch (sheet.Key)
+                    {
+                        case "Machine":
+                            PopulateMachineConfig(excelReader);
+                            CheckMachineConfig();
+                            break;
+                        case "Symbols":
+                            PopulateSymbols(excelReader, sheet.Value);
+                            break;
+                        case "Reel":
+                            PopulateReelConfig(excelReader, sheet.Value);
+                            break;
+                        case "Anticipation":
+                            PopulateAnticipationTable(excelReader, sheet.Value);
+                            break;
+                        case "Sounds":
+                            PopulateSoundTable(excelReader);
+                            break;
+                        case "Seeds":
+                            PopulateSeedConfig(excelReader, sheet.Value);
+                            break;
+                        case "Chains":
+                            PopulateChainConfig(excelReader, sheet.Value);
+                            break;
+                        case "Paylines":
+                            PopulatePaylines(excelReader);
+                            break;
+                        case "Payouts":
+                            PopulatePayouts(excelReader, sheet.Value);
+                            break;
+                        case "LockedReels":
+                            LockedReelsConfigs = ReadTable<LockedReelsConfig>(excelReader, sheet.Key);
+                            break;
+                        case "LockedReelsMultiplier":
+                            LockedReelsMultiplierConfigs = ReadTable<LockedReelsMultiplierConfig>(excelReader, sheet.Key);
+                            break;
+                        case "Racing":
+                            RacingConfigs = ReadTable<RacingConfig>(excelReader, sheet.Key);
+                            break;
+                        case "FlushVFX":
+                            FlushVFXConfigs = ReadTable<FlushVFXConfig>(excelReader, sheet.Key);
+                            break;
+                    }
+                } while (excelReader.NextResult());
+            }
         }
 
         public virtual List<Payout> Payouts { get; set; }
@@ -372,6 +435,170 @@ namespace Engine
                     rows.Clear();
                 }
             }
+        }
+
+        /// <summary>
+        /// Reads a Paylines tab: a header row, then one payline a row, whose column i gives the
+        /// row it reads on reel i.
+        /// </summary>
+        private void PopulatePaylines(IExcelDataReader excelReader)
+        {
+            List<Payline> paylines = new List<Payline>();
+            excelReader.Read();
+            while (excelReader.Read())
+            {
+                if (excelReader.IsDBNull(0))
+                {
+                    continue;
+                }
+
+                Payline payline = new Payline(paylines.Count, ReelCount, VisibleSymbolsPerReel);
+                for (int reel = 0; reel < ReelCount; ++reel)
+                {
+                    payline.Mask[reel][excelReader.GetInt32(reel)] = true;
+                }
+                paylines.Add(payline);
+            }
+            PaylineVariants.ConfigData.Add(paylines);
+        }
+
+        /// <summary>
+        /// Reads a plain Payouts tab: a header row, then Symbol, Type, Count, RewardType, Amount
+        /// and IsFixed on each row.
+        /// </summary>
+        private void PopulatePayouts(IExcelDataReader excelReader, int variant)
+        {
+            Payouts = new List<Payout>();
+            excelReader.Read();
+            while (excelReader.Read())
+            {
+                if (excelReader.IsDBNull(0))
+                {
+                    continue;
+                }
+
+                Payouts.Add(CreatePayout(excelReader.GetString(0), excelReader.GetString(1), MachineCategory, excelReader.GetInt32(2),
+                    excelReader.GetString(3), excelReader.GetDouble(4), excelReader.GetBoolean(5), variant, "default", -1));
+            }
+        }
+
+        /// <summary>
+        /// Reads a tab whose header row names properties of T, one T a row.
+        /// </summary>
+        private static List<T> ReadTable<T>(IExcelDataReader excelReader, string tab) where T : new()
+        {
+            List<T> rows = new List<T>();
+            Dictionary<int, PropertyInfo> columns = ReadHeader(excelReader, typeof(T), tab);
+            while (excelReader.Read())
+            {
+                if (!excelReader.IsDBNull(0))
+                {
+                    T row = new T();
+                    ReadRow(excelReader, columns, row);
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// Reads one Reel tab. Each row holds one stop for each reel, and each column is one reel
+        /// strip. Symbols are looked up in the Symbols tab for the same variant, so that tab has to
+        /// be read first.
+        /// </summary>
+        protected void PopulateReelConfig(IExcelDataReader excelReader, int variant)
+        {
+            var symbols = new List<string[]>();
+
+            // This switches the current symbol set to this variant, so the lookup below finds
+            // symbols from the matching Symbols tab.
+            SymbolVariants.SetVariant(variant);
+
+            while (excelReader.Read())
+            {
+                if (excelReader.IsDBNull(0))
+                {
+                    continue;
+                }
+
+                var symbolsColumns = new List<string>();
+                for (int i = 0; i < ReelCount; ++i)
+                {
+                    // The first empty cell ends the row. Reels to the right of it get no stop from
+                    // this row, so reel strips can have different lengths.
+                    if (excelReader.IsDBNull(i))
+                    {
+                        break;
+                    }
+
+                    symbolsColumns.Add(excelReader.GetString(i));
+                }
+
+                symbols.Add(symbolsColumns.ToArray());
+            }
+
+            WeightedMachineLayout machineLayout = new WeightedMachineLayout();
+
+            // Create our layout
+            for (int i = 0; i < ReelCount; ++i)
+            {
+                machineLayout.Add(new WeightedReelLayout());
+            }
+
+            foreach (var columns in symbols)
+            {
+                for (int i = 0; i < ReelCount; ++i)
+                {
+                    // Skips reels that this row did not reach, because the row ended early at an
+                    // empty cell.
+                    if (i >= columns.Length)
+                    {
+                        continue;
+                    }
+
+                    string symbolName = columns[i];
+                    string shiftType = null;
+                    int subPos = 0;
+                    int totalSub = 0;
+
+                    // This is used with anticipation, look for the colon separator
+                    if (symbolName.Contains(":"))
+                    {
+                        var pieces = symbolName.Split(':');
+                        symbolName = pieces[0];
+                        subPos = Convert.ToInt32(pieces[1]);
+                        totalSub = Convert.ToInt32(pieces[2]);
+
+                        if (pieces.Length > 3)
+                        {
+                            shiftType = pieces[3];
+                        }
+                    }
+
+                    Symbol symbol = SymbolVariants.Current.FirstOrDefault(s => s.Name == symbolName);
+                    if (symbol != null)
+                    {
+                        var weightedSymbol = new WeightedSymbol { Symbol = symbol, SubPiecePosition = subPos, TotalPieces = totalSub, ShiftType = shiftType };
+
+                        machineLayout[i].Add(weightedSymbol);
+                    }
+                    else
+                    {
+                        // Every reel cell must name a symbol from this variant's Symbols tab.
+                        // Names are matched exactly, including case.
+                        throw new Exception("Couldnt find symbol " + columns[i] + " defined in Reel tab");
+                    }
+
+                }
+            }
+
+            // Reel tabs must come in variant order, just like the payout and loss tabs.
+            if (LayoutVariants.ConfigData.Count != variant)
+            {
+                throw new Exception("Reel tabs are not in order");
+            }
+
+            LayoutVariants.ConfigData.Add(machineLayout);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace Engine
     /// chance, each payline of Paylines pays its best LinePayout and each scatter symbol its best
     /// ScatterPayout. A config with LockedReelsConfigs starts a LockedReelsFeature, whose buffs
     /// hold their reels in place on the spins after a trigger, and one with RacingConfigs starts a
-    /// RacingFeature.
+    /// RacingFeature. A spin gives the flushes of the config's FlushVFXConfigs in its window.
     /// </summary>
     public class SlotMachine : ISlotMachine
     {
@@ -84,6 +84,7 @@ namespace Engine
 
             AddLineWins(result);
             AddScatterWins(result);
+            AddFlushes(result);
 
             foreach (ISlotFeature feature in features)
             {
@@ -148,7 +149,7 @@ namespace Engine
                 else
                 {
                     int length = Config.Layout[reel].Count;
-                    stops.Add(options.PRNG != null ? (int)options.PRNG.Next(length) : rand.Next(length));
+                    stops.Add(options.PRNG != null ? (int)(options.PRNG.NextDouble() * length) : rand.Next(length));
                 }
             }
             return stops;
@@ -192,6 +193,39 @@ namespace Engine
                         Symbols = line,
                         Payline = payline
                     });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Each flush config gives the runs of its symbol down a reel of the window that are at
+        /// least its MinHeight tall.
+        /// </summary>
+        private void AddFlushes(SpinResult result)
+        {
+            foreach (FlushVFXConfig flush in Config.FlushVFXConfigs ?? new List<FlushVFXConfig>())
+            {
+                FlushVFXResult flushes = new FlushVFXResult();
+                for (int reel = 0; reel < result.MachineSymbols.Count; ++reel)
+                {
+                    ReelSymbols symbols = result.MachineSymbols[reel];
+                    for (int row = 0; row < symbols.Count; ++row)
+                    {
+                        int height = 0;
+                        while (row + height < symbols.Count && symbols[row + height].Name == flush.SymbolName)
+                        {
+                            height++;
+                        }
+                        if (height >= flush.MinHeight && height > 0)
+                        {
+                            flushes.FlushSpawnData.Add(new FlushSpawnDatum() { X = reel, Y = row, Height = height });
+                        }
+                        row += height;
+                    }
+                }
+                if (flushes.FlushSpawnData.Count > 0)
+                {
+                    result.FlushVFXResults.Add(flushes);
                 }
             }
         }

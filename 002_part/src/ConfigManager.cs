@@ -72,20 +72,39 @@ public class ConfigManager
     }
 
     /// <summary>
-    /// A machine's config, read from its workbook the first time it is asked for.
+    /// A machine's config, read from its workbook the first time it is asked for. A workbook
+    /// that lists its paylines is a multi-line machine's; the single-line workbook has none.
     /// </summary>
     public SlotConfig LoadSlotConfig(string machineName)
     {
         SlotConfig config;
         if (!m_configs.TryGetValue(machineName, out config))
         {
-            using (FileStream stream = File.OpenRead(Path.Combine(DataFolder, machineName + ".xls")))
+            byte[] workbook = File.ReadAllBytes(Path.Combine(DataFolder, machineName + ".xls"));
+            if (SheetNames(workbook).Contains("Paylines"))
             {
-                config = new SingleLineSlotConfig(stream);
+                config = new SlotConfig(new MemoryStream(workbook));
+            }
+            else
+            {
+                config = new SingleLineSlotConfig(new MemoryStream(workbook));
             }
             m_configs[machineName] = config;
         }
         return config;
+    }
+
+    private static List<string> SheetNames(byte[] workbook)
+    {
+        List<string> names = new List<string>();
+        using (Excel.IExcelDataReader reader = Excel.ExcelReaderFactory.CreateBinaryReader(new MemoryStream(workbook)))
+        {
+            do
+            {
+                names.Add(reader.Name);
+            } while (reader.NextResult());
+        }
+        return names;
     }
 
     public List<MachineConfig> LoadSecondaryConfigs(string machineName)

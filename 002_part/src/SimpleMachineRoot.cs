@@ -287,10 +287,11 @@ public class SimpleMachineRoot : MonoBehaviour
     }
 
     /// <summary>
-    /// The spin's operations in the order they show it: clear the last spin, spin and stop the
-    /// reels, slide shifted reels, show what the spin's features did, the replays, the jackpot, the
-    /// win and the machine mastery, move the race on, move to the next machine if it changed, then
-    /// grant the spin's rocket cards and show its challenges, mission and offers.
+    /// The spin's operations in the order they show it: clear the last spin, flush the window the
+    /// reels start from, spin the reels, gather the spin's flushes and stop the reels, slide
+    /// shifted reels, show what the spin's features did, the replays, the jackpot, the win and the
+    /// machine mastery, move the race on, move to the next machine if it changed, then grant the
+    /// spin's rocket cards and show its challenges, mission and offers.
     /// </summary>
     private void QueueSpinOperations(SimpleMachineView view, FeatureActionResult result)
     {
@@ -308,14 +309,14 @@ public class SimpleMachineRoot : MonoBehaviour
         {
             Queue.Enqueue(new HideRespinOperation(view));
         }
-        Queue.Enqueue(new SpinAllReelsOperation(view));
-        if (spinResult.FlushVFXResults.Count > 0)
-        {
-            Queue.Enqueue(new CalculateFlushVFXOperation(view, spin, view.FinalFlushSpawnData));
-        }
         if (config.FlushVFXConfigs != null)
         {
             Queue.Enqueue(new ShowReelStartFlushOperation(view, view.FlushVFXInstances, view.FinalFlushSpawnData));
+        }
+        Queue.Enqueue(new SpinAllReelsOperation(view));
+        if (config.FlushVFXConfigs != null)
+        {
+            Queue.Enqueue(new CalculateFlushVFXOperation(view, spin, view.FinalFlushSpawnData));
         }
         Queue.Enqueue(view is HypeMachine ? new StopAllReelsHypeOperation(view) : new StopAllReelsOperation(view));
         if (spinResult.PositionShifts != null && spinResult.PositionShifts.Any(s => s != 0))

@@ -75,5 +75,21 @@ namespace Engine.Tests
             Assert.Equal(0, next.Result.FinalPositions[0]);
             Assert.True(feature.IsReelLocked(0));
         }
+
+        [Fact]
+        public void SeededSessionReachesEveryWindowOfShortReels()
+        {
+            SlotMachine machine = new SlotMachine(Build(new[] { "A", "B", "C", "D", "E" }, 1, 0), null, null);
+            User user = new User() { Credits = 100000 };
+            LCG prng = new LCG(1);
+            HashSet<string> windows = new HashSet<string>();
+
+            for (int spin = 0; spin < 2000; spin++)
+            {
+                windows.Add(string.Join(",", machine.Spin(1, user, new SpinOptions() { PRNG = prng }).Result.FinalPositions));
+            }
+
+            Assert.Equal(5 * 5 * 5, windows.Count);
+        }
     }
 }

@@ -90,33 +90,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LockedReelsTriggerKeepsItsReelStillOnTheNextSpin()
+        public void LockedReelsHoldTheirStopsThroughTheRespinsUntilAWin()
         {
-            List<Symbol> symbols = new[] { "A", "B", "C" }.Select(n => new Symbol() { Name = n, Type = "Normal", ArtAsset = "symbol_" + n }).ToList();
-            SlotConfig config = new SlotConfig() { Name = "Locked", BetResource = "Credits", ReelCount = 3, VisibleSymbolsPerReel = 1, MinBet = 10, BigWinThreshold = 9 };
-            config.SymbolVariants.ConfigData.Add(symbols);
-            WeightedMachineLayout layout = new WeightedMachineLayout();
-            for (int reel = 0; reel < 3; reel++)
-            {
-                WeightedReelLayout strip = new WeightedReelLayout();
-                strip.AddRange(new[] { 0, 1, 2, 1, 2 }.Select(i => new WeightedSymbol() { Symbol = symbols[i] }));
-                layout.Add(strip);
-            }
-            config.LayoutVariants.ConfigData.Add(layout);
-            Payline line = new Payline(0, 3, 1);
-            line.Mask.ForEach(reel => reel[0] = true);
-            config.PaylineVariants.ConfigData.Add(new List<Payline>() { line });
-            config.Payouts = new List<Payout>() { new LinePayout() { Symbol = symbols[0], Count = 3, Amount = 5, RewardType = "Credits", Type = "Line" } };
-            config.LockedReelsConfigs = new List<LockedReelsConfig>()
-            {
-                new LockedReelsConfig() { Type = "Line", TriggerSymbolNames = new[] { "A", "*", "*" }, Count = 1, ReelsToLock = new List<int>() { 1, 0, 0 }, EndCondition = "UntilWin" }
-            };
-            ConfigManager.Instance.DataFolder = "data";
-            ConfigManager.Instance.Configs["Locked"] = config;
-            Scene scene = Scene.Build("data", Path.Combine(Path.GetTempPath(), "slot-tests-" + Path.GetRandomFileName()), "Locked", 7);
-            scene.Root.TurboMode = true;
-            MachineScreenTests.FinishChallenges();
-
+            Scene scene = Open(37, "MultiLine");
             SimpleMachineView view = scene.Root.CurrentView;
             LockedReelsFeature feature = view.Machine.GetFeature<LockedReelsFeature>();
             while (!feature.LockedReelsActive)
@@ -124,17 +100,63 @@ namespace Game.Tests
                 scene.BottomUI.SpinButton.Press();
                 scene.RunUntilIdle(1);
             }
-            int lockedStop = (int)view.Reels[0].Position;
+            string held = view.Reels[0].Position + "," + view.Reels[1].Position;
+            Assert.True(HasChild(view.Reels[0].transform, "VFX_Respin_Reel"));
+
             scene.BottomUI.SpinButton.Press();
             scene.Step();
-            Assert.False(view.Reels[0].IsSpinning);
-            Assert.True(view.Reels[1].IsSpinning);
+            Assert.Equal(new[] { false, false, true }, view.Reels.Select(r => r.IsSpinning));
+            scene.RunUntilIdle(1);
+            while (feature.LockedReelsActive)
+            {
+                Assert.Equal(held, view.Reels[0].Position + "," + view.Reels[1].Position);
+                scene.BottomUI.SpinButton.Press();
+                scene.RunUntilIdle(1);
+            }
+
+            Assert.True(view.LastSpinResult.Spin.GetCreditsAwarded() > 0);
+            Assert.False(HasChild(view.Reels[0].transform, "VFX_Respin_Reel"));
+        }
+
+        [Fact]
+        public void RaceReachingItsGoalPaysThePlacesPrizeOnCollect()
+        {
+            Scene scene = Open(37, "MultiLine");
+            SimpleMachineView view = scene.Root.CurrentView;
+            RacingFeatureDialogView dialog = view.GetComponent<RacingFeatureDialogView>();
+            for (int spin = 0; spin < 100 && !dialog.EndGoalReachedDialog.activeSelf; spin++)
+            {
+                scene.BottomUI.SpinButton.Press();
+                scene.RunUntilIdle(1);
+            }
+            RacingFeature race = view.Machine.GetFeature<RacingFeature>();
+            double credits = UserManager.Instance.User.Credits;
+            Assert.True(race.GoalReached);
+            Assert.Equal("You finished #" + race.ChosenContender.Placement, dialog.PlacementText.text);
+
+            dialog.CollectButton.Press();
             scene.RunUntilIdle(1);
 
-            Assert.NotNull(view.GetComponent<LockedReelsFeatureView>());
-            Assert.Equal(0, lockedStop);
-            Assert.Equal(0, (int)view.Reels[0].Position);
-            Assert.Equal("A", view.Reels[0].GetSymbolAtIndex(0).SymbolName);
+            Assert.Equal(credits + race.GetPrize(), UserManager.Instance.User.Credits);
+            Assert.False(dialog.EndGoalReachedDialog.activeSelf);
+            Assert.True(scene.Root.IsIdle);
+        }
+
+        [Fact]
+        public void FlushShowsOverTheRunOfItsSymbolDownAReel()
+        {
+            Scene scene = Open(37, "MultiLine");
+            SimpleMachineView view = scene.Root.CurrentView;
+            do
+            {
+                scene.BottomUI.SpinButton.Press();
+                scene.RunUntilIdle(1);
+            } while (view.LastSpinResult.Spin.Result.FlushVFXResults.Count == 0);
+
+            FlushSpawnDatum flush = view.FinalFlushSpawnData.Single();
+            Assert.Equal(3, flush.Height);
+            Assert.All(view.Reels[flush.X].GetSymbolViews(), s => Assert.Equal("Flame", s.SymbolName));
+            Assert.True(HasChild(view.Reels[flush.X].transform, "VFX_Flush_3"));
         }
 
         [Fact]
