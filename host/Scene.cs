@@ -56,7 +56,8 @@ public class Scene
         {
             MakeTransition(root.transform, "EnterStandardWin", 0.5f, 1f),
             MakeTransition(root.transform, "BigWin", 3f),
-            MakeTransition(root.transform, "CardTransition", 1f)
+            MakeTransition(root.transform, "CardTransition", 1f),
+            MakeTransition(root.transform, "WildBurst", 0.5f)
         };
         scene.Root.MiniJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("MiniJackpotWin"));
         scene.Root.MajorJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("MajorJackpotWin"));
@@ -208,10 +209,20 @@ public class Scene
         {
             shown += " race " + race.ProgressText.text;
         }
+        WildBurstFeatureView bursts = view.GetComponent<WildBurstFeatureView>();
+        if (bursts != null && bursts.WildBurstVFXPoints.Count > 0)
+        {
+            shown += " burst wilds " + string.Join(" ", bursts.WildBurstVFXPoints.Select(p => p.X + "," + p.Y));
+        }
+        RandomWildMultiplierFeatureView multiplier = view.GetComponent<RandomWildMultiplierFeatureView>();
+        if (multiplier != null && result != null && result.DisplayMechanics.OfType<Engine.RandomWildMultiplierDisplayMechanic>().Any(m => m.IsActiveInSpin))
+        {
+            shown += " wild multiplier " + multiplier.MultiplierText.text;
+        }
         StickyWildsFeatureView sticky = view.GetComponent<StickyWildsFeatureView>();
         if (sticky != null && sticky.StickyWildInstances.Count > 0)
         {
-            shown += " sticky wilds " + sticky.StickyWildInstances.Count;
+            shown += " sticky wilds " + string.Join(" ", UserManager.Instance.User.BuffManager.ActiveBuffs.OfType<Engine.StickySymbolBuff>().Select(b => b.X + "," + (view.Machine.Config.VisibleSymbolsPerReel - 1 - b.Y)));
         }
         if (Root.IsProgressive)
         {

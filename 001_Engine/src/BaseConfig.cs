@@ -66,6 +66,8 @@ namespace Engine
                 value = excelReader.GetString(column).Split(':');
             else if (type == typeof(List<int>))
                 value = excelReader.GetString(column).Split(':').Select(int.Parse).ToList();
+            else if (type == typeof(bool[,]))
+                value = ReadGrid(excelReader.GetString(column));
             else if (type == typeof(List<double>))
                 value = excelReader.GetString(column).Split(':').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToList();
             else if (type == typeof(string))
@@ -74,6 +76,24 @@ namespace Engine
                 throw new Exception("Cannot read " + property.Name + " of type " + type.Name + " from a cell");
 
             property.SetValue(target, value, null);
+        }
+
+        /// <summary>
+        /// A grid written as its rows separated by ':', each row a 1 or 0 a column: "10:11" is
+        /// two rows of two, and grid[x, y] is column x of row y.
+        /// </summary>
+        private static bool[,] ReadGrid(string text)
+        {
+            string[] rows = text.Split(':');
+            bool[,] grid = new bool[rows[0].Length, rows.Length];
+            for (int y = 0; y < rows.Length; y++)
+            {
+                for (int x = 0; x < rows[y].Length; x++)
+                {
+                    grid[x, y] = rows[y][x] == '1';
+                }
+            }
+            return grid;
         }
     }
 }

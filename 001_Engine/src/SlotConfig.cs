@@ -31,8 +31,9 @@ namespace Engine
         /// (Machine, Symbols, Reel, Anticipation, Sounds, Seeds, Chains) are read as there; its
         /// own tabs are plain, each with a header row: Paylines (a payline a row, the row it reads
         /// on each reel), Payouts (Symbol, Type, Count, RewardType, Amount, IsFixed), and
-        /// LockedReels, LockedReelsMultiplier, Racing and FlushVFX, whose headers name the
-        /// properties of their rows.
+        /// LockedReels, LockedReelsMultiplier, Racing, FlushVFX, WildBurstOption,
+        /// WildBurstPositionWeight, WildBurstShape (one row) and RandomWildMultiplierOption, whose
+        /// headers name the properties of their rows.
         /// </summary>
         public SlotConfig(Stream fileStream) : this()
         {
@@ -82,6 +83,18 @@ namespace Engine
                             break;
                         case "FlushVFX":
                             FlushVFXConfigs = ReadTable<FlushVFXConfig>(excelReader, sheet.Key);
+                            break;
+                        case "WildBurstOption":
+                            WildBurstOptions = ReadTable<WildBurstOption>(excelReader, sheet.Key);
+                            break;
+                        case "WildBurstPositionWeight":
+                            WildBurstPositionWeights = ReadTable<WildBurstPositionWeight>(excelReader, sheet.Key);
+                            break;
+                        case "WildBurstShape":
+                            WildBurstShape = ReadTable<WildBurstShape>(excelReader, sheet.Key).First();
+                            break;
+                        case "RandomWildMultiplierOption":
+                            RandomWildMultiplierOptions = ReadTable<RandomWildMultiplierOption>(excelReader, sheet.Key);
                             break;
                     }
                 } while (excelReader.NextResult());
@@ -134,6 +147,19 @@ namespace Engine
         public List<SuperSymbol> SuperSymbols { get; set; }
         public List<RacingConfig> RacingConfigs { get; set; }
         public List<FlushVFXConfig> FlushVFXConfigs { get; set; }
+
+        /// <summary>
+        /// How many wild bursts a spin has (by weight), the cells a burst lands on (by weight), and
+        /// the shape of wilds each burst spreads from its cell.
+        /// </summary>
+        public List<WildBurstOption> WildBurstOptions { get; set; }
+        public List<WildBurstPositionWeight> WildBurstPositionWeights { get; set; }
+        public WildBurstShape WildBurstShape { get; set; }
+
+        /// <summary>
+        /// The multipliers (by weight) that a spin's line wins holding a wild are paid with.
+        /// </summary>
+        public List<RandomWildMultiplierOption> RandomWildMultiplierOptions { get; set; }
 
         /// <summary>
         /// A symbol's scatter value at each of its levels, keyed by symbol name.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Engine.Config;
 
 namespace Engine
 {
@@ -9,7 +10,8 @@ namespace Engine
     /// chance, each payline of Paylines pays its best LinePayout and each scatter symbol its best
     /// ScatterPayout. A config with LockedReelsConfigs starts a LockedReelsFeature, whose buffs
     /// hold their reels in place on the spins after a trigger, and one with RacingConfigs starts a
-    /// RacingFeature. A spin gives the flushes of the config's FlushVFXConfigs in its window.
+    /// RacingFeature. A spin gives the flushes of the config's FlushVFXConfigs in its window, and
+    /// plays the config's wild bursts, random wild multiplier and sticky wilds.
     /// </summary>
     public class SlotMachine : ISlotMachine
     {
@@ -62,14 +64,18 @@ namespace Engine
         public Spin Spin(double bet, User user, SpinOptions options)
         {
             bet *= user.BetMultiplier;
-            user.UpdateResource(new Resource() { Name = Config.BetResource, Count = -bet });
+            // A free spin costs one unit of the machine's bet resource instead of the bet.
+            double cost = options.FreeSpin ? 1 : bet;
+            user.UpdateResource(new Resource() { Name = Config.BetResource, Count = -cost });
 
             Spin spin = new Spin() { User = user, BetAmount = bet, SpinOptions = options };
             SpinResult result = spin.Result;
-            result.SpinCost = new Resource() { Name = Config.BetResource, Count = -bet };
+            result.SpinCost = new Resource() { Name = Config.BetResource, Count = -cost };
             result.FinalPositions = DrawStops(user, options);
             result.PositionShifts = new List<int>(new int[Config.ReelCount]);
             result.MachineSymbols = GetWindow(result.FinalPositions);
+            HoldStickyWilds(result, user);
+            AddWildBursts(result, options);
             result.AnticipationResults = new AnticipationResults()
             {
                 Reels = new List<int>(),
@@ -83,8 +89,10 @@ namespace Engine
             }
 
             AddLineWins(result);
+            MultiplyWildWins(result, options);
             AddScatterWins(result);
             AddFlushes(result);
+            StickNewWilds(result, user);
 
             foreach (ISlotFeature feature in features)
             {
@@ -125,13 +133,13 @@ namespace Engine
         }
 
         /// <summary>
-        /// The top visible stop of each reel. A reel held by a locked-reel buff with turns left
-        /// stays at the buff's stop and spends a turn; a buff with none left ended its run on the
-        /// last spin and is dropped.
+        /// The top visible stop of each reel. On a machine with locked reels, a reel held by a
+        /// locked-reel buff with turns left stays at the buff's stop and spends a turn; a buff with
+        /// none left ended its run on the last spin and is dropped.
         /// </summary>
         private List<int> DrawStops(User user, SpinOptions options)
         {
-            List<LockedReelBuff> buffs = user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>().ToList();
+            List<LockedReelBuff> buffs = GetFeature<LockedReelsFeature>() == null ? new List<LockedReelBuff>() : user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>().ToList();
             foreach (LockedReelBuff buff in buffs.Where(b => b.TurnsRemaining <= 0))
             {
                 user.BuffManager.ActiveBuffs.Remove(buff);
@@ -148,11 +156,130 @@ namespace Engine
                 }
                 else
                 {
-                    int length = Config.Layout[reel].Count;
-                    stops.Add(options.PRNG != null ? (int)(options.PRNG.NextDouble() * length) : rand.Next(length));
+                    stops.Add((int)(NextDouble(options) * Config.Layout[reel].Count));
                 }
             }
             return stops;
+        }
+
+        /// <summary>
+        /// A draw in [0, 1) from the spin's PRNG, or from the machine's own generator without one.
+        /// </summary>
+        private double NextDouble(SpinOptions options)
+        {
+            return options.PRNG != null ? options.PRNG.NextDouble() : rand.NextDouble();
+        }
+
+        private T DrawByWeight<T>(List<T> items, Func<T, int> weightOf, SpinOptions options)
+        {
+            WeightedTable<T> table = new WeightedTable<T>(weightOf, items);
+            return table.Select((int)(NextDouble(options) * table.Sum));
+        }
+
+        /// <summary>
+        /// On a machine whose StickyPattern is "Wilds", the wilds stuck by its earlier spins show
+        /// in the window again.
+        /// </summary>
+        private void HoldStickyWilds(SpinResult result, User user)
+        {
+            if (Config.StickyPattern != "Wilds")
+            {
+                return;
+            }
+
+            foreach (StickySymbolBuff sticky in user.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>())
+            {
+                result.MachineSymbols[sticky.X][Config.VisibleSymbolsPerReel - 1 - sticky.Y] = sticky.StuckSymbol;
+            }
+        }
+
+        /// <summary>
+        /// Each wild in the window of a "Wilds" sticky machine that is not stuck yet sticks for the
+        /// rest of the round, as a buff that counts its row from the bottom.
+        /// </summary>
+        private void StickNewWilds(SpinResult result, User user)
+        {
+            if (Config.StickyPattern != "Wilds")
+            {
+                return;
+            }
+
+            List<StickySymbolBuff> stuck = user.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>().ToList();
+            for (int reel = 0; reel < result.MachineSymbols.Count; ++reel)
+            {
+                for (int row = 0; row < result.MachineSymbols[reel].Count; ++row)
+                {
+                    int y = Config.VisibleSymbolsPerReel - 1 - row;
+                    if (result.MachineSymbols[reel][row].IsWild() && !stuck.Any(b => b.X == reel && b.Y == y))
+                    {
+                        user.BuffManager.ActiveBuffs.Add(new StickySymbolBuff() { X = reel, Y = y, StuckSymbol = result.MachineSymbols[reel][row] });
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws how many wild bursts the spin has and the cell each lands on; the cells of the
+        /// burst shape from there turn into the machine's wild before the lines are paid.
+        /// </summary>
+        private void AddWildBursts(SpinResult result, SpinOptions options)
+        {
+            if (Config.WildBurstOptions == null)
+            {
+                return;
+            }
+
+            int quantity = DrawByWeight(Config.WildBurstOptions, o => o.Weight, options).Quantity;
+            if (quantity <= 0)
+            {
+                return;
+            }
+
+            WildBurstDisplayMechanic burst = new WildBurstDisplayMechanic()
+            {
+                Points = new List<Point>(),
+                Shape = Config.WildBurstShape,
+                WildSymbol = Config.Symbols.First(s => s.IsWild())
+            };
+            for (int i = 0; i < quantity; ++i)
+            {
+                WildBurstPositionWeight position = DrawByWeight(Config.WildBurstPositionWeights, p => p.Weight, options);
+                burst.Points.Add(new Point(position.X, position.Y));
+                for (int x = 0; x < burst.Shape.Width && position.X + x < Config.ReelCount; ++x)
+                {
+                    for (int y = 0; y < burst.Shape.Height && position.Y + y < Config.VisibleSymbolsPerReel; ++y)
+                    {
+                        if (burst.Shape.Grid[x, y])
+                        {
+                            result.MachineSymbols[position.X + x][position.Y + y] = burst.WildSymbol;
+                        }
+                    }
+                }
+            }
+            result.DisplayMechanics.Add(burst);
+        }
+
+        /// <summary>
+        /// Draws the spin's random wild multiplier; it multiplies each line win whose winning cells
+        /// hold a wild, and is active in the spin when there is one.
+        /// </summary>
+        private void MultiplyWildWins(SpinResult result, SpinOptions options)
+        {
+            if (Config.RandomWildMultiplierOptions == null)
+            {
+                return;
+            }
+
+            RandomWildMultiplierDisplayMechanic mechanic = new RandomWildMultiplierDisplayMechanic()
+            {
+                Multiplier = DrawByWeight(Config.RandomWildMultiplierOptions, o => o.Weight, options).Multiplier
+            };
+            foreach (WinningLine win in result.Winnings.OfType<WinningLine>().Where(w => w.GetWinningPaylineSymbols(true).Any(s => s.Symbol.IsWild())))
+            {
+                win.Multiplier *= mechanic.Multiplier;
+                mechanic.IsActiveInSpin = true;
+            }
+            result.DisplayMechanics.Add(mechanic);
         }
 
         private MachineSymbols GetWindow(List<int> stops)

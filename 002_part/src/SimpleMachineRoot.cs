@@ -421,6 +421,18 @@ public class SimpleMachineRoot : MonoBehaviour
         {
             view.gameObject.AddComponent<StickyWildsFeatureView>();
         }
+        if (view.Machine.Config.WildBurstOptions != null)
+        {
+            view.gameObject.AddComponent<WildBurstFeatureView>().BurstTransition = FindTransition("WildBurst");
+        }
+        if (view.Machine.Config.RandomWildMultiplierOptions != null)
+        {
+            RandomWildMultiplierFeatureView multiplier = view.gameObject.AddComponent<RandomWildMultiplierFeatureView>();
+            multiplier.Banner = new GameObject("WildMultiplierBanner");
+            multiplier.Banner.transform.SetParent(view.transform, false);
+            multiplier.MultiplierText = MakeChild<tk2dTextMesh>(multiplier.Banner.transform, "WildMultiplier");
+            multiplier.Banner.SetActive(false);
+        }
         if (view.Machine.GetFeature<RacingFeature>() != null)
         {
             view.gameObject.AddComponent<RacingFeatureView>().ProgressText = MakeChild<tk2dTextMesh>(view.transform, "RaceProgress");

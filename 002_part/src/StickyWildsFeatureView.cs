@@ -17,7 +17,7 @@ public class StickyWildsFeatureView : MonoBehaviour
         foreach (Buff buff in UserManager.Instance.User.BuffManager.ActiveBuffs)
         {
             StickySymbolBuff sticky = buff as StickySymbolBuff;
-            SimpleSymbol cell = sticky == null ? null : view.Reels[sticky.X].GetSymbolAtIndex(sticky.Y);
+            SimpleSymbol cell = sticky == null ? null : view.Reels[sticky.X].GetSymbolAtIndex(view.Machine.Config.VisibleSymbolsPerReel - 1 - sticky.Y);
             if (cell != null)
             {
                 GameObject instance = Util.InstantiateOnParent(view.LoadAsset<GameObject>(view.Machine.Config.Name + "Animations/VFX_Sticky_" + sticky.StuckSymbol.ArtAsset), cell.transform);

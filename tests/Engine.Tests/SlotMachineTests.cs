@@ -91,5 +91,27 @@ namespace Engine.Tests
 
             Assert.Equal(5 * 5 * 5, windows.Count);
         }
+
+        [Fact]
+        public void WildBurstTurnsItsCellsWildBeforeTheLinesPay()
+        {
+            SlotConfig config = Build(new[] { "C" }, 1, 0);
+            config.Symbols.Add(new Symbol() { Name = "W", Type = "Wild" });
+            config.Payouts = new List<Payout>() { new LinePayout() { Symbol = new Symbol() { Name = "A", Type = "Normal" }, Count = 3, Amount = 5, RewardType = "Credits", Type = "Line" } };
+            config.WildBurstOptions = new List<WildBurstOption>() { new WildBurstOption() { Quantity = 1, Weight = 1 } };
+            config.WildBurstPositionWeights = new List<WildBurstPositionWeight>() { new WildBurstPositionWeight() { X = 1, Y = 0, Weight = 1 } };
+            config.WildBurstShape = new WildBurstShape() { Width = 3, Height = 1, Grid = new bool[,] { { true }, { true }, { true } } };
+            SlotMachine machine = new SlotMachine(config, null, null);
+            User user = new User() { Credits = 1000 };
+
+            Spin spin = machine.Spin(10, user, new SpinOptions() { PRNG = new LCG(1) });
+
+            Assert.Equal(new[] { "C", "W", "W" }, spin.Result.MachineSymbols.Select(r => r[0].Name));
+            Assert.Empty(spin.Result.Winnings);
+            config.WildBurstPositionWeights[0].X = 0;
+            spin = machine.Spin(10, user, new SpinOptions() { PRNG = new LCG(1) });
+            Assert.Equal(new Point(0, 0), spin.Result.DisplayMechanics.OfType<WildBurstDisplayMechanic>().Single().Points.Single());
+            Assert.Equal(5 * 10, spin.GetCreditsAwarded());
+        }
     }
 }

@@ -127,7 +127,7 @@ namespace Game.Tests
             for (int spin = 0; spin < 100 && !dialog.EndGoalReachedDialog.activeSelf; spin++)
             {
                 scene.BottomUI.SpinButton.Press();
-                scene.RunUntilIdle(1);
+                scene.RunUntilIdle(100);
             }
             RacingFeature race = view.Machine.GetFeature<RacingFeature>();
             double credits = UserManager.Instance.User.Credits;
@@ -159,25 +159,84 @@ namespace Game.Tests
             Assert.True(HasChild(view.Reels[flush.X].transform, "VFX_Flush_3"));
         }
 
+        private static void SpinUntil(Scene scene, System.Func<SpinResult, bool> shows, System.Action everyFrame = null)
+        {
+            SimpleMachineView view = scene.Root.CurrentView;
+            do
+            {
+                scene.BottomUI.SpinButton.Press();
+                for (int frame = 0; frame < 200000 && !scene.Root.IsIdle; frame++)
+                {
+                    scene.Step();
+                    everyFrame?.Invoke();
+                }
+            } while (!shows(view.LastSpinResult.Spin.Result));
+        }
+
         [Fact]
         public void WildBurstPlacesItsWildsOnTheCellsTheBurstCovers()
         {
-            Scene scene = Open(1);
+            Scene scene = Open(12, "MultiLine");
             SimpleMachineView view = scene.Root.CurrentView;
-            WildBurstFeatureView bursts = view.gameObject.AddComponent<WildBurstFeatureView>();
-            bursts.BurstTransition = scene.Root.FindTransition("CardTransition");
-            scene.BottomUI.SpinButton.Press();
-            scene.RunUntilIdle(1);
-            WildBurstShape shape = new WildBurstShape() { Width = 2, Height = 2, Grid = new bool[,] { { true, false }, { true, true } } };
-            WildBurstDisplayMechanic burst = new WildBurstDisplayMechanic() { Points = new List<Point>() { new Point(1, 1), new Point(2, 0) }, WildSymbol = view.Machine.Config.Symbols.First(s => s.IsWild()), Shape = shape };
+            SpinUntil(scene, r => r.DisplayMechanics.OfType<WildBurstDisplayMechanic>().Any());
 
-            scene.Root.Queue.Enqueue(new ShowWildBurstOperation(view, burst));
-            scene.RunUntilIdle(1);
+            SpinResult result = view.LastSpinResult.Spin.Result;
+            WildBurstDisplayMechanic burst = result.DisplayMechanics.OfType<WildBurstDisplayMechanic>().Single();
+            List<Point> covered = burst.Points.SelectMany(p => new[] { new Point(p.X, p.Y), new Point(p.X, p.Y + 1), new Point(p.X + 1, p.Y + 1) })
+                .Where(c => c.X < 3 && c.Y < 3).Distinct().ToList();
+            WildBurstFeatureView bursts = view.GetComponent<WildBurstFeatureView>();
+            Assert.Equal(covered.OrderBy(c => c.X * 3 + c.Y), bursts.WildBurstVFXPoints.OrderBy(c => c.X * 3 + c.Y));
+            Assert.All(covered, c => Assert.True(result.MachineSymbols[c.X][c.Y].IsWild()));
+            Assert.Equal(covered.Count, view.Reels.Sum(r => r.transform.GetComponentsInChildren<Transform>().Count(t => t.gameObject.name.Contains("VFX_Win_wild"))));
+        }
 
-            // From (1, 1) the shape covers (1, 1), (2, 1) and (2, 2); from (2, 0) it covers (2, 0)
-            // and (2, 1) again, which is shown once; cells past the last reel are dropped.
-            Assert.Equal(new[] { "1,1", "2,1", "2,2", "2,0" }, bursts.WildBurstVFXPoints.Select(p => p.X + "," + p.Y));
-            Assert.Equal(4, view.Reels.Sum(r => r.transform.GetComponentsInChildren<Transform>().Count(t => t.gameObject.name.Contains("VFX_Win_wild"))));
+        [Fact]
+        public void WildMultiplierShowsOnItsBannerAndMultipliesTheWildLines()
+        {
+            Scene scene = Open(12, "MultiLine");
+            SimpleMachineView view = scene.Root.CurrentView;
+            RandomWildMultiplierFeatureView banner = view.GetComponent<RandomWildMultiplierFeatureView>();
+            bool shown = false;
+            SpinUntil(scene, r => r.DisplayMechanics.OfType<RandomWildMultiplierDisplayMechanic>().Any(m => m.IsActiveInSpin), () => shown |= banner.Banner.activeSelf);
+
+            Spin spin = view.LastSpinResult.Spin;
+            int multiplier = spin.Result.DisplayMechanics.OfType<RandomWildMultiplierDisplayMechanic>().Single().Multiplier;
+            Assert.True(shown);
+            Assert.Equal("x" + multiplier, banner.MultiplierText.text);
+            Assert.All(spin.Result.Winnings.OfType<WinningLine>(), w => Assert.Equal(w.GetWinningPaylineSymbols(true).Any(s => s.Symbol.IsWild()) ? multiplier : 1, w.Multiplier));
+            Assert.Equal(spin.GetCreditsAwarded(), scene.Root.MachineUI.DisplayedWin);
+        }
+
+        [Fact]
+        public void StickyWildsStayThroughTheFreeSpinsAndClearOnReturn()
+        {
+            Scene scene = Open(52, "MultiLine");
+            SlotLogic logic = scene.Root.Logic;
+            while (logic.CurrentMachine == logic.PrimaryMachine)
+            {
+                scene.BottomUI.SpinButton.Press();
+                scene.RunUntilIdle(1);
+            }
+            List<StickySymbolBuff> stuck = new List<StickySymbolBuff>();
+            int mostStuck = 0;
+
+            scene.RunUntilIdle(100, view =>
+            {
+                List<StickySymbolBuff> now = UserManager.Instance.User.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>().ToList();
+                if (view.Machine == logic.PrimaryMachine || now.Count == 0)
+                {
+                    return;
+                }
+                Assert.Subset(new HashSet<StickySymbolBuff>(now), new HashSet<StickySymbolBuff>(stuck));
+                Assert.All(now, b => Assert.True(view.LastSpinResult.Spin.Result.MachineSymbols[b.X][2 - b.Y].IsWild()));
+                Assert.Equal(now.Count, view.GetComponent<StickyWildsFeatureView>().StickyWildInstances.Count);
+                stuck = now;
+                mostStuck = now.Count;
+            });
+
+            Assert.True(mostStuck > 0);
+            Assert.Same(logic.PrimaryMachine, logic.CurrentMachine);
+            Assert.Empty(UserManager.Instance.User.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>());
         }
     }
 }
