@@ -129,7 +129,7 @@ public class Scene
         }
         lines.Add(string.Format("  Bet {0}  Win {1}  Credits {2}  Auto {3}  Turbo {4}",
             BottomUI.BetDisplay.text, BottomUI.WinDisplay.text == string.Empty ? "0" : BottomUI.WinDisplay.text,
-            UserManager.Instance.User.Credits, UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
+            Util.CreditFormat(UserManager.Instance.User.Credits, false, false, Util.DecimalFormat.NoDecimals), UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
         lines.Add("  Info: " + BottomUI.InfoText.text);
         if (BottomUI.ChallengeContainer.activeSelf)
         {

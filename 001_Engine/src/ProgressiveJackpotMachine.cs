@@ -51,7 +51,8 @@ namespace Engine
                             return null;
                         }
                         
-                        jackpotPayout = user.GetJackpot(progressiveJackpotConfig.Id, jackpotType, 0);
+                        // A pot pays whole credits.
+                        jackpotPayout = Math.Floor(user.GetJackpot(progressiveJackpotConfig.Id, jackpotType, 0));
                         if (progressiveJackpotConfig.EnableScale)
                         {
                             // Integer division of long bet by long MinBet: a bet of 250 with

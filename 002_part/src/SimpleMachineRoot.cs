@@ -55,6 +55,7 @@ public class SimpleMachineRoot : MonoBehaviour
     public float ChallengeShift = 0.5f;
 
     private readonly List<SimpleMachineView> m_views = new List<SimpleMachineView>();
+    private DateTime m_jackpotsFilledAt = DateTime.Now;
 
     public SimpleSound Sound { get; private set; }
 
@@ -218,26 +219,29 @@ public class SimpleMachineRoot : MonoBehaviour
     }
 
     /// <summary>
-    /// The machine's progressive pots fill as time goes by: each tier's pot reaches its cap over
-    /// the tier's cap time, from 0 for a new player or a pot just won.
+    /// The machine's progressive pots fill as the player's time goes by (the clock the reel stops
+    /// wait on, not the frames): each tier's pot reaches its cap over the tier's cap time, from 0
+    /// for a new player or a pot just won.
     /// </summary>
     private void FillJackpots()
     {
         ProgressiveJackpotConfig config = GameConfig.Instance.GetProgressiveConfigForMachine(MachineName);
+        double seconds = (DateTime.Now - m_jackpotsFilledAt).TotalSeconds;
+        m_jackpotsFilledAt = DateTime.Now;
         if (config == null)
         {
             return;
         }
 
-        FillJackpot("MiniJackpot", config.MiniJackpotCap, ProgressiveJackpotConfig.MiniJackpotCapTime);
-        FillJackpot("MajorJackpot", config.MajorJackpotCap, ProgressiveJackpotConfig.MajorJackpotCapTime);
-        FillJackpot("GrandJackpot", config.GrandJackpotCap, ProgressiveJackpotConfig.GrandJackpotCapTime);
+        FillJackpot("MiniJackpot", config.MiniJackpotCap, ProgressiveJackpotConfig.MiniJackpotCapTime, seconds);
+        FillJackpot("MajorJackpot", config.MajorJackpotCap, ProgressiveJackpotConfig.MajorJackpotCapTime, seconds);
+        FillJackpot("GrandJackpot", config.GrandJackpotCap, ProgressiveJackpotConfig.GrandJackpotCapTime, seconds);
     }
 
-    private void FillJackpot(string tier, double cap, double capSeconds)
+    private void FillJackpot(string tier, double cap, double capSeconds, double seconds)
     {
         User.JackpotData pot = GetJackpotPot(tier);
-        pot.Value = Math.Min(cap, pot.Value + cap * Time.deltaTime / capSeconds);
+        pot.Value = Math.Min(cap, pot.Value + cap * seconds / capSeconds);
     }
 
     /// <summary>

@@ -62,7 +62,7 @@ namespace Game.Tests
 
             WinningProgressiveJackpot jackpot = scene.Root.CurrentView.LastSpinResult.Spin.Result.Winnings.OfType<WinningProgressiveJackpot>().Single();
             Assert.True(animationShown);
-            Assert.True(jackpot.Payout.Amount >= 1500);
+            Assert.Equal(1500, jackpot.Payout.Amount);
             Assert.Equal("MiniJackpot " + jackpot.Payout.Amount.ToString("#,0"), banner);
             Assert.Equal(5000 - 10 + scene.Root.CurrentView.LastSpinResult.Spin.GetCreditsAwarded(), UserManager.Instance.User.Credits);
             Assert.True(scene.Root.GetJackpotPot("MiniJackpot").Value < 1500);
