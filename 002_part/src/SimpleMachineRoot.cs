@@ -274,6 +274,11 @@ public class SimpleMachineRoot : MonoBehaviour
 
     private void StartSpin()
     {
+        // A spin waits while a dialog is open.
+        if (UI.DialogManager.GetCurrentDialogs().Count > 0)
+        {
+            return;
+        }
         if (!Logic.CanSpin())
         {
             UI.StopAutoSpin();

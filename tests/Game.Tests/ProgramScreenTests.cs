@@ -32,6 +32,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OpenDialogHoldsAutoSpinBackUntilItCloses()
+        {
+            Scene scene = Scene.Build("data", SaveFolder(), "Classic", 4);
+            scene.BottomUI.InfoButton.Press();
+            scene.BottomUI.AutoSpinCheckbox.Press();
+            scene.Step();
+
+            Assert.False(scene.Root.Queue.IsRunning);
+            Assert.Equal(5000, UserManager.Instance.User.Credits);
+            Assert.True(scene.PressDialogButton("close"));
+            scene.Step();
+            Assert.True(scene.Root.Queue.IsRunning);
+        }
+
+        [Fact]
         public void SpinBeatingTheBiggestWinMovesTheMasteryWidget()
         {
             Scene scene = Scene.Build("data", SaveFolder(), "Classic", 4);
