@@ -60,14 +60,15 @@ public class BaseMachineSpecificUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the timed challenge's dialog.
+    /// Opens the timed challenge's dialog: its completion dialog once it is completed, its intro
+    /// before.
     /// </summary>
     public virtual void ChallengeUI_OnClick()
     {
         Challenge challenge = ChallengeManager.Instance.ActiveChallenge;
         if (challenge != null)
         {
-            ChallengeManager.Instance.InitChallengeDialog(FindObjectOfType<UILogic>(), challenge, FindObjectOfType<SimpleMachineRoot>().GetMachineName(), null);
+            ChallengeManager.Instance.InitChallengeDialog(FindObjectOfType<UILogic>(), challenge, ChallengeManager.Instance.IsCompleted(challenge) ? "completion" : FindObjectOfType<SimpleMachineRoot>().GetMachineName(), UpdateChallengeUI);
         }
     }
 
