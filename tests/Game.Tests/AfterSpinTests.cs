@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Engine;
@@ -5,8 +6,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class AfterSpinTests
+    public class AfterSpinTests : IDisposable
     {
+        public void Dispose()
+        {
+            ConfigManager.Instance.Data.Experiments["DailyChallenges"] = 1;
+        }
+
         private static Scene Open(uint seed, string mission = null)
         {
             Scene scene = Scene.Build("data", Path.Combine(Path.GetTempPath(), "slot-tests-" + Path.GetRandomFileName()), "Classic", seed, mission);
@@ -28,6 +34,8 @@ namespace Game.Tests
         [Fact]
         public void SpinsMoveTheChallengeBarAndACompletingSpinOpensItsDialog()
         {
+            // The timed challenge shows while the daily challenges are off.
+            ConfigManager.Instance.Data.Experiments["DailyChallenges"] = 0;
             Scene scene = Open(7);
             UserManager.Instance.User.SetFlag("ChallengeDialogSeen_SpinStarter");
 
