@@ -146,7 +146,7 @@ public class Scene
             lines.Add("  Mission " + mission.Name + ": spins " + data.SpinsCompleted + "/" + mission.SpinLimit + ", collected " + data.Collected + (data.Failed ? ", failed" : string.Empty));
         }
         Engine.User user = UserManager.Instance.User;
-        lines.Add("  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
+        lines.Add("  Level " + user.Level.LevelNum + " (Exp " + user.Exp + "/" + user.Level.RequiredExp + ")  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
         MachineMasteryUIWidget mastery = Root.MachineUI.MasteryWidget;
         MachineMasterySet set = mastery.MasterySetLevels.FirstOrDefault(s => s.gameObject.activeSelf);
         if (set != null)

@@ -288,6 +288,7 @@ public class SimpleMachineRoot : MonoBehaviour
         Logic.FreeSpin = Logic.IsInFreeSpin();
         SimpleMachineView view = CurrentView;
         FeatureActionResult result = Logic.Spin();
+        UserManager.Instance.UpdateLevel();
         MissionManager.Instance.RecordSpin(UserManager.Instance.User, result.Spin, view.Machine);
         result.CurrentView = view;
         view.LastSpinResult = result;

@@ -104,6 +104,19 @@ public class UserManager
         }
     }
 
+    /// <summary>
+    /// Once the player's Exp reaches the level's RequiredExp, the player moves to the next level
+    /// of the game data and plays its bets.
+    /// </summary>
+    public void UpdateLevel()
+    {
+        Level next = ConfigManager.Instance.Data.Levels.FirstOrDefault(l => l.LevelNum == User.Level.LevelNum + 1);
+        if (next != null && User.Exp >= User.Level.RequiredExp)
+        {
+            User.Level = next.DeepCopy();
+        }
+    }
+
     public double GetHighestWinForMachine(string machineName)
     {
         return User.GetResource(machineName + "_BiggestWin").Count;

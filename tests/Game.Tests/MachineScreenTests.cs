@@ -75,6 +75,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ExpReachingRequiredExpMovesThePlayerToTheNextLevelsBets()
+        {
+            Scene scene = Open(2);
+            UserManager.Instance.User.Exp = 995;
+
+            scene.BottomUI.SpinButton.Press();
+            scene.RunUntilIdle(1);
+
+            Assert.Equal(2, UserManager.Instance.User.Level.LevelNum);
+            Assert.Equal(200, scene.Root.Logic.GetValidBets().Last().BetAmount);
+        }
+
+        [Fact]
         public void SecondPressQuickStopsTheReels()
         {
             Scene scene = Open(2);
