@@ -68,7 +68,7 @@ namespace Engine
         {
             if (winning is WinningLine)
             {
-                return (winning as WinningLine).Symbols;
+                return (winning as WinningLine).GetWinningPaylineSymbols(true);
             }
             if (winning is WinningScatter)
             {
