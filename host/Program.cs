@@ -1,6 +1,7 @@
 // The start of the game here: builds the machine screen (Scene) and turns typed commands into
 // presses on its buttons, printing what the screen shows after each.
 using System;
+using System.IO;
 using System.Linq;
 
 public static class Program
@@ -15,8 +16,20 @@ public static class Program
         string seedText = Option(args, "--seed", null);
         uint? seed = seedText == null ? (uint?)null : uint.Parse(seedText);
         PlatformConstants.REMOTE_GAME_BASE = Option(args, "--remote", PlatformConstants.REMOTE_GAME_BASE);
+        string mission = Option(args, "--mission", null);
+        ConfigManager.Instance.DataFolder = data;
+        if (!File.Exists(Path.Combine(data, machine + ".xls")))
+        {
+            Console.Error.WriteLine("Unknown machine " + machine + ": " + data + " has no " + machine + ".xls.");
+            return 1;
+        }
+        if (mission != null && !MissionManager.Instance.Missions.Any(m => m.Name == mission))
+        {
+            Console.Error.WriteLine("Unknown mission " + mission + ": the missions are " + string.Join(", ", MissionManager.Instance.Missions.Select(m => m.Name)) + ".");
+            return 1;
+        }
 
-        Scene scene = Scene.Build(data, save, machine, seed, Option(args, "--mission", null));
+        Scene scene = Scene.Build(data, save, machine, seed, mission);
         Console.WriteLine(HELP);
         Console.WriteLine(scene.Describe());
         ReportErrors();
@@ -25,10 +38,13 @@ public static class Program
         while ((line = Prompt()) != null)
         {
             string[] commands = line.Split(new[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
-            if (commands.Contains("quit"))
+            // The commands before a quit run first.
+            int quit = Array.IndexOf(commands, "quit");
+            if (quit == 0)
             {
                 break;
             }
+            commands = quit > 0 ? commands.Take(quit).ToArray() : commands;
 
             for (int i = 0; i < commands.Length; i++)
             {
@@ -57,6 +73,10 @@ public static class Program
                 Console.WriteLine(scene.Describe());
             }
             ReportErrors();
+            if (quit > 0)
+            {
+                break;
+            }
         }
 
         UserManager.Instance.Save(true);

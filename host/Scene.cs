@@ -109,6 +109,12 @@ public class Scene
             wasRunning = running;
             if (Root.IsIdle || UI.DialogManager.GetCurrentDialogs().Count > 0)
             {
+                // A dialog stops a spin that moved to another machine: it is shown on the machine
+                // it played first.
+                if (onSpinShown != null && running && spinView != Root.CurrentView)
+                {
+                    onSpinShown(spinView);
+                }
                 break;
             }
         }
