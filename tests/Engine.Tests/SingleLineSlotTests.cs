@@ -54,7 +54,7 @@ namespace Engine.Tests
             SingleLineSlotMachine machine = new SingleLineSlotMachine(Load("Classic"));
 
             User winner = new User() { Credits = 1000, BetAmount = 10 };
-            Spin win = SpinOnce(machine, winner, 4);
+            Spin win = SpinOnce(machine, winner, 938);
             WinningLine line = Assert.IsType<WinningLine>(win.Result.Winnings.Single());
             Assert.Equal("Bar", line.Payout.Symbol.Name);
             Assert.Equal(2, line.Multiplier);
@@ -62,8 +62,8 @@ namespace Engine.Tests
             Assert.Equal(1000 - 10 + 20 * 10 * 2, winner.Credits);
 
             User bonusWinner = new User() { Credits = 1000, BetAmount = 10 };
-            SpinOnce(machine, bonusWinner, 40);
-            Assert.Equal(5, bonusWinner.GetResource("FreeSpins").Count);
+            SpinOnce(machine, bonusWinner, 238);
+            Assert.Equal(5, bonusWinner.GetResource("FreeSpin").Count);
             Assert.Equal(990, bonusWinner.Credits);
 
             User loser = new User() { Credits = 1000, BetAmount = 10 };
@@ -107,7 +107,7 @@ namespace Engine.Tests
         {
             SingleLineSlotMachine machine = new SingleLineSlotMachine(Load("Classic"));
 
-            Spin spin = SpinOnce(machine, new User() { Credits = 1000 }, 5);
+            Spin spin = SpinOnce(machine, new User() { Credits = 1000 }, 137);
 
             Assert.Empty(spin.Result.Winnings);
             NearHitHint nearHit = spin.Result.HypeHint.NearHit;

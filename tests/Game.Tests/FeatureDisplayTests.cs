@@ -26,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void ReplaySpinShakesTheReelsAndShowsTheWinInShares()
         {
-            Scene scene = Open(4);
+            Scene scene = Open(938);
             bool shaken = false;
 
             scene.BottomUI.SpinButton.Press();
@@ -71,7 +71,7 @@ namespace Game.Tests
         [Fact]
         public void HypeSpinTeasesTheChosenReelBeforeItStops()
         {
-            Scene scene = Open(109);
+            Scene scene = Open(46919);
             bool teased = false;
 
             scene.BottomUI.SpinButton.Press();

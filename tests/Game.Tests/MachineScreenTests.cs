@@ -41,7 +41,7 @@ namespace Game.Tests
         [Fact]
         public void SpinShowsTheEnginesStopsWinAndCredits()
         {
-            Scene scene = Open(4);
+            Scene scene = Open(938);
 
             scene.BottomUI.SpinButton.Press();
             scene.RunUntilIdle(1);
@@ -131,7 +131,7 @@ namespace Game.Tests
         [Fact]
         public void FreeSpinsAwardSwitchesMachinesAndComesBackWhenSpent()
         {
-            Scene scene = Open(40);
+            Scene scene = Open(238);
             List<string> machines = new List<string>();
 
             scene.BottomUI.SpinButton.Press();
@@ -140,7 +140,7 @@ namespace Game.Tests
             // The trigger and the last free spin end on the next machine.
             Assert.Equal(6, spins);
             Assert.Equal(new[] { "Classic", "ClassicFreeSpins", "ClassicFreeSpins", "ClassicFreeSpins", "ClassicFreeSpins", "ClassicFreeSpins", "ClassicFreeSpins", "Classic" }, machines);
-            Assert.Equal(0, UserManager.Instance.User.GetResource("FreeSpins").Count);
+            Assert.Equal(0, UserManager.Instance.User.GetResource("FreeSpin").Count);
             Assert.Equal(4990 + scene.Root.MachineUI.DisplayedWin, UserManager.Instance.User.Credits);
             Assert.Equal("LINE UP 3 TO WIN", scene.BottomUI.InfoText.text);
         }

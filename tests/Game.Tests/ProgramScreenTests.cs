@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void SpinBeatingTheBiggestWinMovesTheMasteryWidget()
         {
-            Scene scene = Scene.Build("data", SaveFolder(), "Classic", 4);
+            Scene scene = Scene.Build("data", SaveFolder(), "Classic", 938);
             scene.Root.TurboMode = true;
             MachineMasteryUIWidget widget = scene.Root.MachineUI.MasteryWidget;
             MachineMasterySet bronze = widget.MasterySetLevels.First(s => s.MasterySetName == "Bronze");
