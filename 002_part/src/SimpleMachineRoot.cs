@@ -285,6 +285,8 @@ public class SimpleMachineRoot : MonoBehaviour
             return;
         }
 
+        // The pots are filled up to now before the spin may win one.
+        FillJackpots();
         Logic.FreeSpin = Logic.IsInFreeSpin();
         SimpleMachineView view = CurrentView;
         FeatureActionResult result = Logic.Spin();
