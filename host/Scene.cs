@@ -110,6 +110,12 @@ public class Scene
             wasRunning = running;
             if (Root.IsIdle || UI.DialogManager.GetCurrentDialogs().Count > 0 || RaceDialog() != null)
             {
+                // A dialog stops a spin that moved to another machine: it is shown on the machine
+                // it played first.
+                if (onSpinShown != null && running && spinView != Root.CurrentView)
+                {
+                    onSpinShown(spinView);
+                }
                 break;
             }
         }
@@ -130,7 +136,7 @@ public class Scene
         }
         lines.Add(string.Format("  Bet {0}  Win {1}  Credits {2}  Auto {3}  Turbo {4}",
             BottomUI.BetDisplay.text, BottomUI.WinDisplay.text == string.Empty ? "0" : BottomUI.WinDisplay.text,
-            UserManager.Instance.User.Credits, UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
+            Util.CreditFormat(UserManager.Instance.User.Credits, false, false, Util.DecimalFormat.NoDecimals), UI.IsAutoSpinning ? "on" : "off", Root.TurboMode ? "on" : "off"));
         lines.Add("  Info: " + BottomUI.InfoText.text);
         if (BottomUI.ChallengeContainer.activeSelf)
         {
@@ -147,7 +153,7 @@ public class Scene
             lines.Add("  Mission " + mission.Name + ": spins " + data.SpinsCompleted + "/" + mission.SpinLimit + ", collected " + data.Collected + (data.Failed ? ", failed" : string.Empty));
         }
         Engine.User user = UserManager.Instance.User;
-        lines.Add("  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
+        lines.Add("  Level " + user.Level.LevelNum + " (Exp " + user.Exp + "/" + user.Level.RequiredExp + ")  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
         MachineMasteryUIWidget mastery = Root.MachineUI.MasteryWidget;
         MachineMasterySet set = mastery.MasterySetLevels.FirstOrDefault(s => s.gameObject.activeSelf);
         if (set != null)
