@@ -90,6 +90,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NearHitSlidesItsSevenDownOntoTheLine()
+        {
+            Scene scene = Open(3390);
+            SimpleMachineView view = scene.Root.CurrentView;
+            List<string> middles = new List<string>();
+
+            SpinUntil(scene, r => true, () => middles.Add(view.Reels[0].IsSpinning ? null : view.Reels[0].GetSymbolAtIndex(1).SymbolName));
+
+            Spin spin = view.LastSpinResult.Spin;
+            Assert.Equal(new[] { -1, 0, 0 }, spin.Result.PositionShifts);
+            Assert.Equal(new[] { "Blank", "Seven" }, middles.Where(m => m != null).Distinct());
+            Assert.Equal(1000, spin.GetCreditsAwarded());
+        }
+
+        [Fact]
         public void LockedReelsHoldTheirStopsThroughTheRespinsUntilAWin()
         {
             Scene scene = Open(37, "MultiLine");
