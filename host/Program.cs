@@ -15,6 +15,11 @@ public static class Program
         string seedText = Option(args, "--seed", null);
         uint? seed = seedText == null ? (uint?)null : uint.Parse(seedText);
         PlatformConstants.REMOTE_GAME_BASE = Option(args, "--remote", PlatformConstants.REMOTE_GAME_BASE);
+        if (ConfigManager.IsBonusGame(machine))
+        {
+            Console.WriteLine(machine + " is a bonus game, not a slot machine.");
+            return 1;
+        }
 
         Scene scene = Scene.Build(data, save, machine, seed, Option(args, "--mission", null));
         Console.WriteLine(HELP);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,6 +15,25 @@ public class ConfigManager
     private string m_dataFolder = "data";
     private GameData m_data;
     private readonly Dictionary<string, SlotConfig> m_configs = new Dictionary<string, SlotConfig>();
+
+    /// <summary>
+    /// The bonus games' own loaders, by the game a workbook is named after: the workbooks do not
+    /// tell the games apart by their tabs (PickRandom's and PickN's are alike), but each is named
+    /// after its game, so a secondary machine named PickN reads PickN.xls as a PickNConfig. A
+    /// workbook named after none of them is a slot machine's.
+    /// </summary>
+    private static readonly Dictionary<string, Func<Stream, MachineConfig>> BonusLoaders = new Dictionary<string, Func<Stream, MachineConfig>>
+    {
+        { "PickRandom", s => new PickRandomConfig(s) },
+        { "PickN", s => new PickNConfig(s) },
+        { "PickMatchThree", s => new PickMatchThreeBonusConfig(s) },
+        { "PreFSWheel", s => new PreFSWheelConfig(s) },
+        { "MemoryWheel", s => SimpleMemoryWheelConfig.FromFile(s) },
+        { "MegaWheel", s => new MegaWheelConfig(s) },
+        { "ConsumeOne", s => new ConsumeOneConfig(s) },
+        { "FindPair", s => new FindPairConfig(s) },
+        { "DealNoDeal", s => new DealNoDealConfig(s) }
+    };
 
     public static ConfigManager Instance
     {
@@ -114,7 +134,23 @@ public class ConfigManager
         {
             return new List<MachineConfig>();
         }
-        return names.Select(n => (MachineConfig)LoadSlotConfig(n)).ToList();
+        return names.Select(n => IsBonusGame(n) ? LoadBonusConfig(n) : LoadSlotConfig(n)).ToList();
+    }
+
+    /// <summary>
+    /// Whether the machine's workbook is a bonus game's rather than a slot machine's.
+    /// </summary>
+    public static bool IsBonusGame(string machineName)
+    {
+        return BonusLoaders.ContainsKey(machineName);
+    }
+
+    private MachineConfig LoadBonusConfig(string machineName)
+    {
+        using (Stream workbook = File.OpenRead(Path.Combine(DataFolder, machineName + ".xls")))
+        {
+            return BonusLoaders[machineName](workbook);
+        }
     }
 
     /// <summary>
