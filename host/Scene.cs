@@ -56,7 +56,8 @@ public class Scene
         {
             MakeTransition(root.transform, "EnterStandardWin", 0.5f, 1f),
             MakeTransition(root.transform, "BigWin", 3f),
-            MakeTransition(root.transform, "CardTransition", 1f)
+            MakeTransition(root.transform, "CardTransition", 1f),
+            MakeTransition(root.transform, "BonusSpin", 1f)
         };
         scene.Root.MiniJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("MiniJackpotWin"));
         scene.Root.MajorJackpotWinAnimation.Prefab = UnityLoop.MakePrefab(new GameObject("MajorJackpotWin"));
@@ -74,32 +75,32 @@ public class Scene
 
     /// <summary>
     /// Runs frames until the screen is idle or shows a dialog, or until maxSpins spins have shown
-    /// while spins go on by themselves (auto-spin, free spins). onSpinShown is called as each spin
-    /// finishes showing. Returns how many spins showed.
+    /// while spins go on by themselves (auto-spin, free spins, bonus games). onSpinShown is called
+    /// as each spin finishes showing. Returns how many spins showed.
     /// </summary>
-    public int RunUntilIdle(int maxSpins, System.Action<SimpleMachineView> onSpinShown = null)
+    public int RunUntilIdle(int maxSpins, System.Action<SimpleMachineFeature> onSpinShown = null)
     {
         int spins = 0;
         bool wasRunning = Root.Queue.IsRunning;
-        SimpleMachineView spinView = Root.CurrentView;
+        SimpleMachineFeature spinView = Shown;
         for (int frame = 0; frame < 1000000; frame++)
         {
             if (!wasRunning)
             {
-                spinView = Root.CurrentView;
+                spinView = Shown;
             }
             Step();
             bool running = Root.Queue.IsRunning;
             if (wasRunning && !running)
             {
                 // A spin that moved to another machine is shown on the machine it played first.
-                if (onSpinShown != null && spinView != Root.CurrentView)
+                if (onSpinShown != null && spinView != Shown)
                 {
                     onSpinShown(spinView);
                 }
                 if (onSpinShown != null)
                 {
-                    onSpinShown(Root.CurrentView);
+                    onSpinShown(Shown);
                 }
                 if (++spins >= maxSpins)
                 {
@@ -116,16 +117,38 @@ public class Scene
     }
 
     /// <summary>
-    /// What the screen shows: a machine's reel window (the one up now, by default), the bottom UI
-    /// and the player's credits.
+    /// The machine up now: a bonus game, or else a reel machine.
     /// </summary>
-    public string Describe(SimpleMachineView view = null)
+    private SimpleMachineFeature Shown
     {
-        view = view ?? Root.CurrentView;
-        List<string> lines = new List<string>() { view.Machine.Config.Name };
-        for (int row = 0; row < view.Reels[0].VisibleSymbolHeight; row++)
+        get { return (SimpleMachineFeature)Root.CurrentBonusView ?? Root.CurrentView; }
+    }
+
+    /// <summary>
+    /// What the screen shows: a machine's reel window, or a bonus game's name and what its spin
+    /// won (the machine up now, by default), the bottom UI and the player's credits.
+    /// </summary>
+    public string Describe(SimpleMachineFeature screen = null)
+    {
+        screen = screen ?? Shown;
+        SimpleMachineView view = screen as SimpleMachineView ?? Root.CurrentView;
+        BonusMachineView bonus = screen as BonusMachineView;
+        List<string> lines = new List<string>();
+        if (bonus != null)
         {
-            lines.Add("  " + string.Join(" ", view.Reels.Select(r => r.GetSymbolAtIndex(row).SymbolName.PadRight(8))).TrimEnd());
+            lines.Add(bonus.Machine.Config.Name);
+            if (bonus.LastSpinResult != null)
+            {
+                lines.Add("  Won " + (bonus.Won.Count == 0 ? "nothing" : string.Join(", ", bonus.Won.Select(r => r.Count + " " + r.Name))));
+            }
+        }
+        else
+        {
+            lines.Add(view.Machine.Config.Name);
+            for (int row = 0; row < view.Reels[0].VisibleSymbolHeight; row++)
+            {
+                lines.Add("  " + string.Join(" ", view.Reels.Select(r => r.GetSymbolAtIndex(row).SymbolName.PadRight(8))).TrimEnd());
+            }
         }
         lines.Add(string.Format("  Bet {0}  Win {1}  Credits {2}  Auto {3}  Turbo {4}",
             BottomUI.BetDisplay.text, BottomUI.WinDisplay.text == string.Empty ? "0" : BottomUI.WinDisplay.text,

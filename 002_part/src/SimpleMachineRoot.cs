@@ -9,8 +9,8 @@ using UnityEngine.Audio;
 /// The root of the machine screen. On Start it loads the machine named MachineName and its
 /// secondary machines, builds a view for each, and sets up the machine UI. A spin press plays a
 /// spin: SlotLogic decides it, and the spin's operations show it through the queue. While the
-/// player auto-spins, or a secondary machine (free spins) is up, the next spin starts as soon as
-/// the queue is done.
+/// player auto-spins, or a secondary machine (free spins, a bonus game) is up, the next spin
+/// starts as soon as the queue is done.
 /// </summary>
 public class SimpleMachineRoot : MonoBehaviour
 {
@@ -55,6 +55,7 @@ public class SimpleMachineRoot : MonoBehaviour
     public float ChallengeShift = 0.5f;
 
     private readonly List<SimpleMachineView> m_views = new List<SimpleMachineView>();
+    private readonly List<BonusMachineView> m_bonusViews = new List<BonusMachineView>();
 
     public SimpleSound Sound { get; private set; }
 
@@ -65,6 +66,11 @@ public class SimpleMachineRoot : MonoBehaviour
     public MachineOperationQueue Queue { get; private set; }
 
     public SimpleMachineView CurrentView { get; private set; }
+
+    /// <summary>
+    /// The bonus game up now, over CurrentView; null while a reel machine is up.
+    /// </summary>
+    public BonusMachineView CurrentBonusView { get; private set; }
 
     /// <summary>
     /// The machine music playing now; null while none plays.
@@ -106,6 +112,15 @@ public class SimpleMachineRoot : MonoBehaviour
             view.IsProgressive = IsProgressive;
             AddFeatureViews(view);
             m_views.Add(view);
+        }
+        foreach (BonusMachine machine in Logic.SecondaryMachines.OfType<BonusMachine>())
+        {
+            GameObject viewObject = new GameObject(machine.Config.Name);
+            viewObject.transform.SetParent(transform, false);
+            BonusMachineView view = viewObject.AddComponent<BonusMachineView>();
+            view.Init(this, machine);
+            view.IsProgressive = IsProgressive;
+            m_bonusViews.Add(view);
         }
         MachineUI.Init(this);
         ShowView(m_views[0]);
@@ -173,7 +188,7 @@ public class SimpleMachineRoot : MonoBehaviour
 
     public SimpleMachineFeature GetMachineViewForMachine(ISlotMachine machine)
     {
-        return m_views.FirstOrDefault(v => v.Machine == machine);
+        return (SimpleMachineFeature)m_views.FirstOrDefault(v => v.Machine == machine) ?? m_bonusViews.FirstOrDefault(v => v.Machine == machine);
     }
 
     /// <summary>
@@ -279,6 +294,14 @@ public class SimpleMachineRoot : MonoBehaviour
         Logic.FreeSpin = Logic.IsInFreeSpin();
         SimpleMachineView view = CurrentView;
         FeatureActionResult result = Logic.Spin();
+        // A bonus game played off the machine (PickRandom, HiLo, TimedPick) gives no spin: it
+        // shows as a spin that won nothing.
+        result.Spin = result.Spin ?? new Spin();
+        if (CurrentBonusView != null)
+        {
+            QueueBonusSpinOperations(view, result);
+            return;
+        }
         MissionManager.Instance.RecordSpin(UserManager.Instance.User, result.Spin, view.Machine);
         result.CurrentView = view;
         view.LastSpinResult = result;
@@ -287,11 +310,26 @@ public class SimpleMachineRoot : MonoBehaviour
     }
 
     /// <summary>
+    /// A bonus game's spin shows on its view: it plays the BonusSpin transition, what it won adds to
+    /// the win, and then the operations after a spin run for the reel machine under it.
+    /// </summary>
+    private void QueueBonusSpinOperations(SimpleMachineView view, FeatureActionResult result)
+    {
+        BonusMachineView bonus = CurrentBonusView;
+        MissionManager.Instance.RecordSpin(UserManager.Instance.User, result.Spin, bonus.Machine);
+        result.CurrentView = bonus;
+        bonus.LastSpinResult = result;
+        double credits = bonus.Won.Where(r => r.Name == "Credits").Sum(r => r.Count);
+        Queue.Enqueue(new ShowTransitionOperation(FindTransition("BonusSpin"), view));
+        Queue.Enqueue(new LambdaOperation(() => MachineUI.UpdateWin(credits, true, true)));
+        QueueAfterSpinOperations(view, result);
+    }
+
+    /// <summary>
     /// The spin's operations in the order they show it: clear the last spin, flush the window the
     /// reels start from, spin the reels, gather the spin's flushes and stop the reels, slide
     /// shifted reels, show what the spin's features did, the replays, the jackpot, the win and the
-    /// machine mastery, move the race on, move to the next machine if it changed, then grant the
-    /// spin's rocket cards and show its challenges, mission and offers.
+    /// machine mastery, move the race on, then the operations after a spin.
     /// </summary>
     private void QueueSpinOperations(SimpleMachineView view, FeatureActionResult result)
     {
@@ -382,19 +420,26 @@ public class SimpleMachineRoot : MonoBehaviour
             Queue.Enqueue(new ShowRacingOperation(view));
             Queue.Enqueue(new ShowRacingReachedGoalOperation(view));
         }
+        QueueAfterSpinOperations(view, result);
+    }
 
-
+    /// <summary>
+    /// Moves to the next machine if it changed, then grants the spin's rocket cards and shows its
+    /// challenges, mission and offers.
+    /// </summary>
+    private void QueueAfterSpinOperations(SimpleMachineView view, FeatureActionResult result)
+    {
         if (result.ChangedMachine != null)
         {
-            SimpleMachineView next = (SimpleMachineView)GetMachineViewForMachine(result.ChangedMachine);
-            if (result.ChangedMachine == Logic.PrimaryMachine)
+            SimpleMachineFeature next = GetMachineViewForMachine(result.ChangedMachine);
+            if (result.ChangedMachine == Logic.PrimaryMachine && result.CurrentView == view)
             {
                 Queue.Enqueue(new ClearStickyWildOperation(view));
             }
             Queue.Enqueue(new FadeOutCurrentMachineMusicOperation(view));
             Queue.Enqueue(new ShowTransitionOperation(FindTransition("CardTransition"), view));
             Queue.Enqueue(new LambdaOperation(() => ShowView(next)));
-            Queue.Enqueue(new ChangeMusicOperation(next, next.LoadAsset<AudioClip>(next.Machine.Config.Name + "Audio/Music"), 1f));
+            Queue.Enqueue(new ChangeMusicOperation(next, view.LoadAsset<AudioClip>(next.name + "Audio/Music"), 1f));
         }
         else
         {
@@ -402,8 +447,8 @@ public class SimpleMachineRoot : MonoBehaviour
         }
 
         User user = UserManager.Instance.User;
-        Queue.Enqueue(new DropRocketCardOperation(view, spin, user));
-        Queue.Enqueue(new ChallengeOnSpinResultOperation(view, spin, user));
+        Queue.Enqueue(new DropRocketCardOperation(view, result.Spin, user));
+        Queue.Enqueue(new ChallengeOnSpinResultOperation(view, result.Spin, user));
         Queue.Enqueue(new MissionOnCompletionOperation(view, Logic, user));
         Queue.Enqueue(new SpecialOfferOnSpinResultOperation(view, user));
     }
@@ -440,13 +485,19 @@ public class SimpleMachineRoot : MonoBehaviour
         return child.AddComponent<T>();
     }
 
-    private void ShowView(SimpleMachineView view)
+    private void ShowView(SimpleMachineFeature view)
     {
-        foreach (SimpleMachineView other in m_views)
+        foreach (SimpleMachineFeature other in m_views.Concat<SimpleMachineFeature>(m_bonusViews))
         {
             other.gameObject.SetActive(other == view);
         }
-        CurrentView = view;
+        // A bonus game shows over the reel machine that it was reached from, with no spin yet.
+        CurrentBonusView = view as BonusMachineView;
+        if (CurrentBonusView != null)
+        {
+            CurrentBonusView.LastSpinResult = null;
+        }
+        CurrentView = view as SimpleMachineView ?? CurrentView;
         ShowSpinState();
     }
 

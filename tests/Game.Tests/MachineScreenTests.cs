@@ -122,7 +122,7 @@ namespace Game.Tests
             List<string> machines = new List<string>();
 
             scene.BottomUI.SpinButton.Press();
-            int spins = scene.RunUntilIdle(20, view => machines.Add(view.Machine.Config.Name));
+            int spins = scene.RunUntilIdle(20, view => machines.Add(view.name));
 
             // The trigger and the last free spin end on the next machine.
             Assert.Equal(6, spins);
