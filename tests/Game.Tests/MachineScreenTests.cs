@@ -12,10 +12,10 @@ namespace Game.Tests
 {
     public class MachineScreenTests
     {
-        private static Scene Open(uint seed)
+        private static Scene Open(uint seed, string machine = "Classic")
         {
             string save = Path.Combine(Path.GetTempPath(), "slot-tests-" + Path.GetRandomFileName());
-            Scene scene = Scene.Build("data", save, "Classic", seed);
+            Scene scene = Scene.Build("data", save, machine, seed);
             // Turbo shortens the reel stops, which wait on the wall clock.
             scene.Root.TurboMode = true;
             FinishChallenges();
@@ -130,6 +130,24 @@ namespace Game.Tests
             Assert.Equal(0, UserManager.Instance.User.GetResource("FreeSpins").Count);
             Assert.Equal(4990 + scene.Root.MachineUI.DisplayedWin, UserManager.Instance.User.Credits);
             Assert.Equal("LINE UP 3 TO WIN", scene.BottomUI.InfoText.text);
+        }
+
+        [Fact]
+        public void BonusGameAwardPlaysItsRoundAndComesBackWithItsWinnings()
+        {
+            Scene scene = Open(54, "MultiLine");
+            List<string> machines = new List<string>();
+
+            scene.BottomUI.SpinButton.Press();
+            scene.RunUntilIdle(10, view => machines.Add(view.name));
+
+            BonusMachineView pickN = (BonusMachineView)scene.Root.GetMachineViewForMachine(scene.Root.Logic.SecondaryMachines[0]);
+            double won = pickN.Won.Where(r => r.Name == "Credits").Sum(r => r.Count);
+            Assert.Equal(new[] { "MultiLine", "PickN", "PickN", "MultiLine" }, machines);
+            Assert.True(won > 0);
+            Assert.Equal(4990 + scene.Root.CurrentView.LastSpinResult.Spin.GetCreditsAwarded() + won, UserManager.Instance.User.Credits);
+            Assert.Equal(0, UserManager.Instance.User.GetResource("Bonus").Count);
+            Assert.Same(scene.Root.Logic.PrimaryMachine, scene.Root.Logic.CurrentMachine);
         }
 
         [Fact]
