@@ -18,6 +18,11 @@ public static class Program
         PlatformConstants.REMOTE_GAME_BASE = Option(args, "--remote", PlatformConstants.REMOTE_GAME_BASE);
         string mission = Option(args, "--mission", null);
         ConfigManager.Instance.DataFolder = data;
+        if (ConfigManager.IsBonusGame(machine))
+        {
+            Console.Error.WriteLine(machine + " is a bonus game, not a slot machine.");
+            return 1;
+        }
         if (!File.Exists(Path.Combine(data, machine + ".xls")))
         {
             Console.Error.WriteLine("Unknown machine " + machine + ": " + data + " has no " + machine + ".xls.");

@@ -1,3 +1,6 @@
+using System.IO;
+using Excel;
+
 namespace Engine
 {
     /// <summary>
@@ -6,5 +9,22 @@ namespace Engine
     public class BonusBaseConfig : MachineConfig
     {
         public int TotalPicks { get; set; }
+
+        /// <summary>
+        /// Reads only the workbook's Machine tab; its other tabs are skipped.
+        /// </summary>
+        protected void PopulateMachineTab(Stream fileStream)
+        {
+            using (IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(fileStream))
+            {
+                do
+                {
+                    if (excelReader.Name == "Machine")
+                    {
+                        PopulateMachineConfig(excelReader);
+                    }
+                } while (excelReader.NextResult());
+            }
+        }
     }
 }

@@ -60,7 +60,7 @@ namespace Engine.Tests
             Assert.Equal(3, spin.Result.WinningResources.Count);
             Assert.Equal(2, spin.Result.NonWinningResources.Count);
             Assert.Equal(1000 + spin.Result.WinningResources.Where(r => r.Name == "Credits").Sum(r => r.Count), user.Credits);
-            Assert.Equal(spin.Result.WinningResources.Where(r => r.Name == "FreeSpins").Sum(r => r.Count), user.GetResource("FreeSpins").Count);
+            Assert.Equal(spin.Result.WinningResources.Where(r => r.Name == "FreeSpin").Sum(r => r.Count), user.GetResource("FreeSpin").Count);
         }
 
         [Fact]
@@ -203,7 +203,7 @@ namespace Engine.Tests
             List<double> removed = new List<double>();
             double paid = 0;
 
-            while (user.GetResource("FreeSpins").Count == 0)
+            while (user.GetResource("FreeSpin").Count == 0)
             {
                 List<Winning> wins = machine.Spin(10, user, options).Result.Winnings;
                 removed.Add(wins.Single(w => w.Payout.RewardType == "IndexRemoved").Payout.Amount);
@@ -212,7 +212,7 @@ namespace Engine.Tests
 
             Assert.Equal(removed.Count, removed.Distinct().Count());
             Assert.Equal(1000 + paid, user.Credits);
-            Assert.Equal(5, user.GetResource("FreeSpins").Count);
+            Assert.Equal(5, user.GetResource("FreeSpin").Count);
             Assert.Equal(5 - removed.Count, user.GetResource("Bonus").Count);
         }
 

@@ -225,7 +225,7 @@ namespace Game.Tests
         [Fact]
         public void StickyWildsStayThroughTheFreeSpinsAndClearOnReturn()
         {
-            Scene scene = Open(52, "MultiLine");
+            Scene scene = Open(69, "MultiLine");
             SlotLogic logic = scene.Root.Logic;
             while (logic.CurrentMachine == logic.PrimaryMachine)
             {
@@ -235,10 +235,11 @@ namespace Game.Tests
             List<StickySymbolBuff> stuck = new List<StickySymbolBuff>();
             int mostStuck = 0;
 
-            scene.RunUntilIdle(100, view =>
+            scene.RunUntilIdle(100, shown =>
             {
+                SimpleMachineView view = shown as SimpleMachineView;
                 List<StickySymbolBuff> now = UserManager.Instance.User.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>().ToList();
-                if (view.Machine == logic.PrimaryMachine || now.Count == 0)
+                if (view == null || view.Machine == logic.PrimaryMachine || now.Count == 0)
                 {
                     return;
                 }

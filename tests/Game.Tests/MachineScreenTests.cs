@@ -12,10 +12,10 @@ namespace Game.Tests
 {
     public class MachineScreenTests
     {
-        private static Scene Open(uint seed)
+        private static Scene Open(uint seed, string machine = "Classic")
         {
             string save = Path.Combine(Path.GetTempPath(), "slot-tests-" + Path.GetRandomFileName());
-            Scene scene = Scene.Build("data", save, "Classic", seed);
+            Scene scene = Scene.Build("data", save, machine, seed);
             // Turbo shortens the reel stops, which wait on the wall clock.
             scene.Root.TurboMode = true;
             FinishChallenges();
@@ -23,7 +23,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A player who has done the timed challenges, so that no challenge dialog waits on a spin.
+        /// A player who has done the timed challenges and today's daily ones, so that no challenge
+        /// dialog waits on a spin.
         /// </summary>
         public static void FinishChallenges()
         {
@@ -31,6 +32,7 @@ namespace Game.Tests
             {
                 ChallengeManager.Instance.FetchOrCreateUserData(UserManager.Instance.User, challenge).Redeemed = true;
             }
+            UserManager.Instance.User.SetFlag("DailyChallengesDone_" + System.DateTime.Now.ToString("yyyyMMdd"));
         }
 
         private static string Window(SimpleMachineView view)
@@ -135,7 +137,7 @@ namespace Game.Tests
             List<string> machines = new List<string>();
 
             scene.BottomUI.SpinButton.Press();
-            int spins = scene.RunUntilIdle(20, view => machines.Add(view.Machine.Config.Name));
+            int spins = scene.RunUntilIdle(20, view => machines.Add(view.name));
 
             // The trigger and the last free spin end on the next machine.
             Assert.Equal(6, spins);
@@ -143,6 +145,28 @@ namespace Game.Tests
             Assert.Equal(0, UserManager.Instance.User.GetResource("FreeSpin").Count);
             Assert.Equal(4990 + scene.Root.MachineUI.DisplayedWin, UserManager.Instance.User.Credits);
             Assert.Equal("LINE UP 3 TO WIN", scene.BottomUI.InfoText.text);
+        }
+
+        [Fact]
+        public void BonusGameAwardPlaysItsRoundAndComesBackWithItsWinnings()
+        {
+            Scene scene = Open(38, "MultiLine");
+            List<string> machines = new List<string>();
+            double won = 0;
+
+            scene.BottomUI.SpinButton.Press();
+            scene.RunUntilIdle(10, view =>
+            {
+                machines.Add(view.name);
+                BonusMachineView bonus = view as BonusMachineView;
+                won += bonus == null || bonus.LastSpinResult == null ? 0 : bonus.Won.Where(r => r.Name == "Credits").Sum(r => r.Count);
+            });
+
+            Assert.Equal(new[] { "MultiLine", "MegaWheel", "MegaWheel", "MegaWheel", "MegaWheel", "MultiLine" }, machines);
+            Assert.True(won > 0);
+            Assert.Equal(4990 + scene.Root.CurrentView.LastSpinResult.Spin.GetCreditsAwarded() + won, UserManager.Instance.User.Credits);
+            Assert.Equal(0, UserManager.Instance.User.GetResource("MegaWheelSpins").Count);
+            Assert.Same(scene.Root.Logic.PrimaryMachine, scene.Root.Logic.CurrentMachine);
         }
 
         [Fact]
