@@ -228,10 +228,11 @@ public class Scene
         {
             shown += " flush reel " + flush.X + " rows " + flush.Y + "-" + (flush.Y + flush.Height - 1);
         }
+        Engine.LockedReelsFeature lockedReels = view.Machine.GetFeature<Engine.LockedReelsFeature>();
         Engine.LockedReelBuff[] locked = UserManager.Instance.User.BuffManager.GetLockedReels(view.Machine.Config.Name);
-        if (locked.Length > 0)
+        if (lockedReels != null && locked.Length > 0)
         {
-            shown += " locked reels " + string.Join(",", locked.Select(b => b.ReelIndex)) + " respin x" + view.Machine.GetFeature<Engine.LockedReelsFeature>().CurrentMultiplier;
+            shown += " locked reels " + string.Join(",", locked.Select(b => b.ReelIndex)) + " respin x" + lockedReels.CurrentMultiplier;
         }
         RacingFeatureView race = view.GetComponent<RacingFeatureView>();
         if (race != null && race.ProgressText != null)
@@ -251,7 +252,7 @@ public class Scene
         StickyWildsFeatureView sticky = view.GetComponent<StickyWildsFeatureView>();
         if (sticky != null && sticky.StickyWildInstances.Count > 0)
         {
-            shown += " sticky wilds " + string.Join(" ", UserManager.Instance.User.BuffManager.ActiveBuffs.OfType<Engine.StickySymbolBuff>().Select(b => b.X + "," + (view.Machine.Config.VisibleSymbolsPerReel - 1 - b.Y)));
+            shown += " sticky wilds " + string.Join(" ", UserManager.Instance.User.BuffManager.GetValidActiveBuffs(view.Machine.Config.Name, null).OfType<Engine.StickySymbolBuff>().Select(b => b.X + "," + (view.Machine.Config.VisibleSymbolsPerReel - 1 - b.Y)));
         }
         if (Root.IsProgressive)
         {

@@ -1,9 +1,11 @@
 namespace Engine
 {
     /// <summary>
-    /// Base of the effects that a user carries from one spin to the next.
+    /// Base of the effects that a user carries from one spin to the next, on the machine named
+    /// MachineName.
     /// </summary>
     public class Buff
     {
+        public string MachineName { get; set; }
     }
 }

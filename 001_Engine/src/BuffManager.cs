@@ -4,8 +4,8 @@ using System.Linq;
 namespace Engine
 {
     /// <summary>
-    /// The buffs a user carries. Buffs belong to the machine being played, which clears them when
-    /// it is left, so every active buff is valid for it.
+    /// The buffs a user carries, each on the machine that gave it: a machine's buffs are valid for
+    /// it alone, and it clears them when it is left.
     /// </summary>
     public class BuffManager
     {
@@ -18,7 +18,7 @@ namespace Engine
 
         public List<Buff> GetValidActiveBuffs(string machineName, string betResource)
         {
-            return new List<Buff>(ActiveBuffs);
+            return ActiveBuffs.Where(b => b.MachineName == machineName).ToList();
         }
 
         /// <summary>
@@ -26,12 +26,12 @@ namespace Engine
         /// </summary>
         public void ClearBuffs(string machineName, string betResource)
         {
-            ActiveBuffs.Clear();
+            ActiveBuffs.RemoveAll(b => b.MachineName == machineName);
         }
 
         public LockedReelBuff[] GetLockedReels(string machineName, string machineType = null)
         {
-            return ActiveBuffs.OfType<LockedReelBuff>().ToArray();
+            return ActiveBuffs.OfType<LockedReelBuff>().Where(b => b.MachineName == machineName).ToArray();
         }
     }
 }

@@ -105,6 +105,11 @@ namespace Engine
             {
                 feature.PostResourceGrantedUpdate(result, user);
             }
+            // The buffs that the spin gave are this machine's.
+            foreach (Buff buff in user.BuffManager.ActiveBuffs.Where(b => b.MachineName == null))
+            {
+                buff.MachineName = Config.Name;
+            }
 
             return spin;
         }
@@ -133,13 +138,13 @@ namespace Engine
         }
 
         /// <summary>
-        /// The top visible stop of each reel. On a machine with locked reels, a reel held by a
-        /// locked-reel buff with turns left stays at the buff's stop and spends a turn; a buff with
-        /// none left ended its run on the last spin and is dropped.
+        /// The top visible stop of each reel. A reel held by one of the machine's locked-reel buffs
+        /// with turns left stays at the buff's stop and spends a turn; a buff with none left ended
+        /// its run on the last spin and is dropped.
         /// </summary>
         private List<int> DrawStops(User user, SpinOptions options)
         {
-            List<LockedReelBuff> buffs = GetFeature<LockedReelsFeature>() == null ? new List<LockedReelBuff>() : user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>().ToList();
+            List<LockedReelBuff> buffs = user.BuffManager.GetLockedReels(Config.Name).ToList();
             foreach (LockedReelBuff buff in buffs.Where(b => b.TurnsRemaining <= 0))
             {
                 user.BuffManager.ActiveBuffs.Remove(buff);
@@ -187,7 +192,7 @@ namespace Engine
                 return;
             }
 
-            foreach (StickySymbolBuff sticky in user.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>())
+            foreach (StickySymbolBuff sticky in user.BuffManager.GetValidActiveBuffs(Config.Name, Config.BetResource).OfType<StickySymbolBuff>())
             {
                 result.MachineSymbols[sticky.X][Config.VisibleSymbolsPerReel - 1 - sticky.Y] = sticky.StuckSymbol;
             }
@@ -204,7 +209,7 @@ namespace Engine
                 return;
             }
 
-            List<StickySymbolBuff> stuck = user.BuffManager.ActiveBuffs.OfType<StickySymbolBuff>().ToList();
+            List<StickySymbolBuff> stuck = user.BuffManager.GetValidActiveBuffs(Config.Name, Config.BetResource).OfType<StickySymbolBuff>().ToList();
             for (int reel = 0; reel < result.MachineSymbols.Count; ++reel)
             {
                 for (int row = 0; row < result.MachineSymbols[reel].Count; ++row)

@@ -14,7 +14,7 @@ public class StickyWildsFeatureView : MonoBehaviour
     {
         ClearStickyWilds();
         SimpleMachineView view = GetComponent<SimpleMachineView>();
-        foreach (Buff buff in UserManager.Instance.User.BuffManager.ActiveBuffs)
+        foreach (Buff buff in UserManager.Instance.User.BuffManager.GetValidActiveBuffs(view.Machine.Config.Name, view.Machine.Config.BetResource))
         {
             StickySymbolBuff sticky = buff as StickySymbolBuff;
             SimpleSymbol cell = sticky == null ? null : view.Reels[sticky.X].GetSymbolAtIndex(view.Machine.Config.VisibleSymbolsPerReel - 1 - sticky.Y);

@@ -147,6 +147,7 @@ namespace Game.Tests
             RacingFeature race = view.Machine.GetFeature<RacingFeature>();
             double credits = UserManager.Instance.User.Credits;
             Assert.True(race.GoalReached);
+            Assert.True(race.GetPrize() > 0);
             Assert.Equal("You finished #" + race.ChosenContender.Placement, dialog.PlacementText.text);
 
             dialog.CollectButton.Press();
