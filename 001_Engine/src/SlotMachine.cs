@@ -105,6 +105,7 @@ namespace Engine
             {
                 feature.PostResourceGrantedUpdate(result, user);
             }
+
             // The buffs that the spin gave are this machine's.
             foreach (Buff buff in user.BuffManager.ActiveBuffs.Where(b => b.MachineName == null))
             {
