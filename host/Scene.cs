@@ -113,7 +113,7 @@ public class Scene
             {
                 // A dialog stops a spin that moved to another machine: it is shown on the machine
                 // it played first.
-                if (onSpinShown != null && running && spinView != Root.CurrentView)
+                if (onSpinShown != null && running && spinView != Shown)
                 {
                     onSpinShown(spinView);
                 }
