@@ -29,12 +29,7 @@ namespace Game.Tests
             Scene scene = Open(938);
             bool shaken = false;
 
-            scene.BottomUI.SpinButton.Press();
-            for (int frame = 0; frame < 200000 && !scene.Root.IsIdle; frame++)
-            {
-                scene.Step();
-                shaken |= scene.Root.CurrentView.Reels.Any(r => r.transform.localPosition.x != r.ReelIndex);
-            }
+            SpinUntil(scene, r => true, () => shaken |= scene.Root.CurrentView.Reels.Any(r => r.transform.localPosition.x != r.ReelIndex));
 
             Spin spin = scene.Root.CurrentView.LastSpinResult.Spin;
             Assert.Equal(1, spin.Result.ReplayCount);
@@ -52,13 +47,11 @@ namespace Game.Tests
             bool animationShown = false;
             string banner = null;
 
-            scene.BottomUI.SpinButton.Press();
-            for (int frame = 0; frame < 200000 && !scene.Root.IsIdle; frame++)
+            SpinUntil(scene, r => true, () =>
             {
-                scene.Step();
                 animationShown |= HasChild(scene.Root.CurrentView.transform, "MiniJackpotWin");
                 banner = scene.BottomUI.InfoText.text.StartsWith("MiniJackpot") ? scene.BottomUI.InfoText.text : banner;
-            }
+            });
 
             WinningProgressiveJackpot jackpot = scene.Root.CurrentView.LastSpinResult.Spin.Result.Winnings.OfType<WinningProgressiveJackpot>().Single();
             Assert.True(animationShown);
@@ -74,12 +67,7 @@ namespace Game.Tests
             Scene scene = Open(46919);
             bool teased = false;
 
-            scene.BottomUI.SpinButton.Press();
-            for (int frame = 0; frame < 200000 && !scene.Root.IsIdle; frame++)
-            {
-                scene.Step();
-                teased |= HasChild(scene.Root.CurrentView.Reels[2].transform, "VFX_hype_fast");
-            }
+            SpinUntil(scene, r => true, () => teased |= HasChild(scene.Root.CurrentView.Reels[2].transform, "VFX_hype_fast"));
 
             Spin spin = scene.Root.CurrentView.LastSpinResult.Spin;
             Assert.IsType<HypeMachine>(scene.Root.CurrentView);
