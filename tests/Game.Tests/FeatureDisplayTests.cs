@@ -139,11 +139,12 @@ namespace Game.Tests
             Assert.Equal("You finished #" + race.ChosenContender.Placement, dialog.PlacementText.text);
 
             dialog.CollectButton.Press();
+            Assert.Equal(credits + race.GetPrize(), UserManager.Instance.User.Credits);
             scene.RunUntilIdle(1);
 
-            Assert.Equal(credits + race.GetPrize(), UserManager.Instance.User.Credits);
+            // The spin goes on after the collect; it may have awarded free spins, which then start.
             Assert.False(dialog.EndGoalReachedDialog.activeSelf);
-            Assert.True(scene.Root.IsIdle);
+            Assert.False(scene.Root.Queue.IsRunning);
         }
 
         [Fact]
