@@ -84,14 +84,20 @@ public class Scene
         int spins = 0;
         bool wasRunning = Root.Queue.IsRunning;
         SimpleMachineFeature spinView = Shown;
+        m_spinScreen = null;
         for (int frame = 0; frame < 1000000; frame++)
         {
             if (!wasRunning)
             {
                 spinView = Shown;
+                m_spinScreen = null;
             }
             Step();
             bool running = Root.Queue.IsRunning;
+            if (onSpinShown != null && running && spinView == Shown)
+            {
+                m_spinScreen = Describe(spinView);
+            }
             if (wasRunning && !running)
             {
                 // A spin that moved to another machine is shown on the machine it played first.
@@ -124,6 +130,11 @@ public class Scene
     }
 
     /// <summary>
+    /// The screen of the machine whose spin plays, as last seen while it was up.
+    /// </summary>
+    private string m_spinScreen;
+
+    /// <summary>
     /// The machine up now: a bonus game, or else a reel machine.
     /// </summary>
     private SimpleMachineFeature Shown
@@ -133,10 +144,15 @@ public class Scene
 
     /// <summary>
     /// What the screen shows: a machine's reel window, or a bonus game's name and what its spin
-    /// won (the machine up now, by default), the bottom UI and the player's credits.
+    /// won (the machine up now, by default), the bottom UI and the player's credits. A spun machine
+    /// that is no longer up shows as it was last seen.
     /// </summary>
     public string Describe(SimpleMachineFeature screen = null)
     {
+        if (screen != null && screen != Shown && m_spinScreen != null)
+        {
+            return m_spinScreen;
+        }
         screen = screen ?? Shown;
         SimpleMachineView view = screen as SimpleMachineView ?? Root.CurrentView;
         BonusMachineView bonus = screen as BonusMachineView;
@@ -154,7 +170,7 @@ public class Scene
             lines.Add(view.Machine.Config.Name);
             for (int row = 0; row < view.Reels[0].VisibleSymbolHeight; row++)
             {
-                lines.Add("  " + string.Join(" ", view.Reels.Select(r => r.GetSymbolAtIndex(row).SymbolName.PadRight(8))).TrimEnd());
+                lines.Add("  " + string.Join(" ", view.Reels.Select(r => (IsCoveredByWild(view, r.ReelIndex, row) ? view.LastSpinResult.Spin.Result.MachineSymbols[r.ReelIndex][row].Name : r.GetSymbolAtIndex(row).SymbolName).PadRight(8))).TrimEnd());
             }
         }
         lines.Add(string.Format("  Bet {0}  Win {1}  Credits {2}  Auto {3}  Turbo {4}",
@@ -199,6 +215,18 @@ public class Scene
             lines.Add("  Shown:" + shown);
         }
         return string.Join("\n", lines);
+    }
+
+    /// <summary>
+    /// Whether a burst's or a sticky wild's effect covers a cell: the spin that shows it turned the
+    /// cell into that wild.
+    /// </summary>
+    private static bool IsCoveredByWild(SimpleMachineView view, int reel, int row)
+    {
+        WildBurstFeatureView bursts = view.GetComponent<WildBurstFeatureView>();
+        StickyWildsFeatureView sticky = view.GetComponent<StickyWildsFeatureView>();
+        return (bursts != null && bursts.WildBurstVFXPoints.Contains(new Engine.Point(reel, row)))
+            || (sticky != null && sticky.StickyWildInstances.Any(i => i.transform.parent == view.Reels[reel].GetSymbolAtIndex(row).transform));
     }
 
     /// <summary>

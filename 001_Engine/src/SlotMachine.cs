@@ -71,6 +71,8 @@ namespace Engine
             Spin spin = new Spin() { User = user, BetAmount = bet, SpinOptions = options };
             SpinResult result = spin.Result;
             result.SpinCost = new Resource() { Name = Config.BetResource, Count = -cost };
+            result.SpinExp = GameConfig.Instance.ManagedGameConfig.NoExpOnSpin ? 0 : user.Level.ExpSpinMultiplier * bet * options.ExpMultiplier;
+            user.UpdateResource(new Resource() { Name = "Exp", Count = result.SpinExp });
             result.FinalPositions = DrawStops(user, options);
             result.PositionShifts = new List<int>(new int[Config.ReelCount]);
             result.MachineSymbols = GetWindow(result.FinalPositions);

@@ -41,9 +41,10 @@ public class HelpDialog : DialogView
         {
             AutoPaylineElement element = MakePaylineElement(payline.Index);
             element.Init(payline, Color.white);
+            int before = GridRenderer.Lines.Count;
             element.AddGrid(new FastLineRendererProperties(), GridRenderer);
             PaylineElements.Add(element);
-            rows.Add("Payline " + element.TextCount.text + ": " + GridRenderer.Lines.Count + " grid lines");
+            rows.Add("Payline " + element.TextCount.text + ": " + (GridRenderer.Lines.Count - before) + " grid lines");
         }
 
         Text = string.Join("; ", rows);

@@ -124,6 +124,7 @@ public class SimpleMachineRoot : MonoBehaviour
             m_bonusViews.Add(view);
         }
         MachineUI.Init(this);
+        OnBetChanged(0, Logic.GetSpinBet(), false, false);
         ShowView(m_views[0]);
         MachineUI.UpdateChallengeUI();
         PlayMachineMusic(CurrentView.LoadAsset<AudioClip>(MachineName + "Audio/Music"), 0f, null, true);
@@ -164,12 +165,14 @@ public class SimpleMachineRoot : MonoBehaviour
     }
 
     /// <summary>
-    /// The mission is over: it leaves play, the player's auto-spin stops and the game is saved.
+    /// The mission is over: it leaves play, the player's own bet shows again, the player's
+    /// auto-spin stops and the game is saved.
     /// </summary>
     private void LeaveMission()
     {
         CurrentView.ShouldExit = false;
         MissionManager.Instance.EndActiveMission();
+        OnBetChanged(0, UserManager.Instance.User.BetAmount, false, false);
         if (UI.IsAutoSpinning)
         {
             UI.StopAutoSpin();
@@ -444,13 +447,14 @@ public class SimpleMachineRoot : MonoBehaviour
         if (result.ChangedMachine != null)
         {
             SimpleMachineFeature next = GetMachineViewForMachine(result.ChangedMachine);
+            Queue.Enqueue(new FadeOutCurrentMachineMusicOperation(view));
+            Queue.Enqueue(new ShowTransitionOperation(FindTransition("CardTransition"), view));
+            Queue.Enqueue(new LambdaOperation(() => ShowView(next)));
+            // The round's sticky wilds stay on its screen until the next machine shows.
             if (result.ChangedMachine == Logic.PrimaryMachine && result.CurrentView == view)
             {
                 Queue.Enqueue(new ClearStickyWildOperation(view));
             }
-            Queue.Enqueue(new FadeOutCurrentMachineMusicOperation(view));
-            Queue.Enqueue(new ShowTransitionOperation(FindTransition("CardTransition"), view));
-            Queue.Enqueue(new LambdaOperation(() => ShowView(next)));
             Queue.Enqueue(new ChangeMusicOperation(next, view.LoadAsset<AudioClip>(next.name + "Audio/Music"), 1f));
         }
         else

@@ -82,7 +82,7 @@ public class SlotLogic
     {
         this.LogSpinStat();
         Engine.User user = UserManager.Instance.User;
-        double num = user.BetAmount;
+        double num = GetSpinBet();
         Engine.SpinOptions spinOptions = new Engine.SpinOptions
         {
             ProgressiveJackpotEnabled = Root.IsProgressive,
@@ -133,6 +133,11 @@ public class SlotLogic
         Engine.ISlotMachine currentMachine = CurrentMachine;
         // Captured before DecideCurrentMachine, which may replace CurrentMachine.
         bool isPrimaryMachine = CurrentMachine == PrimaryMachine;
+        // A free max bet mission's spin hands its cost back, so only what it wins moves the credits.
+        if (isPrimaryMachine && spin != null && MissionManager.Instance.ActiveMission is FreeMaxBetMission)
+        {
+            user.UpdateResource(new Engine.Resource { Name = spin.Result.SpinCost.Name, Count = -spin.Result.SpinCost.Count });
+        }
         // Null means the machine did not change.
         Engine.ISlotMachine changedMachine = DecideCurrentMachine(num);
         if (changedMachine == PrimaryMachine)
@@ -183,6 +188,16 @@ public class SlotLogic
         // An active free max bet mission allows the spin regardless of balance.
         bool flag = MissionManager.Instance.ActiveMission != null && MissionManager.Instance.ActiveMission is FreeMaxBetMission;
         return flag || CurrentMachine.CanSpin(betAmount, user);
+    }
+
+    /// <summary>
+    /// The bet a spin plays: the level's highest bet during a free max bet mission, else the
+    /// player's own.
+    /// </summary>
+    public double GetSpinBet()
+    {
+        System.Collections.Generic.List<Engine.Bet> validBets = GetValidBets();
+        return MissionManager.Instance.ActiveMission is FreeMaxBetMission ? validBets[validBets.Count - 1].BetAmount : UserManager.Instance.User.BetAmount;
     }
 
     public bool ShouldAutoSpin()

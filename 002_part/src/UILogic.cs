@@ -68,11 +68,12 @@ public class UILogic : MonoBehaviour
     }
 
     /// <summary>
-    /// The bet changes only on the player's own machine, and not while the reels are stopping.
+    /// The bet changes only on the player's own machine, not while the reels are stopping, and not
+    /// while a free max bet mission plays the highest bet.
     /// </summary>
     private void ChangeBet(int direction)
     {
-        if (Root.Queue.BlocksUIActions || Root.Logic.ShouldAutoSpin())
+        if (Root.Queue.BlocksUIActions || Root.Logic.ShouldAutoSpin() || MissionManager.Instance.ActiveMission is FreeMaxBetMission)
         {
             return;
         }

@@ -52,6 +52,18 @@ namespace Engine.Tests
         }
 
         [Fact]
+        public void SpinAddsItsBetTimesTheLevelsMultiplierToExp()
+        {
+            SlotMachine machine = new SlotMachine(Build(new[] { "A" }, 1, 0), null, null);
+            User user = new User() { Credits = 1000, Level = new Level() { LevelNum = 1, ExpSpinMultiplier = 2 } };
+
+            Spin spin = machine.Spin(10, user, new SpinOptions() { PRNG = new LCG(1), ExpMultiplier = 1.5 });
+
+            Assert.Equal(30, spin.Result.SpinExp);
+            Assert.Equal(30, user.Exp);
+        }
+
+        [Fact]
         public void LockedReelsTriggerKeepsItsReelOnTheNextSpin()
         {
             SlotConfig config = Build(new[] { "A", "B", "C", "B", "C" }, 1, 0);

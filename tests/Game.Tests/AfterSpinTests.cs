@@ -77,6 +77,32 @@ namespace Game.Tests
             Assert.Equal("MISSION COMPLETE!", scene.BottomUI.InfoText.text);
         }
 
+        [Fact]
+        public void FreeMaxBetMissionPlaysTheHighestBetForFreeAndGivesTheBetBack()
+        {
+            Scene scene = Open(7, "MaxBetRush");
+            MachineScreenTests.FinishChallenges();
+            UserManager.Instance.User.Credits = 5;
+            Assert.Equal("100", scene.BottomUI.BetDisplay.text);
+
+            double won = 0;
+            while (MissionManager.Instance.ActiveMission != null)
+            {
+                Spin(scene);
+                Spin spin = scene.Root.CurrentView.LastSpinResult.Spin;
+                Assert.Equal(100, spin.BetAmount);
+                won += spin.GetCreditsAwarded();
+                // The low credits open an offer.
+                scene.PressDialogButton("close");
+                scene.RunUntilIdle(1);
+            }
+            scene.Step();
+
+            Assert.Equal(5 + won, UserManager.Instance.User.Credits);
+            Assert.Equal(10, UserManager.Instance.User.BetAmount);
+            Assert.Equal("10", scene.BottomUI.BetDisplay.text);
+        }
+
         [Theory]
         [InlineData("spend")]
         [InlineData("no")]
