@@ -189,7 +189,7 @@ public class Scene
         if (mission != null)
         {
             Engine.MissionData data = MissionManager.Instance.GetMissionData(UserManager.Instance.User, mission);
-            lines.Add("  Mission " + mission.Name + ": spins " + data.SpinsCompleted + "/" + mission.SpinLimit + ", collected " + data.Collected + (data.Failed ? ", failed" : string.Empty));
+            lines.Add("  Mission " + mission.Name + ": spins " + data.SpinsCompleted + "/" + mission.SpinLimit + (mission is BreakChainsMission ? ", chains left " + ChainsLeft((BreakChainsMission)mission) : ", collected " + data.Collected) + (data.Failed ? ", failed" : string.Empty));
         }
         Engine.User user = UserManager.Instance.User;
         lines.Add("  Level " + user.Level.LevelNum + " (Exp " + user.Exp + "/" + user.Level.RequiredExp + ")  Energy " + user.GetResource("Energy").Count + "  Rocket cards " + user.GetResource("RocketCards").Count);
@@ -215,6 +215,15 @@ public class Scene
             lines.Add("  Shown:" + shown);
         }
         return string.Join("\n", lines);
+    }
+
+    /// <summary>
+    /// A break-chains mission's chains left on the machine, of its chain layout's total.
+    /// </summary>
+    private string ChainsLeft(BreakChainsMission mission)
+    {
+        Engine.BreakingChainsSlotFeature chains = Root.Logic.PrimaryMachine.GetFeature<Engine.BreakingChainsSlotFeature>();
+        return chains == null ? "none (the machine has no chain layout " + mission.ChainLayoutIndex + ")" : chains.Layout.CurrentChainCount + "/" + Root.Logic.Config.ChainLayouts[mission.ChainLayoutIndex].TotalChainCount;
     }
 
     /// <summary>
@@ -247,6 +256,10 @@ public class Scene
         foreach (Engine.WinningProgressiveJackpot jackpot in result == null ? Enumerable.Empty<Engine.WinningProgressiveJackpot>() : result.Winnings.OfType<Engine.WinningProgressiveJackpot>())
         {
             shown += " " + jackpot.JackpotType + " " + jackpot.Payout.Amount.ToString("0");
+        }
+        foreach (Engine.ChainsDisplayMechanic chains in result == null ? Enumerable.Empty<Engine.ChainsDisplayMechanic>() : result.DisplayMechanics.OfType<Engine.ChainsDisplayMechanic>())
+        {
+            shown += " chains broke " + string.Join(" ", chains.ChainsToBreak.Select(p => p.x + "," + p.y));
         }
         if (result != null && result.PositionShifts != null && result.PositionShifts.Any(s => s != 0))
         {

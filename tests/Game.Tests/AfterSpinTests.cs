@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Engine;
@@ -75,6 +76,28 @@ namespace Game.Tests
             Assert.True(data.Completed);
             Assert.Equal(before - 10 + scene.Root.CurrentView.LastSpinResult.Spin.GetCreditsAwarded() + 1500, UserManager.Instance.User.Credits);
             Assert.Equal("MISSION COMPLETE!", scene.BottomUI.InfoText.text);
+        }
+
+        [Fact]
+        public void BreakChainsMissionBreaksTheChainsOfTheWinningCellsAndCompletes()
+        {
+            Scene scene = Open(8, "BreakTheChains");
+            MachineScreenTests.FinishChallenges();
+            MissionData data = MissionManager.Instance.GetMissionData(UserManager.Instance.User, MissionManager.Instance.ActiveMission);
+
+            double before = 0;
+            for (int spins = 0; spins < 40 && MissionManager.Instance.ActiveMission != null; spins++)
+            {
+                before = UserManager.Instance.User.Credits;
+                Spin(scene);
+                SpinResult result = scene.Root.CurrentView.LastSpinResult.Spin.Result;
+                List<SymbolWithPosition> won = result.Winnings.OfType<WinningLine>().SelectMany(w => w.GetWinningPaylineSymbols(true)).ToList();
+                Assert.All(result.DisplayMechanics.OfType<ChainsDisplayMechanic>().SelectMany(m => m.ChainsToBreak), c => Assert.Contains(won, w => w.x == c.x && w.y == c.y));
+            }
+
+            Assert.True(data.Completed);
+            Assert.Equal(0, data.ChainLayout.CurrentChainCount);
+            Assert.Equal(before - 10 + scene.Root.CurrentView.LastSpinResult.Spin.GetCreditsAwarded() + 2000, UserManager.Instance.User.Credits);
         }
 
         [Fact]
