@@ -100,6 +100,11 @@ public class Scene
             }
             if (wasRunning && !running)
             {
+                // A mission that the spin ended leaves on the next frame: the spin shows after it.
+                if (Root.CurrentView.ShouldExit)
+                {
+                    Step();
+                }
                 // A spin that moved to another machine is shown on the machine it played first.
                 if (onSpinShown != null && spinView != Shown)
                 {
@@ -276,7 +281,7 @@ public class Scene
             shown += " locked reels " + string.Join(",", locked.Select(b => b.ReelIndex)) + " respin x" + lockedReels.CurrentMultiplier;
         }
         RacingFeatureView race = view.GetComponent<RacingFeatureView>();
-        if (race != null && race.ProgressText != null)
+        if (race != null && race.ProgressText != null && race.ProgressText.text != "")
         {
             shown += " race " + race.ProgressText.text;
         }

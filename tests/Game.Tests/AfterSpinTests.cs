@@ -116,10 +116,11 @@ namespace Game.Tests
                 Assert.Equal(100, spin.BetAmount);
                 won += spin.GetCreditsAwarded();
                 // The low credits open an offer.
-                scene.PressDialogButton("close");
-                scene.RunUntilIdle(1);
+                if (scene.PressDialogButton("close"))
+                {
+                    scene.RunUntilIdle(1);
+                }
             }
-            scene.Step();
 
             Assert.Equal(5 + won, UserManager.Instance.User.Credits);
             Assert.Equal(10, UserManager.Instance.User.BetAmount);
@@ -141,7 +142,6 @@ namespace Game.Tests
             Assert.Equal(5, offer.EnergyCost);
             Assert.True(scene.PressDialogButton(answer));
             scene.RunUntilIdle(1);
-            scene.Step();
 
             if (answer == "spend")
             {
