@@ -226,12 +226,12 @@ namespace Engine
                 string friendlyName = null;
                 
                 
-                // Columns 3 and 4 are read together, so a sheet with exactly four columns asks for
-                // column 4.
+                // Columns 3 and 4 are read together; a sheet with exactly four columns has no image.
                 if (fieldCount>3)
                 {
                     carouselPrefab = excelReader.GetString(3);
-                    carouselImage = excelReader.GetString(4);
+                    if (fieldCount > 4)
+                        carouselImage = excelReader.GetString(4);
                     
                     if (fieldCount > 5)
                     {

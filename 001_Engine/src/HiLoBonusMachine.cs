@@ -121,13 +121,14 @@ namespace Engine
                 }
             }
 
-            // Fail forces a card from the opposite side, so the player's guess always loses.
+            // Fail forces a card from the opposite side, so the player's guess always loses. On an
+            // edge card that side is empty, and the equal card, which also loses, is dealt.
             if (filter == HiLoNextFilter.Fail)
             {
                 if (userChoice == HiLoChoice.Low)
-                    nextValue = PickFrom(hiCards);
+                    nextValue = hiCards.Count > 0 ? PickFrom(hiCards) : currentValue;
                 else //pick value that is less
-                    nextValue = PickFrom(lowCards);
+                    nextValue = lowCards.Count > 0 ? PickFrom(lowCards) : currentValue;
             }
             else if (filter == HiLoNextFilter.LogicalOrRandom || filter == HiLoNextFilter.LogicalOnlyCentered)
             {

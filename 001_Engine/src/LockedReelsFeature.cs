@@ -259,9 +259,11 @@ namespace Engine
                     continue;
 
                 // Middle row: with 3 visible symbols and final position 10, the index is 10 + 1 =
-                // 11. On an 11-symbol strip it wraps to 0.
+                // 11. On an 11-symbol strip it wraps to 0, and a negative index wraps to the end.
                 int symbolIndex = spin.FinalPositions[lockedReel] + SlotConfig.VisibleSymbolsPerReel / 2;
                 symbolIndex %= SlotConfig.Layout[lockedReel].Count;
+                if (symbolIndex < 0)
+                    symbolIndex += SlotConfig.Layout[lockedReel].Count;
 
                 Symbol Symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
                 if (symbolEndConditions.Contains(Symbol.Name))
@@ -275,13 +277,10 @@ namespace Engine
             {
                 SetAllLockedReelBuffsCount(buffs, int.MaxValue);
                 ++WinningStreak;
-                // At the cap, buffs and streak are reset here directly rather than through
-                // EndLockedReels. OnSpinEnd, LockedReelsActive and CurrentMultiplier are left
-                // unchanged.
+                // At the cap, the run ends as it does on an end symbol.
                 if (WinningStreak >= WINNING_STREAK_HARD_LIMIT)
                 {
-                    SetAllLockedReelBuffsCount(buffs, 0);
-                    WinningStreak = 0;
+                    EndLockedReels(buffs);
                     Logger.LogError("WINNING_STREAK_HARD_LIMIT reached: " + WINNING_STREAK_HARD_LIMIT + ", for LockedReelsFeature.cs, machine: " + SlotConfig.Name + " ActiveLockedReelType: " + LastLockedReelsConfig.EndCondition);
                 }
             }

@@ -42,7 +42,11 @@ namespace Engine
             
             for (int i = 0; i < numRolls; i++)
             {
-                results.Add(SingleRoll(retrigger, eliminatedResults));
+                // No roll can land once every result left weighs zero.
+                PreFSWheelResult result = SingleRoll(retrigger, eliminatedResults);
+                if (result == null)
+                    break;
+                results.Add(result);
             }
             
             return results;

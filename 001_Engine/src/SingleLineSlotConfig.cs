@@ -619,7 +619,7 @@ namespace Engine
                     }
                 }
 
-                if (shiftSum > 1.0)
+                if (shiftSum > 1.0 && slPayout.Payout != null)
                 {
                     throw new Exception("Sum for shift chance on payout " + slPayout.Payout.ToString() + " is " + shiftSum.ToString("P6") + " which is greater than 100%");
                 }
@@ -641,8 +641,7 @@ namespace Engine
                 }
 
                 // CreatePayout returns null for a type it does not recognise. This check comes
-                // after the shift check above, and that check has already called ToString on the
-                // payout.
+                // after the shift check above, which leaves a null payout to it.
                 if (slPayout.Payout == null)
                 {
                     throw new Exception("Unknown payout type \"" + type + "\"");

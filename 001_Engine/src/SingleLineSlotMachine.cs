@@ -633,6 +633,7 @@ namespace Engine
         {
             return new SingleLineSlotMachine
             {
+                Features = new List<ISlotFeature>(),
                 LocalConfig = this.LocalConfig,
                 Buckets = this.Buckets,
                 CompleteLosses = this.CompleteLosses,
@@ -809,7 +810,9 @@ namespace Engine
 
         public bool CanSpin(double bet, User user)
         {
-            return bet <= user.GetResource(LocalConfig.BetResource).Count;
+            // Checks the bet as Spin takes it: scaled by the user's bet multiplier, except on a
+            // free-spin machine, whose spin costs one unit.
+            return (LocalConfig.MachineCategory == MachineConfig.MACHINE_TYPE_FREE_SPIN ? bet : bet * user.BetMultiplier) <= user.GetResource(LocalConfig.BetResource).Count;
         }
 
         public Spin Spin(double bet, User user, SpinOptions options)

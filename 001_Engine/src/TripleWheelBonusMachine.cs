@@ -74,9 +74,8 @@ namespace Engine
 					totalWeight += item.Weight;
 				}
 
-				// Uses the shared generator rather than prng, so passing a seeded prng does not
-				// make the wheel stops repeatable.
-				var candidate = Engine.CSharpTools.NextDouble() * totalWeight;
+				// Uses prng when one is passed, so a seeded prng makes the wheel stops repeatable.
+				var candidate = this.NextDouble(prng) * totalWeight;
 				// Index counts how many slices the roll passed. With weights 1, 1, 2 and a roll of
 				// 1.5, the index ends at 1.
 				result.Indexes[kvp.Key] = 0;

@@ -125,6 +125,10 @@ namespace Engine.Tests
                 Assert.False(machine.GetNextValue(card, HiLoChoice.Low, HiLoNextFilter.Fail, out next));
                 Assert.True(next > card);
             }
+            // On an edge card no card lies on the other side, and the equal card loses.
+            int edge;
+            Assert.False(machine.GetNextValue(2, HiLoChoice.Hi, HiLoNextFilter.Fail, out edge));
+            Assert.False(machine.GetNextValue(14, HiLoChoice.Low, HiLoNextFilter.Fail, out edge));
         }
 
         [Fact]
@@ -192,6 +196,12 @@ namespace Engine.Tests
             Assert.Single(retrigger.Selected);
             Assert.Empty(retrigger.Selected.Intersect(first.Selected));
             Assert.Equal(first.Selected, retrigger.PreviouslyEliminated);
+
+            // A retrigger whose results left all weigh zero rolls none.
+            machine.Config.Results.ForEach(r => r.WeightForRetriggers = 0);
+            SpinOptions unweighted = new SpinOptions() { PRNG = new LCG(11), CFStateContainer = new CrossFeatureStateContainer() };
+            machine.Spin(1, Player("WheelSpins", 1), unweighted);
+            Assert.Empty(((PreFSWheelBonusResult)machine.Spin(1, Player("WheelSpins", 2), unweighted).Result).Selected);
         }
 
         [Fact]

@@ -140,7 +140,7 @@ namespace Engine.Tests
         }
 
         [Fact]
-        public void PrizeWheelBonusGameUnlocksAMachineEvenWhenItsTierIsMissing()
+        public void PrizeWheelBonusGameUnlocksAMachineOrPaysCreditsWhenATierIsMissing()
         {
             User user = new User() { Credits = 0 };
             user.SetResource(LobbyWheelMachine.SpinAmountKey, 40);
@@ -154,6 +154,12 @@ namespace Engine.Tests
             Assert.Equal(1, user.GetResource("Pyramid_XP").Count);
             Assert.Equal(39 * 20000, user.Credits);
             Assert.False(wheel.CanSpin());
+
+            // With no machine in the first tier there is none to award, and credits are paid.
+            wheel.Bundles.Single().Lobby = 2;
+            user.SetResource(LobbyWheelMachine.SpinAmountKey, 1);
+            wheel.Spin();
+            Assert.Equal(40 * 20000, user.Credits);
         }
     }
 }

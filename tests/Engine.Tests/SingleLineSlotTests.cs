@@ -70,6 +70,23 @@ namespace Engine.Tests
             Spin loss = SpinOnce(machine, loser, 2);
             Assert.Empty(loss.Result.Winnings);
             Assert.Equal(990, loser.Credits);
+
+            // A clone spins the same win.
+            Assert.Equal(Window(win), Window(SpinOnce(machine.Clone(), new User() { Credits = 1000, BetAmount = 10 }, 938)));
+        }
+
+        [Fact]
+        public void CanSpinChecksTheBetAsSpinTakesIt()
+        {
+            SingleLineSlotMachine machine = new SingleLineSlotMachine(Load("Classic"));
+            User user = new User() { Credits = 15, BetAmount = 10, BetMultiplier = 2 };
+
+            Assert.False(machine.CanSpin(10, user));
+            user.Credits = 20;
+            Assert.True(machine.CanSpin(10, user));
+            // A free spin costs one unit whatever the multiplier.
+            user.SetResource("FreeSpin", 1);
+            Assert.True(new SingleLineSlotMachine(Load("ClassicFreeSpins")).CanSpin(1, user));
         }
 
         [Theory]

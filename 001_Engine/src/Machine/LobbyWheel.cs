@@ -162,9 +162,9 @@ namespace Engine.Machine
 					}
 					reward.AwardedBundle = bundle;
 					reward.PossibleBundles = possible.ToArray();
-					// Machine XP of 0 unlocks the machine. Otherwise credits are paid: 40000 for
-					// tier 2, 75000 for tier 3 and 20000 for any other tier.
-					if (GameConfig.GetMachineXP(bundle, User) == 0)
+					// Machine XP of 0 unlocks the machine. Otherwise, or with no machine to award,
+					// credits are paid: 40000 for tier 2, 75000 for tier 3 and 20000 for any other.
+					if (bundle != null && GameConfig.GetMachineXP(bundle, User) == 0)
 					{
 						string machineXPKey = GameConfig.GetMachineXPResourceKey(bundle);
 
@@ -174,11 +174,11 @@ namespace Engine.Machine
 					else
 					{
 						double creditGain = 20000d;
-						if (bundle.Lobby == 2)
+						if (bundle != null && bundle.Lobby == 2)
 						{
 							creditGain = 40000d;
 						}
-						else if (bundle.Lobby == 3)
+						else if (bundle != null && bundle.Lobby == 3)
 						{
 							creditGain = 75000d;
 						}
