@@ -58,7 +58,8 @@ namespace Engine
 
         public bool CanSpin(double bet, User user)
         {
-            return bet * user.BetMultiplier <= user.GetResource(Config.BetResource).Count;
+            // A free-spin machine's spin costs one unit whatever the multiplier, as Spin takes it.
+            return (Config.MachineCategory == MachineConfig.MACHINE_TYPE_FREE_SPIN ? bet : bet * user.BetMultiplier) <= user.GetResource(Config.BetResource).Count;
         }
 
         public Spin Spin(double bet, User user, SpinOptions options)

@@ -49,6 +49,14 @@ namespace Engine.Tests
 
             Assert.Equal(new[] { 0, 1 }, spin.Result.Winnings.OfType<WinningLine>().Select(w => w.Payline.Index));
             Assert.Equal(1000 - 10 + 2 * 5 * 10, user.Credits);
+
+            // A free spin costs one unit whatever the bet multiplier.
+            SlotConfig freeSpins = Build(new[] { "A" }, 3, 0);
+            freeSpins.MachineCategory = MachineConfig.MACHINE_TYPE_FREE_SPIN;
+            freeSpins.BetResource = "FreeSpin";
+            User multiplied = new User() { BetMultiplier = 2 };
+            multiplied.SetResource("FreeSpin", 1);
+            Assert.True(new SlotMachine(freeSpins, null, null).CanSpin(1, multiplied));
         }
 
         [Fact]
