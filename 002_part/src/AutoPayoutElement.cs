@@ -119,9 +119,9 @@ public class AutoPayoutElement : MonoBehaviour
                         break;
                     case 4:
                         col = (i % 2) * (bounds.size.x + TextPadding);
-                        // Four symbols form a 2x2 grid in which even indices sit lower, offset by
-                        // half a symbol height plus padding.
-                        row = ((i + 1) % 2) * -(bounds.extents.y + TextPadding);
+                        // Four symbols form a 2x2 grid: the first two on the top row, the last two
+                        // a symbol height plus padding below.
+                        row = (i / 2) * -(bounds.size.y + TextPadding);
                         localPos = new Vector3(col, row, 0);
                         break;
                     default:
@@ -240,8 +240,8 @@ public class AutoPayoutElement : MonoBehaviour
         AdditionalInfoText.text = text;
         AdditionalInfoText.Commit();
         Bounds additionalInfoBounds = Util.CalculateBounds(AdditionalInfoText);
-        // Centred horizontally and placed one padding below the symbols' lower edge.
-        AdditionalInfoText.transform.localPosition = new Vector3(-additionalInfoBounds.extents.x, symbolsBounds.center.y - (symbolsBounds.extents.y + TextPadding), -.1f);
+        // Centred horizontally on the symbols and placed one padding below their lower edge.
+        AdditionalInfoText.transform.localPosition = new Vector3(symbolsBounds.center.x - additionalInfoBounds.extents.x, symbolsBounds.center.y - (symbolsBounds.extents.y + TextPadding), -.1f);
     }
 
     /// <summary>

@@ -218,12 +218,11 @@ public class BaseBottomUI : MonoBehaviour
         // restore it after free spins replace it.
         InfoText.text = m_defaultInfoText = text;
 
-        // Long texts shrink by ten percent from the current scale and not from the stored
-        // original, so calling this again with long text keeps shrinking: 1.0 becomes 0.9 and then
-        // 0.81.
+        // Long texts show at ninety percent of the stored original scale, however often this is
+        // called.
         if(text.Length > 20)
         {
-            InfoText.scale = new Vector3(InfoText.scale.x * 0.9f, InfoText.scale.y * 0.9f, 0);
+            InfoText.scale = new Vector3(m_origialInfoTextScale * 0.9f, m_origialInfoTextScale * 0.9f, 0);
         }
         else
         {
@@ -329,9 +328,11 @@ public class BaseBottomUI : MonoBehaviour
             // The fill width is the full width times the fraction: a 200-wide bar at 0.35 draws 70
             // wide, with the height unchanged.
             ChallengeProgressSprite.dimensions = new Vector2(ChallengeProgressBarDimensions.x * percentToCompletion, ChallengeProgressBarDimensions.y);
-            // The glow is resized to match the fill, so this needs the glow sprite whenever the
-            // fill sprite is set.
-            ChallengeProgressGlow.dimensions = new Vector2(ChallengeProgressBarDimensions.x * percentToCompletion, ChallengeProgressBarDimensions.y);
+            // The glow, where there is one, is resized to match the fill.
+            if (ChallengeProgressGlow != null)
+            {
+                ChallengeProgressGlow.dimensions = new Vector2(ChallengeProgressBarDimensions.x * percentToCompletion, ChallengeProgressBarDimensions.y);
+            }
         }
         if (ChallengeProgressPercent != null)
         {

@@ -494,7 +494,7 @@ public class SlotLogic
             {
                 string str = enumerator3.Current;
                 text += str;
-                if (num2 <= count - 1)
+                if (num2 < count - 1)
                 {
                     text += " ";
                 }
@@ -502,8 +502,8 @@ public class SlotLogic
             }
         }
         string text2 = string.Empty;
-        // Epoch taken as 1970-01-01 08:00 UTC, so the timestamp is eight hours behind Unix time.
-        System.DateTime d = new System.DateTime(1970, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
+        // Unix time: seconds since 1970-01-01 00:00 UTC.
+        System.DateTime d = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
         double num3 = System.Math.Round((System.DateTime.UtcNow - d).TotalSeconds);
         StatsManager.Instance.AppendSpinStatsData(User.Stats.SpinCount, User.GetResource(Config.Name + "_SpinCount").Count, num, text, Config.Name, text2, num3, User.BetAmount);
         if (User.HasTournamentForMachine(TournamentManager.GenerateTournamentName()) && User.HasTournamantStarted(TournamentManager.GenerateTournamentName()) && !User.HasTournamantExpired(TournamentManager.GenerateTournamentName()))
@@ -703,9 +703,9 @@ public class SlotLogic
                         {
                             user.UsedFTUESeeds.Clear();
                         }
+                        System.Random random = new System.Random();
                         while (!flag3)
                         {
-                            System.Random random = new System.Random();
                             num3 = seeds[random.Next(seeds.Count)];
                             flag3 = !user.UsedFTUESeeds.Contains(num3);
                         }

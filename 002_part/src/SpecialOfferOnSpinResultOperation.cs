@@ -43,8 +43,12 @@ public class SpecialOfferOnSpinResultOperation : MachineViewOperation
         {
             WWW www = new WWW(offer.ImageURL);
             yield return www;
+            // The texture is read once, as each read makes a new one, and the download is then
+            // released.
+            Texture2D image = string.IsNullOrEmpty(www.error) ? www.texture : null;
+            www.Dispose();
 
-            if (!string.IsNullOrEmpty(www.error) || www.texture == null)
+            if (image == null)
             {
                 Complete();
                 yield break;
@@ -52,13 +56,19 @@ public class SpecialOfferOnSpinResultOperation : MachineViewOperation
             else
             {
                 SpecialOfferDialog = View.Root.UI.DialogManager.CreateDialog<SpecialOfferDialog>(offer.PrefabName, "DialogPrefabs/");
-                SpecialOfferDialog.Initialize(offer, null, www.texture);
+                if (SpecialOfferDialog != null)
+                {
+                    SpecialOfferDialog.Initialize(offer, null, image);
+                }
             }
         }
         else
         {
             SpecialOfferDialog = View.Root.UI.DialogManager.CreateDialog<SpecialOfferDialog>(offer.PrefabName, "DialogPrefabs/");
-            SpecialOfferDialog.Initialize(offer, null, null);
+            if (SpecialOfferDialog != null)
+            {
+                SpecialOfferDialog.Initialize(offer, null, null);
+            }
         }
 
         if (SpecialOfferDialog != null)

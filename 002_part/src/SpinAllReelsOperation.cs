@@ -98,6 +98,14 @@ public class SpinAllReelsOperation : MachineViewOperation
                     }
                 }
             }
+
+            // The operation lasts until the last reel's ramp is done, as completing it stops the
+            // ramps; a skip ends the wait.
+            var rampEnd = DateTime.Now + TimeSpan.FromSeconds(AccelerationSeconds);
+            while (DateTime.Now < rampEnd && !WasSkipped)
+            {
+                yield return null;
+            }
         }
     }
 
@@ -107,7 +115,8 @@ public class SpinAllReelsOperation : MachineViewOperation
     /// </summary>
     IEnumerator SpinReelWithAcceleration(int reelIndex)
     {
-        var accelerateTimes = (AccelerationSeconds / ACCELERATION_STEP);
+        // A whole number of steps, so the last one reaches Speed: 0.12 s gives 3 steps.
+        var accelerateTimes = (float)Math.Ceiling(AccelerationSeconds / ACCELERATION_STEP);
 
         for (int i = 0; i < accelerateTimes; ++i)
         {

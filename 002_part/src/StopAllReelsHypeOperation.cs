@@ -33,6 +33,7 @@ public class StopAllReelsHypeOperation : StopAllReelsOperation
         if (spinResult == null || View.Reels.Count == 0)
         {
             Debug.LogError("Unable to stop reels. Unknown reel or stop position");
+            Complete();
             yield break;
         }
         

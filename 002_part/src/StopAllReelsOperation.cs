@@ -75,10 +75,12 @@ public class StopAllReelsOperation : MachineViewOperation
         /// Local copy
         Spin spin = View.LastSpinResult.Spin;
 
-        // With no spin or no reels, the listeners are never attached, so OnReelStopped never runs.
+        // With no spin or no reels, the listeners are never attached, so OnReelStopped never runs
+        // and the operation completes here.
         if (spin == null || View.Reels.Count == 0)
         {
             Debug.LogError("Unable to stop reels. Unknown reel or stop position");
+            Complete();
             yield break;
         }
 
@@ -866,9 +868,9 @@ public class StopAllReelsOperation : MachineViewOperation
                 View.SymbolVFXInstances.Add(instance);
                 foreach (int visibleIndex in visibleIndices)
                 {
-                    if (reelView.GetSymbolAtIndex(visibleIndex).SymbolName == firstSymbolInStack.SymbolName && firstSymbolInStack is GenericSymbol)
+                    if (reelView.GetSymbolAtIndex(visibleIndex).SymbolName == firstSymbolInStack.SymbolName && reelView.GetSymbolAtIndex(visibleIndex) is GenericSymbol)
                     {
-                        ((GenericSymbol)firstSymbolInStack).SetOriginalSpriteSymbolVisibility(false);
+                        ((GenericSymbol)reelView.GetSymbolAtIndex(visibleIndex)).SetOriginalSpriteSymbolVisibility(false);
                     }
                 }
 

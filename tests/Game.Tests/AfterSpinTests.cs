@@ -58,6 +58,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChallengeBarWithoutAGlowSpriteStillMoves()
+        {
+            ConfigManager.Instance.Data.Experiments["DailyChallenges"] = 0;
+            Scene scene = Open(7);
+            UserManager.Instance.User.SetFlag("ChallengeDialogSeen_SpinStarter");
+            scene.BottomUI.ChallengeProgressGlow = null;
+
+            Spin(scene);
+
+            Assert.Empty(UnityEngine.UnityLoop.Exceptions);
+            Assert.Equal(40, scene.BottomUI.ChallengeProgressSprite.dimensions.x);
+            Assert.Equal("20%", scene.BottomUI.ChallengeProgressPercent.text);
+        }
+
+        [Fact]
         public void CollectSymbolsMissionCompletesOnceItsSymbolsAreCollected()
         {
             Scene scene = Open(7, "CollectSevens");

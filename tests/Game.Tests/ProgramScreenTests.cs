@@ -32,6 +32,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MixedPayoutLaysItsFourSymbolsOnAGridWithItsLabelUnderTheirCentre()
+        {
+            Scene scene = Scene.Build("data", SaveFolder(), "MultiLine", 4);
+            SlotConfig config = scene.Root.CurrentView.Machine.Config;
+            config.Payouts.Add(config.CreatePayout("Seven:Bell:Flame:Cherry", "Unordered", null, 3, "Credits", 10, false, 0, null, 0));
+            // Laid out while showing, so the layout measures what it places.
+            HelpDialog help = new GameObject("HelpDialog").AddComponent<HelpDialog>();
+            try
+            {
+                help.Init(config, scene.Root.ArtSet);
+            }
+            finally
+            {
+                // The next test reads the machine's workbook anew.
+                ConfigManager.Instance.Configs.Remove("MultiLine");
+            }
+
+            AutoPayoutElement mixed = help.PayoutElements.Single(e => e.name == "Seven:Bell:Flame:Cherry");
+            Vector3[] symbols = mixed.GetComponentsInChildren<SimpleSymbol>().Select(s => s.transform.localPosition).ToArray();
+            Assert.Equal(4, symbols.Distinct().Count());
+            Assert.Equal("Mixed", mixed.AdditionalInfoText.text);
+            Assert.Equal((symbols.Min(p => p.x) + symbols.Max(p => p.x)) / 2, mixed.AdditionalInfoText.transform.localPosition.x, 4);
+        }
+
+        [Fact]
         public void OpenDialogHoldsAutoSpinBackUntilItCloses()
         {
             Scene scene = Scene.Build("data", SaveFolder(), "Classic", 4);
