@@ -868,9 +868,10 @@ public class StopAllReelsOperation : MachineViewOperation
                 View.SymbolVFXInstances.Add(instance);
                 foreach (int visibleIndex in visibleIndices)
                 {
-                    if (reelView.GetSymbolAtIndex(visibleIndex).SymbolName == firstSymbolInStack.SymbolName && reelView.GetSymbolAtIndex(visibleIndex) is GenericSymbol)
+                    SimpleSymbol piece = reelView.GetSymbolAtIndex(visibleIndex);
+                    if (piece.SymbolName == firstSymbolInStack.SymbolName && piece is GenericSymbol)
                     {
-                        ((GenericSymbol)reelView.GetSymbolAtIndex(visibleIndex)).SetOriginalSpriteSymbolVisibility(false);
+                        ((GenericSymbol)piece).SetOriginalSpriteSymbolVisibility(false);
                     }
                 }
 
