@@ -98,7 +98,7 @@ namespace Engine
 
             SLNearHitHint hint;
             List<int> shifts = null;
-            SingleLineLossConfig loss2 = null;
+            SingleLineLossConfig lossConfig = null;
 
             // This list is refilled in place for each combination by IndexToReelPosition, so its
             // length must equal ReelCount.
@@ -276,11 +276,11 @@ namespace Engine
                             isNearMiss = false;
                             hint = null;
 
-                            loss2 = LocalConfig.LossConfigs[lossIndex];
-                            if (loss2.OptionalPatternType == SingleLineLossConfig.PatternType.NearHit)
+                            lossConfig = LocalConfig.LossConfigs[lossIndex];
+                            if (lossConfig.OptionalPatternType == SingleLineLossConfig.PatternType.NearHit)
                             {
                                 //What if we had 1 more reel - would we have won?!
-                                if (IsNearMiss(combinationIndex, loss2, out hint) == true)
+                                if (IsNearMiss(combinationIndex, lossConfig, out hint) == true)
                                 {
                                     isNearMiss = true;
                                     // For a near hit, the wild state and multiplier come from the
@@ -290,35 +290,35 @@ namespace Engine
                                     wildMultiplier = (int)hint.PaylineHitting.GetMultiplierTotal(this.Config);
                                 }
                             }
-                            else if (loss2.OptionalPatternType == SingleLineLossConfig.PatternType.Default)
+                            else if (lossConfig.OptionalPatternType == SingleLineLossConfig.PatternType.Default)
                             {
                                 //See if this loss matches the REEL
-                                if (loss2.MatchesLine(payline) == true)
+                                if (lossConfig.MatchesLine(payline) == true)
                                 {
                                     isNearMiss = true;
                                 }
                             }
                             else
                             {
-                                throw new Exception("Unknown Loss behavior defined for enum " + loss2.OptionalPatternType);
+                                throw new Exception("Unknown Loss behavior defined for enum " + lossConfig.OptionalPatternType);
                             }
 
                             if (isNearMiss == true)
                             {
-                                if (!LossBuckets.ContainsKey(loss2))
+                                if (!LossBuckets.ContainsKey(lossConfig))
                                 {
                                     //Create the bucket if we need to
-                                    LossBuckets[loss2] = new LossBucket();
+                                    LossBuckets[lossConfig] = new LossBucket();
                                 }
 
-                                LossBucket lossBucket = LossBuckets[loss2];
+                                LossBucket lossBucket = LossBuckets[lossConfig];
 
                                 ShiftBucket<LossInfo> shiftBucketToUse = lossBucket.NoWild;
 
                                 // A combination with a wild is kept out of NoWild only when the
                                 // loss defines wild chances. Otherwise it is filed with the
                                 // non-wild results.
-                                if (containsAWild && loss2.DefinesWildChances == true)
+                                if (containsAWild && lossConfig.DefinesWildChances == true)
                                 {
                                     //If it contains a wild figure out what the multiplier is for that wild
                                     if (lossBucket.WithWild.ContainsKey(wildMultiplier) == false)
@@ -331,7 +331,7 @@ namespace Engine
                                 ShiftChance shiftChance = (ShiftChance)shiftCount;
                                 // Same rule as for wins: a shift count with zero weight is filed
                                 // under DontCare.
-                                if (loss2.ShiftBuckets[shiftCount] <= 0)
+                                if (lossConfig.ShiftBuckets[shiftCount] <= 0)
                                 {
                                     shiftChance = ShiftChance.DontCare;
                                 }
@@ -497,39 +497,39 @@ namespace Engine
             {
                 for (int i = 0; i < LocalConfig.LossConfigs.Count; ++i)
                 {
-                    loss2 = LocalConfig.LossConfigs[i];
+                    lossConfig = LocalConfig.LossConfigs[i];
                     
-                    if (loss2.LossChance > 0)
+                    if (lossConfig.LossChance > 0)
                     {
-                        if (!LossBuckets.ContainsKey(loss2))
+                        if (!LossBuckets.ContainsKey(lossConfig))
                         {
                             throw new Exception(string.Format("Reel has no combinations that match a LOSS for {0} {1} with chance {2}%",
-                                loss2.Payout, loss2.OptionalPatternType, loss2.LossChance * 100.0
+                                lossConfig.Payout, lossConfig.OptionalPatternType, lossConfig.LossChance * 100.0
                                 ));
                         }
 
-                        LossBucket bucket = LossBuckets[loss2];
+                        LossBucket bucket = LossBuckets[lossConfig];
                         // When NoWild has a positive weight, it must be backed by non-wild stops.
                         // A loss with no wild chances at all also needs non-wild stops, because
                         // every spin on it draws from NoWild.
-                        if(loss2.NoWild > 0)
+                        if(lossConfig.NoWild > 0)
                         {
                             int stopCount = bucket.NoWild.SumOfStops();
                             if (stopCount <= 0)
                             {
-                                throw new Exception(string.Format("Reel has no combinations that match a no wild LOSS for {0}", loss2.Payout));
+                                throw new Exception(string.Format("Reel has no combinations that match a no wild LOSS for {0}", lossConfig.Payout));
                             }
                         }
-                        else if(!loss2.DefinesWildChances)
+                        else if(!lossConfig.DefinesWildChances)
                         {
                             int stopCount = bucket.NoWild.SumOfStops();
                             if (stopCount <= 0)
                             {
-                                throw new Exception(string.Format("Reel has no combinations that match a LOSS for {0} {1}", loss2.Payout, loss2.OptionalPatternType));
+                                throw new Exception(string.Format("Reel has no combinations that match a LOSS for {0} {1}", lossConfig.Payout, lossConfig.OptionalPatternType));
                             }
                         }
 
-                        foreach (WildPayout wild in loss2.WildChances)
+                        foreach (WildPayout wild in lossConfig.WildChances)
                         {
                             if (wild.Chance > 0)
                             {
@@ -540,7 +540,7 @@ namespace Engine
                                 {
                                     throw new Exception(string.Format(
                                         "Reel has no combinations that match a LOSS with a wild x{1} for {0}", 
-                                        loss2.Payout, (int)wild.Multiplier
+                                        lossConfig.Payout, (int)wild.Multiplier
                                         ));
                                 }
                             }
@@ -910,10 +910,10 @@ namespace Engine
             if(selectedBucket == null)
             {
                 //Utter loss - no win or loss rules, just get a completely random loss
-                int reelIndex = CompleteLosses[NextRange(CompleteLosses.Count, options)];
+                int combinationIndex = CompleteLosses[NextRange(CompleteLosses.Count, options)];
             
                 List<int> results = new List<int>(new int[ReelCount]);
-                IndexToReelPosition(reelIndex, results);
+                IndexToReelPosition(combinationIndex, results);
 
                 List<int> shifts = new List<int>();
                 PaylineSymbols payline = ReelPositionToSinglePayline(results, out shifts);
@@ -1064,15 +1064,15 @@ namespace Engine
                     throw new Exception("Rolled for a wild on " + payoutConfig.Payout + " but odds didnt add up");
                 }
 
-                WildMultiplierBucket<int> winBuckets = WinBuckets[payoutConfig].WinWithWild;
-                if (!winBuckets.ContainsKey((int)winningWild.Multiplier))
+                WildMultiplierBucket<int> wildBuckets = WinBuckets[payoutConfig].WinWithWild;
+                if (!wildBuckets.ContainsKey((int)winningWild.Multiplier))
                 {
                     throw new Exception("Rolled for a wild with multiplier x" + winningWild.Multiplier 
                         + " but didnt get any for " + payoutConfig.Payout);
                 }
 
                 wildMultiplier = winningWild.Multiplier;
-                winBucket = winBuckets[(int)winningWild.Multiplier];
+                winBucket = wildBuckets[(int)winningWild.Multiplier];
 
 				//See if this wild is a mystery symbol win
 				if(winningWild.MysteryChance > 0)
@@ -1134,7 +1134,7 @@ namespace Engine
 			}
 
 			ReplayPayout replayOutcome = null;
-            double replayCount = 0;
+            double replayChanceSum = 0;
 			List<ReplayPayout> replayChances = payoutConfig.ReplayChances;
 			if (replayChances.Count > 0)
 			{
@@ -1144,12 +1144,12 @@ namespace Engine
 				for (int i = 0; i < replayChances.Count; i++)
 				{
 					//Figure out which replay the user is getting
-					if (percent < replayChances[i].Chance + replayCount)
+					if (percent < replayChances[i].Chance + replayChanceSum)
 					{
 						replayOutcome = replayChances[i];
 						break;
 					}
-					replayCount += replayChances[i].Chance;
+					replayChanceSum += replayChances[i].Chance;
 				}
 
 				//See if we roll a replay
@@ -1832,16 +1832,16 @@ namespace Engine
         /// </summary>
         private List<int> OffsetSingleReel(List<int> reels, int reel, int amount)
         {
-            int reelCount = LocalConfig.Layout[reel].Count;
+            int reelLength = LocalConfig.Layout[reel].Count;
             reels[reel] += amount;
 
             if (reels[reel] < 0)
             {
-                reels[reel] += reelCount;
+                reels[reel] += reelLength;
             }
-            else if (reels[reel] >= reelCount)
+            else if (reels[reel] >= reelLength)
             {
-                reels[reel] -= reelCount;
+                reels[reel] -= reelLength;
             }
 
             return reels;
@@ -2003,54 +2003,54 @@ namespace Engine
             // its chance. For example, 1 - 0.45 = 0.55.
             double basePercent = 1;
             //For each of the losses, multiply the weights to get the totals so the bucket makes sense
-            double tempBasePercent = 0;
+            double shiftWeightTotal = 0;
             // Chances are scaled by 1,000,000,000 so they can be written as integer weights.
-            double offset = 1000000000;
+            double weightScale = 1000000000;
 
             foreach (KeyValuePair<SingleLineLossConfig, LossBucket> lossBucketKvp in LossBuckets)
             {
                 double basePercentOfBucket = lossBucketKvp.Key.LossChance;
                 basePercent -= basePercentOfBucket;
 
-                double maxCountNoWildMultiplier = lossBucketKvp.Key.NoWild;
-                tempBasePercent = 0;
+                double noWildShare = lossBucketKvp.Key.NoWild;
+                shiftWeightTotal = 0;
 
                 //Find the total percentage of the shifts
-                foreach (KeyValuePair<ShiftChance, List<LossInfo>> percentToUse in lossBucketKvp.Value.NoWild)
+                foreach (KeyValuePair<ShiftChance, List<LossInfo>> shiftStops in lossBucketKvp.Value.NoWild)
                 {
-                    if (percentToUse.Value.Count > 0)
+                    if (shiftStops.Value.Count > 0)
                     {
-                        tempBasePercent += lossBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key];
+                        shiftWeightTotal += lossBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key];
                     }
                 }
 
-                foreach (KeyValuePair<ShiftChance, List<LossInfo>> percentToUse in lossBucketKvp.Value.NoWild)
+                foreach (KeyValuePair<ShiftChance, List<LossInfo>> shiftStops in lossBucketKvp.Value.NoWild)
                 {
-                    double shiftPercent = lossBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key] / tempBasePercent;
+                    double shiftPercent = lossBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key] / shiftWeightTotal;
 
                     if (shiftPercent <= 0)
                     {
                         shiftPercent = 0;
                     }
 
-                    foreach (LossInfo val in percentToUse.Value)
+                    foreach (LossInfo lossInfo in shiftStops.Value)
                     {
                         ResultsFileEntry shiftOutput = new ResultsFileEntry();
 
                         // A NoWild value of 0 is treated as 1, so losses with no wild split keep
                         // their full weight.
-                        if (maxCountNoWildMultiplier == 0)
+                        if (noWildShare == 0)
                         {
-                            maxCountNoWildMultiplier = 1;
+                            noWildShare = 1;
                         }
 
                         // The weight is the bucket chance times the no-wild share times the shift
                         // share times the scale, divided evenly across the stops. For example,
                         // 0.02 * 1 * 0.5 * 1e9 / 4 = 2,500,000.
-                        shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket * maxCountNoWildMultiplier * shiftPercent * offset / percentToUse.Value.Count);
-                        shiftOutput.Index = val.Index;
+                        shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket * noWildShare * shiftPercent * weightScale / shiftStops.Value.Count);
+                        shiftOutput.Index = lossInfo.Index;
 
-                        PopulateShifts(val.Index, shiftOutput);
+                        PopulateShifts(lossInfo.Index, shiftOutput);
 
                         resultsFileEntries.Add(shiftOutput);
                     }
@@ -2068,34 +2068,34 @@ namespace Engine
                         wildPayoutPercent = wildPayout.Chance;
                     }
 
-                    tempBasePercent = 0;
+                    shiftWeightTotal = 0;
 
                     //Find the total percentage of the shifts
-                    foreach (KeyValuePair<ShiftChance, List<LossInfo>> percentToUse in wildWinKvp.Value)
+                    foreach (KeyValuePair<ShiftChance, List<LossInfo>> shiftStops in wildWinKvp.Value)
                     {
-                        if (percentToUse.Value.Count > 0)
+                        if (shiftStops.Value.Count > 0)
                         {
-                            tempBasePercent += lossBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key];
+                            shiftWeightTotal += lossBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key];
                         }
                     }
 
-                    foreach (KeyValuePair<ShiftChance, List<LossInfo>> percentToUse in wildWinKvp.Value)
+                    foreach (KeyValuePair<ShiftChance, List<LossInfo>> shiftStops in wildWinKvp.Value)
                     {
-                        double shiftPercent = lossBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key] / tempBasePercent;
+                        double shiftPercent = lossBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key] / shiftWeightTotal;
 
                         if (shiftPercent <= 0)
                         {
                             shiftPercent = 0;
                         }
 
-                        foreach (LossInfo val in percentToUse.Value)
+                        foreach (LossInfo lossInfo in shiftStops.Value)
                         {
                             ResultsFileEntry shiftOutput = new ResultsFileEntry();
 
-                            shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket * wildPayoutPercent * shiftPercent * offset / percentToUse.Value.Count);
-                            shiftOutput.Index = val.Index;
+                            shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket * wildPayoutPercent * shiftPercent * weightScale / shiftStops.Value.Count);
+                            shiftOutput.Index = lossInfo.Index;
 
-                            PopulateShifts(val.Index, shiftOutput);
+                            PopulateShifts(lossInfo.Index, shiftOutput);
 
                             resultsFileEntries.Add(shiftOutput);
                         }
@@ -2109,41 +2109,41 @@ namespace Engine
                 double basePercentOfBucket = winBucketKvp.Key.OverallHit;
                 basePercent -= basePercentOfBucket;
 
-                double maxCountStandardWin = winBucketKvp.Key.StandardHit;
-                tempBasePercent = 0;
+                double standardHitShare = winBucketKvp.Key.StandardHit;
+                shiftWeightTotal = 0;
 
                 //Find the total percentage of the shifts
-                foreach (KeyValuePair<ShiftChance, List<int>> percentToUse in winBucketKvp.Value.StandardWin)
+                foreach (KeyValuePair<ShiftChance, List<int>> shiftStops in winBucketKvp.Value.StandardWin)
                 {
-                    if (percentToUse.Value.Count > 0)
+                    if (shiftStops.Value.Count > 0)
                     {
-                        tempBasePercent += winBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key];
+                        shiftWeightTotal += winBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key];
                     }
                 }
             
-                foreach (KeyValuePair<ShiftChance, List<int>> percentToUse in winBucketKvp.Value.StandardWin)
+                foreach (KeyValuePair<ShiftChance, List<int>> shiftStops in winBucketKvp.Value.StandardWin)
                 {
-                    double shiftPercent = winBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key] / tempBasePercent;
+                    double shiftPercent = winBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key] / shiftWeightTotal;
 
                     if (shiftPercent <= 0)
                     {
                         shiftPercent = 0;
                     }
 
-                    foreach (int val in percentToUse.Value)
+                    foreach (int stopIndex in shiftStops.Value)
                     {
                         ResultsFileEntry shiftOutput = new ResultsFileEntry();
 
                         // The standard share is StandardHit. For example, OverallHit 0.01,
                         // StandardHit 0.8, shift share 1 and 2 stops give 0.01 * 0.8 * 1e9 / 2 =
                         // 4,000,000.
-                        shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket * maxCountStandardWin * shiftPercent * offset / percentToUse.Value.Count);
-                        shiftOutput.Index = val;
+                        shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket * standardHitShare * shiftPercent * weightScale / shiftStops.Value.Count);
+                        shiftOutput.Index = stopIndex;
 
                         //Figure out the winning payline
                         List<int> shifts;
                         List<int> results = new List<int>(new int[ReelCount]);
-                        PaylineSymbols winningPayline = ReelPositionToSinglePayline(IndexToReelPosition(val, results), out shifts);
+                        PaylineSymbols winningPayline = ReelPositionToSinglePayline(IndexToReelPosition(stopIndex, results), out shifts);
 
                         //Create the result amount,
                         shiftOutput.Winnings = new List<Resource>() 
@@ -2193,37 +2193,37 @@ namespace Engine
                         wildPayoutPercent = wildPayout.Chance;
                     }
 
-                    tempBasePercent = 0;
+                    shiftWeightTotal = 0;
 
                     //Find the total percentage of the shifts
-                    foreach (KeyValuePair<ShiftChance,List<int>> percentToUse in wildWinKvp.Value)
+                    foreach (KeyValuePair<ShiftChance,List<int>> shiftStops in wildWinKvp.Value)
                     {
-                        if (percentToUse.Value.Count > 0)
+                        if (shiftStops.Value.Count > 0)
                         {
-                            tempBasePercent += winBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key];
+                            shiftWeightTotal += winBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key];
                         }
                     }
 
-                    foreach (KeyValuePair<ShiftChance, List<int>> percentToUse in wildWinKvp.Value)
+                    foreach (KeyValuePair<ShiftChance, List<int>> shiftStops in wildWinKvp.Value)
                     {
-                        double shiftPercent = winBucketKvp.Key.ShiftBuckets[(int)percentToUse.Key] / tempBasePercent;
+                        double shiftPercent = winBucketKvp.Key.ShiftBuckets[(int)shiftStops.Key] / shiftWeightTotal;
 
                         if (shiftPercent <= 0)
                         {
                             shiftPercent = 0;
                         }
 
-                        foreach (int val in percentToUse.Value)
+                        foreach (int stopIndex in shiftStops.Value)
                         {
                             ResultsFileEntry shiftOutput = new ResultsFileEntry();
 
-                            shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket *  wildPayoutPercent * shiftPercent * offset / percentToUse.Value.Count);
-                            shiftOutput.Index = val;
+                            shiftOutput.Weight = Convert.ToInt32(basePercentOfBucket *  wildPayoutPercent * shiftPercent * weightScale / shiftStops.Value.Count);
+                            shiftOutput.Index = stopIndex;
 
                             //Figure out the winning payline
                             List<int> shifts;
                             List<int> results = new List<int>(new int[ReelCount]);
-                            PaylineSymbols winningPayline = ReelPositionToSinglePayline(IndexToReelPosition(val, results), out shifts);
+                            PaylineSymbols winningPayline = ReelPositionToSinglePayline(IndexToReelPosition(stopIndex, results), out shifts);
 
                             //Create the result amount,
                             if (winBucketKvp.Key.Payout.FixedPayout)
@@ -2268,10 +2268,10 @@ namespace Engine
                                         // substitution, the entry is replaced with a blank one,
                                         // which still has a shift mask and replay chances added
                                         // and is written.
-                                        if (MysteryPossibilities.ContainsKey(val) && (wildPayout != null))
+                                        if (MysteryPossibilities.ContainsKey(stopIndex) && (wildPayout != null))
                                         {
                                             //Go get the mystery win chance
-                                            List<PaylineSymbols> options = MysteryPossibilities[val][(int)wildPayout.Multiplier];
+                                            List<PaylineSymbols> options = MysteryPossibilities[stopIndex][(int)wildPayout.Multiplier];
                                             PaylineSymbols option = options[0];
 
                                             // Reads the first three symbols of the option, so this
@@ -2290,7 +2290,7 @@ namespace Engine
                                 symbolIndex++;
                             }
 
-                            PopulateShifts(val, shiftOutput);
+                            PopulateShifts(stopIndex, shiftOutput);
 
                             foreach (ReplayPayout replayPayout in winBucketKvp.Key.ReplayChances)
                             {
@@ -2307,15 +2307,15 @@ namespace Engine
             }
 
             //Utter losses
-            foreach (int val in CompleteLosses)
+            foreach (int stopIndex in CompleteLosses)
             {
                 ResultsFileEntry entry = new ResultsFileEntry();
 
                 // Utter losses split the remaining share evenly between them.
-                entry.Weight = Convert.ToInt32(basePercent * offset / CompleteLosses.Count);
-                entry.Index = val;
+                entry.Weight = Convert.ToInt32(basePercent * weightScale / CompleteLosses.Count);
+                entry.Index = stopIndex;
 
-                PopulateShifts(val, entry);
+                PopulateShifts(stopIndex, entry);
 
                 resultsFileEntries.Add(entry);
             }
@@ -2406,22 +2406,22 @@ namespace Engine
                 string result = string.Empty;
                 foreach(Resource res in Winnings)
                 {
-                    string temp = string.Empty;
+                    string resourceCode = string.Empty;
                     // Credits, Bonus and FreeSpin are written as codes 0, 1 and 2. Any other
                     // resource name is left out of the line.
                     switch (res.Name)
                     {
                         case "Credits":
-                            temp = "0";
+                            resourceCode = "0";
                             break;
                         case "Bonus":
-                            temp = "1";
+                            resourceCode = "1";
                             break;
                         case "FreeSpin":
-                            temp = "2";
+                            resourceCode = "2";
                             break;
                         default:
-                            temp = "3";
+                            resourceCode = "3";
                             continue;
                     }
 
@@ -2430,7 +2430,7 @@ namespace Engine
                         result += ",";
                     }
 
-                    result += temp + "=" + res.Count;
+                    result += resourceCode + "=" + res.Count;
                 }
 
                 return result;
