@@ -936,7 +936,7 @@ namespace Engine
                 if (options.RTPUpRetry > 0)
                 {
                     options.RTPUpRetry--;
-                    user.SetResource("RTP_up_retry_count", (double)options.RTPUpRetry);
+                    user.SetResource(SpinOptions.RTP_UP_COUNT_KEY, options.RTPUpRetry);
                     return RetrySpin(spin, user, options);
                 }
                 else
@@ -1021,7 +1021,7 @@ namespace Engine
                 if (options.RTPUpRetry > 0)
                 {
                     options.RTPUpRetry--;
-                    user.SetResource("RTP_up_retry_count", (double)options.RTPUpRetry);
+                    user.SetResource(SpinOptions.RTP_UP_COUNT_KEY, options.RTPUpRetry);
                     return RetrySpin(spin, user, options);
                 }
                 else
@@ -1193,7 +1193,7 @@ namespace Engine
                 FilterMachineSymbolsForScatter(machine);
 
                 List<SymbolWithPosition> matches = scatterPayout.GetScatterMatches(machine, null);
-                List<Point2> matchPoints = matches.Select(s => new Point2((float)s.x, (float)s.y)).ToList();
+                List<Point2> matchPoints = matches.Select(s => new Point2(s.x, s.y)).ToList();
                 spin.Result.Winnings.Add(new WinningScatter()
                 {
                     Payout = payoutConfig.Payout,
@@ -1492,7 +1492,7 @@ namespace Engine
         /// </summary>
         private List<int> OffsetToCenter(List<int> position)
         {
-            int middleIndex = (int)(Config.VisibleSymbolsPerReel / 2);
+            int middleIndex = Config.VisibleSymbolsPerReel / 2;
             return OffsetReelPosition(position, -middleIndex);
         }
 
