@@ -171,8 +171,8 @@ namespace Engine
         /// </summary>
         private int TryParseSheetVariant(string sheetName) {
             string lastChar = sheetName.Substring(sheetName.Length-1);
-            int val = 0;
-            return int.TryParse(lastChar, out val) ? val : 0 ;
+            int variant = 0;
+            return int.TryParse(lastChar, out variant) ? variant : 0 ;
         }
 
         private int TryParseHoldout(string sheetName) {
@@ -316,11 +316,11 @@ namespace Engine
 
                 // An unparseable hex colour is still added, using uint.MaxValue. For example
                 // "FF0000FF" gives 4278190335.
-                uint val = uint.MaxValue;
+                uint color = uint.MaxValue;
 
                 try
                 {
-                    val = Convert.ToUInt32(colorString, 16);
+                    color = Convert.ToUInt32(colorString, 16);
                 }
                 catch
                 {
@@ -329,7 +329,7 @@ namespace Engine
                 LobbyCardColor lobbyCardColor = new LobbyCardColor
                 {
                     MachineName = machineName,
-                    ColorRGBA = val
+                    ColorRGBA = color
                 };
                 
                 colors.Add(lobbyCardColor);

@@ -107,10 +107,10 @@ namespace Engine
                 {
                     // The sheet name gives the tab type (the key) and its variant number (the
                     // value). Tabs whose type matches no case below are skipped without an error.
-                    var t = TryParseSheetVariant(excelReader.Name);
+                    var sheet = TryParseSheetVariant(excelReader.Name);
 
-                    var sheetType = t.Key;
-                    int variant = t.Value;
+                    var sheetType = sheet.Key;
+                    int variant = sheet.Value;
  
                     switch (sheetType)
                     {
@@ -315,10 +315,10 @@ namespace Engine
                 }
 
                 // An empty Chance cell gives this loss a chance of zero.
-                double loss = 0.0;
+                double lossChance = 0.0;
                 if (!excelReader.IsDBNull(columns[losscolumns[4]]))
                 {
-                    loss = excelReader.GetDouble(columns[losscolumns[4]]);
+                    lossChance = excelReader.GetDouble(columns[losscolumns[4]]);
                 }
 
                 var noWild = 0.0;
@@ -411,7 +411,7 @@ namespace Engine
                 {
                     Payout = CreatePayout(symbol, type, MachineCategory, count, null, 0, false, variant, "default", -1),
                     OptionalPatternType = patternType,
-                    LossChance = loss,
+                    LossChance = lossChance,
                     NoWild = noWild,
                     WildChances = wildChances,
                     HypeChance = specialHitlist,
@@ -686,13 +686,13 @@ namespace Engine
                 slPayout.ReplayChances = new List<ReplayPayout>();
                 foreach (var kv in replayColumns)
                 {
-                    double wildChance = 0.0;
+                    double replayChance = 0.0;
                     if (!excelReader.IsDBNull(kv.Value))
                     {
-                        wildChance = excelReader.GetDouble(kv.Value);
+                        replayChance = excelReader.GetDouble(kv.Value);
                     }
 
-                    slPayout.ReplayChances.Add(new ReplayPayout { ReplayCount = kv.Key.ReplayCount, Chance = wildChance });
+                    slPayout.ReplayChances.Add(new ReplayPayout { ReplayCount = kv.Key.ReplayCount, Chance = replayChance });
                 }
 
                 list.Add(slPayout);
