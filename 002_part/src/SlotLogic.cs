@@ -26,23 +26,23 @@ public class SlotLogic
         this.User = UserManager.Instance.User;
         // The primary machine's breaking-chains feature is shared with every secondary machine so
         // chain state carries across machines.
-        System.Collections.Generic.List<Engine.ISlotFeature> list = new System.Collections.Generic.List<Engine.ISlotFeature> {
+        System.Collections.Generic.List<Engine.ISlotFeature> sharedFeatures = new System.Collections.Generic.List<Engine.ISlotFeature> {
             PrimaryMachine.GetFeature<Engine.BreakingChainsSlotFeature>()
         };
         if (secondaryConfigs != null)
         {
             foreach (Engine.MachineConfig machineConfig in secondaryConfigs)
             {
-                Engine.ISlotMachine item = this.CreateMachineForConfig(machineConfig);
+                Engine.ISlotMachine machine = this.CreateMachineForConfig(machineConfig);
                 // A config of an unknown type yields null and is skipped rather than added.
-                if (item != null)
+                if (machine != null)
                 {
-                    SecondaryMachines.Add(item);
-                    foreach (Engine.ISlotFeature slotFeature in list)
+                    SecondaryMachines.Add(machine);
+                    foreach (Engine.ISlotFeature slotFeature in sharedFeatures)
                     {
                         if (slotFeature != null)
                         {
-                            item.AddFeature(slotFeature);
+                            machine.AddFeature(slotFeature);
                         }
                     }
                 }
@@ -82,7 +82,7 @@ public class SlotLogic
     {
         this.LogSpinStat();
         Engine.User user = UserManager.Instance.User;
-        double num = GetSpinBet();
+        double bet = GetSpinBet();
         Engine.SpinOptions spinOptions = new Engine.SpinOptions
         {
             ProgressiveJackpotEnabled = Root.IsProgressive,
@@ -97,17 +97,17 @@ public class SlotLogic
             {
                 if (!string.IsNullOrEmpty(symbol.Name) && Config.SymbolLevels.ContainsKey(symbol.Name))
                 {
-                    System.Collections.Generic.List<double> list = Config.SymbolLevels[symbol.Name];
+                    System.Collections.Generic.List<double> levels = Config.SymbolLevels[symbol.Name];
                     double count = UserManager.Instance.User.GetResource(Config.Name + symbol.Name).Count;
                     // Clamps the player's level for the symbol to the last entry; a count of 3
                     // with a 3-entry list reads index 2.
-                    if (count >= (double)list.Count)
+                    if (count >= levels.Count)
                     {
-                        count = (double)(list.Count - 1);
+                        count = levels.Count - 1;
                     }
                     Engine.CrossFeatureState state = new Engine.DynamicScatterCFState
                     {
-                        ScatterValue = list[(int)count],
+                        ScatterValue = levels[(int)count],
                         Symbol = symbol.Name
                     };
                     spinOptions.CFStateContainer.AddState(state);
@@ -120,13 +120,13 @@ public class SlotLogic
         {
             spinOptions.SetRTPModifier(User, MachineModifierManager.Instance.GetRTPModifier(Config.Name));
         }
-        Engine.Spin spin = CurrentMachine.Spin(num, user, spinOptions);
+        Engine.Spin spin = CurrentMachine.Spin(bet, user, spinOptions);
         TrackWinStat(spin);
-        bool flag = false;
+        bool updatedMastery = false;
         Engine.MachineMasteryLevel masteryLevelForMachine = null;
         if (UserManager.Instance.GetExperiment("MachineMastery") > 0 && spin != null)
         {
-            flag = UserManager.Instance.WinUpdatesBiggestWinForMachineMastery(this.Config.Name, spin.GetCreditsAwarded());
+            updatedMastery = UserManager.Instance.WinUpdatesBiggestWinForMachineMastery(this.Config.Name, spin.GetCreditsAwarded());
             masteryLevelForMachine = UserManager.Instance.GetMasteryLevelForMachine(this.Config.Name);
         }
         PostSpinSetup(Root.Logic.Config, spinOptions);
@@ -139,14 +139,14 @@ public class SlotLogic
             user.UpdateResource(new Engine.Resource { Name = spin.Result.SpinCost.Name, Count = -spin.Result.SpinCost.Count });
         }
         // Null means the machine did not change.
-        Engine.ISlotMachine changedMachine = DecideCurrentMachine(num);
+        Engine.ISlotMachine changedMachine = DecideCurrentMachine(bet);
         if (changedMachine == PrimaryMachine)
         {
             Root.ReturningToPrimary();
         }
-        // flag is only true inside the experiment branch, so masteryLevelForMachine is set
+        // updatedMastery is only true inside the experiment branch, so masteryLevelForMachine is set
         // whenever this runs.
-        if (flag)
+        if (updatedMastery)
         {
             StatsManager.Instance.LogEvent(
                     "MachineMastery",
@@ -175,7 +175,7 @@ public class SlotLogic
             ChangedMachine = changedMachine,
             PreviousMachine = currentMachine,
             IsPrimaryMachine = isPrimaryMachine,
-            UpdatedMastery = flag,
+            UpdatedMastery = updatedMastery,
             NewMasteryLevel = masteryLevelForMachine,
             PrimaryMachine = PrimaryMachine
         };
@@ -186,8 +186,7 @@ public class SlotLogic
         Engine.User user = UserManager.Instance.User;
         double betAmount = this.GetBetAmount();
         // An active free max bet mission allows the spin regardless of balance.
-        bool flag = MissionManager.Instance.ActiveMission != null && MissionManager.Instance.ActiveMission is FreeMaxBetMission;
-        return flag || CurrentMachine.CanSpin(betAmount, user);
+        return (MissionManager.Instance.ActiveMission != null && MissionManager.Instance.ActiveMission is FreeMaxBetMission) || CurrentMachine.CanSpin(betAmount, user);
     }
 
     /// <summary>
@@ -207,14 +206,14 @@ public class SlotLogic
 
     public System.Collections.Generic.List<Engine.Bet> GetValidBets()
     {
-        System.Collections.Generic.List<Engine.Bet> list = ConfigManager.Instance.GetBetsForLevel(UserManager.Instance.User.Level.LevelNum, Config.Name);
+        System.Collections.Generic.List<Engine.Bet> bets = ConfigManager.Instance.GetBetsForLevel(UserManager.Instance.User.Level.LevelNum, Config.Name);
         // Falls back to the level's bets with no machine name when the machine has none of its
         // own.
-        if (list == null || list.Count == 0)
+        if (bets == null || bets.Count == 0)
         {
-            list = ConfigManager.Instance.GetBetsForLevel(UserManager.Instance.User.Level.LevelNum, null);
+            bets = ConfigManager.Instance.GetBetsForLevel(UserManager.Instance.User.Level.LevelNum, null);
         }
-        return list;
+        return bets;
     }
 
     /// <summary>
@@ -280,9 +279,9 @@ public class SlotLogic
         {
             i = validBets.Count - 1;
         }
-        // sixp tells listeners a lower bet exists, sixp2 that a higher one exists.
-        bool sixp = !(i == 0);
-        bool sixp2 = !(i == validBets.Count - 1);
+        // Tells listeners whether a lower bet and a higher bet exist.
+        bool hasLowerBet = i != 0;
+        bool hasHigherBet = i != validBets.Count - 1;
 
         double betAmount = validBets[i].BetAmount;
         UserManager.Instance.User.BetAmount = betAmount;
@@ -290,19 +289,19 @@ public class SlotLogic
         {
             if (OnBetChange != null)
             {
-                OnBetChange(current, betAmount, sixp, sixp2);
+                OnBetChange(current, betAmount, hasLowerBet, hasHigherBet);
             }
         }
         else if (OnBetChangedAutomatically != null)
         {
-            OnBetChangedAutomatically(current, betAmount, sixp, sixp2);
+            OnBetChangedAutomatically(current, betAmount, hasLowerBet, hasHigherBet);
         }
         return betAmount;
     }
 
     public bool IsInFreeSpin()
     {
-        return CurrentMachine != null && CurrentMachine.Config != null && (CurrentMachine.GetMachineIdentifier() == Engine.MachineConfig.MACHINE_TYPE_FREE_SPIN || ((Engine.MachineConfig)this.CurrentMachine.Config).MachineCategory == Engine.MachineConfig.MACHINE_TYPE_FREE_SPIN);
+        return CurrentMachine != null && CurrentMachine.Config != null && (CurrentMachine.GetMachineIdentifier() == Engine.MachineConfig.MACHINE_TYPE_FREE_SPIN || this.CurrentMachine.Config.MachineCategory == Engine.MachineConfig.MACHINE_TYPE_FREE_SPIN);
     }
 
     private double GetBetAmount()
@@ -334,7 +333,7 @@ public class SlotLogic
     {
         Engine.User user = UserManager.Instance.User;
         Engine.ISlotMachine result = CurrentMachine;
-        bool flag = GameLogic.IsMachineProgressive(PrimaryMachine.Config.Name);
+        bool isProgressive = GameLogic.IsMachineProgressive(PrimaryMachine.Config.Name);
         Engine.ProgressiveJackpotConfig progressiveConfigForMachine = Engine.GameConfig.Instance.GetProgressiveConfigForMachine(Config.Name);
         foreach (Engine.ISlotMachine slotMachine in SecondaryMachines)
         {
@@ -342,10 +341,10 @@ public class SlotLogic
             {
                 // With a progressive primary and a bet at the jackpot minimum, only progressive
                 // views are chosen; otherwise only non-progressive ones.
-                if (flag && bet >= progressiveConfigForMachine.MinBet)
+                if (isProgressive && bet >= progressiveConfigForMachine.MinBet)
                 {
-                    SimpleMachineFeature machineViewForMachine = Root.GetMachineViewForMachine(slotMachine);
-                    if (machineViewForMachine != null && machineViewForMachine.IsProgressive)
+                    SimpleMachineFeature machineView = Root.GetMachineViewForMachine(slotMachine);
+                    if (machineView != null && machineView.IsProgressive)
                     {
                         result = slotMachine;
                         break;
@@ -353,8 +352,8 @@ public class SlotLogic
                 }
                 else
                 {
-                    SimpleMachineFeature machineViewForMachine2 = Root.GetMachineViewForMachine(slotMachine);
-                    if (machineViewForMachine2 != null && !machineViewForMachine2.IsProgressive)
+                    SimpleMachineFeature machineView = Root.GetMachineViewForMachine(slotMachine);
+                    if (machineView != null && !machineView.IsProgressive)
                     {
                         result = slotMachine;
                         break;
@@ -440,28 +439,28 @@ public class SlotLogic
             return;
         }
         StatsManager.Instance.AppendHeartbeatStatsData("Inflow", Config.Name, Engine.ResourceEx.SumResource(spin.AllWinnings(), "Credits"));
-        double num = 0.0;
+        double winMultiple = 0.0;
         double creditsAwarded = spin.GetCreditsAwarded();
         if (spin.BetAmount > 0.0)
         {
             // Win multiple: 500 credits on a 50 bet gives 10; a zero bet leaves it at 0.
-            num = creditsAwarded / spin.BetAmount;
+            winMultiple = creditsAwarded / spin.BetAmount;
         }
-        UserManager.Instance.User.Stats.TrackWinMultiplier(Config.Name, num);
+        UserManager.Instance.User.Stats.TrackWinMultiplier(Config.Name, winMultiple);
         // Only the highest reached tier is logged, as the checks run from ultra down.
-        if (num >= Config.UltraWinThreshold)
+        if (winMultiple >= Config.UltraWinThreshold)
         {
             StatsManager.Instance.AppendHeartbeatStatsData("EpicWin", string.Empty, 1.0);
         }
-        else if (num >= Config.MegaWinThreshold)
+        else if (winMultiple >= Config.MegaWinThreshold)
         {
             StatsManager.Instance.AppendHeartbeatStatsData("MegaWin", string.Empty, 1.0);
         }
-        else if (num >= Config.BigWinThreshold)
+        else if (winMultiple >= Config.BigWinThreshold)
         {
             StatsManager.Instance.AppendHeartbeatStatsData("BigWin", string.Empty, 1.0);
         }
-        if (num > 0.0)
+        if (winMultiple > 0.0)
         {
             foreach (Engine.Winning winning in spin.Result.Winnings)
             {
@@ -471,41 +470,36 @@ public class SlotLogic
                 }
             }
         }
-        System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
-        bool flag = IsInFreeSpin();
+        System.Collections.Generic.List<string> tags = new System.Collections.Generic.List<string>();
+        bool inFreeSpin = IsInFreeSpin();
         if (spin.Result.AnticipationResults != null && (spin.Result.AnticipationResults.Symbols.Count != 0 || spin.Result.AnticipationResults.SuperSymbols.Count != 0))
         {
-            list.Add("Anticipation");
+            tags.Add("Anticipation");
         }
-        if (this.User.GetResource(CurrentMachine.GetBetResourceName()).Count > 0.0 && !flag)
+        if (this.User.GetResource(CurrentMachine.GetBetResourceName()).Count > 0.0 && !inFreeSpin)
         {
-            list.Add("FreeSpinAwarded");
+            tags.Add("FreeSpinAwarded");
         }
         else if (this.User.GetResource(CurrentMachine.GetBetResourceName()).Count > 0.0)
         {
-            list.Add(CurrentMachine.GetBetResourceName());
+            tags.Add(CurrentMachine.GetBetResourceName());
         }
-        string text = string.Empty;
-        int count = list.Count;
-        int num2 = 0;
-        using (System.Collections.Generic.List<string>.Enumerator enumerator3 = list.GetEnumerator())
+        string tagText = string.Empty;
+        int count = tags.Count;
+        int index = 0;
+        foreach (string tag in tags)
         {
-            while (enumerator3.MoveNext())
+            tagText += tag;
+            if (index < count - 1)
             {
-                string str = enumerator3.Current;
-                text += str;
-                if (num2 < count - 1)
-                {
-                    text += " ";
-                }
-                num2++;
+                tagText += " ";
             }
+            index++;
         }
-        string text2 = string.Empty;
         // Unix time: seconds since 1970-01-01 00:00 UTC.
-        System.DateTime d = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        double num3 = System.Math.Round((System.DateTime.UtcNow - d).TotalSeconds);
-        StatsManager.Instance.AppendSpinStatsData(User.Stats.SpinCount, User.GetResource(Config.Name + "_SpinCount").Count, num, text, Config.Name, text2, num3, User.BetAmount);
+        System.DateTime unixEpoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+        double timestamp = System.Math.Round((System.DateTime.UtcNow - unixEpoch).TotalSeconds);
+        StatsManager.Instance.AppendSpinStatsData(User.Stats.SpinCount, User.GetResource(Config.Name + "_SpinCount").Count, winMultiple, tagText, Config.Name, string.Empty, timestamp, User.BetAmount);
         if (User.HasTournamentForMachine(TournamentManager.GenerateTournamentName()) && User.HasTournamantStarted(TournamentManager.GenerateTournamentName()) && !User.HasTournamantExpired(TournamentManager.GenerateTournamentName()))
         {
             // A spin counts as a big win when credits reach BigWinThreshold times the bet.
@@ -515,12 +509,12 @@ public class SlotLogic
 
     private Engine.ISlotMachine CreateMachineForConfig(Engine.MachineConfig config)
     {
-        System.Collections.Generic.List<Engine.ISlotFeatureParams> list = new System.Collections.Generic.List<Engine.ISlotFeatureParams>();
+        System.Collections.Generic.List<Engine.ISlotFeatureParams> featureParams = new System.Collections.Generic.List<Engine.ISlotFeatureParams>();
         // Only the first machine created, the primary, gets breaking-chains params; disabled
         // unless a BreakChainsMission is active.
         if (PrimaryMachine == null)
         {
-            Engine.BreakingChainsSlotFeatureParams item = new Engine.BreakingChainsSlotFeatureParams
+            Engine.BreakingChainsSlotFeatureParams chainsParams = new Engine.BreakingChainsSlotFeatureParams
             {
                 IsEnabled = false
             };
@@ -528,23 +522,23 @@ public class SlotLogic
             {
                 BreakChainsMission breakChainsMission = MissionManager.Instance.ActiveMission as BreakChainsMission;
                 Engine.MissionData missionData = MissionManager.Instance.GetMissionData(UserManager.Instance.User, breakChainsMission);
-                item = new Engine.BreakingChainsSlotFeatureParams
+                chainsParams = new Engine.BreakingChainsSlotFeatureParams
                 {
                     IsEnabled = true,
                     LayoutIndex = breakChainsMission.ChainLayoutIndex,
                     Layout = (missionData.ChainLayout != null) ? missionData.ChainLayout.DeepCopy() : null
                 };
             }
-            list.Add(item);
+            featureParams.Add(chainsParams);
         }
         // SingleLineSlotConfig is tested before SlotConfig so the more specific type wins.
         if (config is Engine.SingleLineSlotConfig)
         {
-            return new Engine.SingleLineSlotMachine(config as Engine.SingleLineSlotConfig, list);
+            return new Engine.SingleLineSlotMachine(config as Engine.SingleLineSlotConfig, featureParams);
         }
         if (config is Engine.SlotConfig)
         {
-            return new Engine.SlotMachine(config as Engine.SlotConfig, null, list);
+            return new Engine.SlotMachine(config as Engine.SlotConfig, null, featureParams);
         }
         if (config is Engine.PickRandomConfig)
         {
@@ -606,10 +600,9 @@ public class SlotLogic
         Engine.User user = UserManager.Instance.User;
         if (SeedOverwrite != 0.0)
         {
-            bool flag0 = user.Resources.ContainsKey(OVERWRITE_SEED_KEY);
             // A stored overwrite value is the last PRNG output, so play continues the chain
             // instead of restarting from SeedOverwrite.
-            if (flag0)
+            if (user.Resources.ContainsKey(OVERWRITE_SEED_KEY))
                 spinOptions.PRNG = new Engine.LCG((uint)user.GetResource(OVERWRITE_SEED_KEY).Count);
             else
                 spinOptions.PRNG = new Engine.LCG((uint)SeedOverwrite);
@@ -619,18 +612,17 @@ public class SlotLogic
             MachineSeedVariant seedVariant = RemoteSeedConfig.GetSeedVariant(UserManager.Instance, true);
             if (seedVariant != null)
             {
-                string text = "BuyerSeed_" + config.Name;
-                bool flag = user.Resources.ContainsKey(text);
-                uint num = 0u;
-                if (flag)
+                string buyerSeedKey = "BuyerSeed_" + config.Name;
+                uint seed = 0u;
+                if (user.Resources.ContainsKey(buyerSeedKey))
                 {
-                    num = (uint)user.GetResource(text).Count;
+                    seed = (uint)user.GetResource(buyerSeedKey).Count;
                     // When seed uses run out, the buyer seed is dropped and a fresh random seed
                     // used for this spin.
                     if (!RemoteSeedConfig.IncrementSeedUse())
                     {
-                        user.Resources.Remove(text);
-                        num = (uint)new System.Random().Next();
+                        user.Resources.Remove(buyerSeedKey);
+                        seed = (uint)new System.Random().Next();
                     }
                 }
                 else
@@ -638,14 +630,14 @@ public class SlotLogic
                     uint[] featureSeeds = seedVariant.GetFeatureSeeds(config.Name, "PostPurchase");
                     if (featureSeeds != null && featureSeeds.Length > 0)
                     {
-                        num = featureSeeds[UnityEngine.Random.Range(0, featureSeeds.Length)];
-                        user.SetResource(text, num);
+                        seed = featureSeeds[UnityEngine.Random.Range(0, featureSeeds.Length)];
+                        user.SetResource(buyerSeedKey, seed);
                     }
                 }
                 // Zero means no buyer seed was found, so the machine keeps its default PRNG.
-                if (num != 0)
+                if (seed != 0)
                 {
-                    spinOptions.PRNG = new Engine.LCG(num);
+                    spinOptions.PRNG = new Engine.LCG(seed);
                 }
             }
             else
@@ -657,21 +649,21 @@ public class SlotLogic
                 config.SeedConfigVariants.SetVariant(UserManager.Instance.GetExperiment("NewPRNG3"));
                 System.Collections.Generic.List<uint> seeds = config.SeedConfig;
                 int tenureDays = (int)UserManager.Instance.GetPlayerTenureDays();
-                double resource = user.GetResource("FTUESpinCount").Count;
+                double ftueSpinCount = user.GetResource("FTUESpinCount").Count;
                 // Default cap on FTUE-seeded spins; a config value other than -1 replaces it and
                 // the BigHit experiment overrides both.
-                int num2 = 150;
+                int maxFtueSeedSpins = 150;
                 if (Engine.GameConfig.Instance.MaxFtueSeedsSpins != -1)
                 {
-                    num2 = Engine.GameConfig.Instance.MaxFtueSeedsSpins;
+                    maxFtueSeedSpins = Engine.GameConfig.Instance.MaxFtueSeedsSpins;
                 }
                 if (UserManager.Instance.GetExperiment("BigHit_FTUESeeds") == 1)
                 {
-                    num2 = 150;
+                    maxFtueSeedSpins = 150;
                 }
                 if (UserManager.Instance.GetExperiment("BigHit_FTUESeeds") == 2)
                 {
-                    num2 = 500;
+                    maxFtueSeedSpins = 500;
                 }
                 if (user.UsedFTUESeeds == null)
                 {
@@ -679,7 +671,7 @@ public class SlotLogic
                 }
                 // FTUE seeds apply only on tenure day zero, while the FTUE spin count is within
                 // the cap.
-                if (tenureDays == 0 && seeds != null && seeds.Count > 0 && resource <= num2)
+                if (tenureDays == 0 && seeds != null && seeds.Count > 0 && ftueSpinCount <= maxFtueSeedSpins)
                 {
                     spinOptions.UsingFTUESeed = true;
                     user.UpdateResource(new Engine.Resource
@@ -689,14 +681,14 @@ public class SlotLogic
                     });
                     // Every 150 FTUE spins, and on the first, a fresh seed is drawn instead of
                     // continuing the saved one.
-                    if (seedSaved && resource % 150.0 != 0.0)
+                    if (seedSaved && ftueSpinCount % 150.0 != 0.0)
                     {
                         spinOptions.PRNG = new Engine.LCG((uint)user.GetResource(seedKey).Count);
                     }
                     else
                     {
-                        bool flag3 = false;
-                        uint num3 = 1u;
+                        bool foundUnusedSeed = false;
+                        uint ftueSeed = 1u;
                         // Draws until an unused seed turns up; once every seed in the list has been
                         // used, they are all used again.
                         if (seeds.TrueForAll(user.UsedFTUESeeds.Contains))
@@ -704,14 +696,14 @@ public class SlotLogic
                             user.UsedFTUESeeds.Clear();
                         }
                         System.Random random = new System.Random();
-                        while (!flag3)
+                        while (!foundUnusedSeed)
                         {
-                            num3 = seeds[random.Next(seeds.Count)];
-                            flag3 = !user.UsedFTUESeeds.Contains(num3);
+                            ftueSeed = seeds[random.Next(seeds.Count)];
+                            foundUnusedSeed = !user.UsedFTUESeeds.Contains(ftueSeed);
                         }
-                        user.UsedFTUESeeds.Add(num3);
-                        user.SetResource("FTUESeed_" + config.Name, num3);
-                        spinOptions.PRNG = new Engine.LCG(num3);
+                        user.UsedFTUESeeds.Add(ftueSeed);
+                        user.SetResource("FTUESeed_" + config.Name, ftueSeed);
+                        spinOptions.PRNG = new Engine.LCG(ftueSeed);
                     }
                 }
                 else if (!user.Resources.ContainsKey("Seed_" + config.Name))
@@ -743,18 +735,18 @@ public class SlotLogic
         // continues the sequence.
         if (SeedOverwrite != 0.0)
         {
-            user.SetResource(OVERWRITE_SEED_KEY, (double)lastValue);
+            user.SetResource(OVERWRITE_SEED_KEY, lastValue);
         }
         else
         {
-            string text = "BuyerSeed_" + config.Name;
-            if (user.Resources.ContainsKey(text))
+            string buyerSeedKey = "BuyerSeed_" + config.Name;
+            if (user.Resources.ContainsKey(buyerSeedKey))
             {
-                user.SetResource(text, (double)lastValue);
+                user.SetResource(buyerSeedKey, lastValue);
             }
             else
             {
-                user.SetResource("LastSeed_" + config.Name, (double)lastValue);
+                user.SetResource("LastSeed_" + config.Name, lastValue);
             }
         }
     }
