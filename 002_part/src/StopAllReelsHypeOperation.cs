@@ -137,13 +137,13 @@ public class StopAllReelsHypeOperation : StopAllReelsOperation
         reelView.SetSymbolImageSuffix(string.Empty);
         LoadVFX("VFX_hype_slow", reelView.transform);
 
-        float speecInc = 0;
+        float speedScale = 0;
         int increments = 10;
 
         for (int i = 0; i < increments; i++)
         {
-            speecInc += 0.05f;
-            reelView.ScaleSpeed(speecInc, true);
+            speedScale += 0.05f;
+            reelView.ScaleSpeed(speedScale, true);
             yield return new WaitForSeconds(hypeTime / increments);
         }
         reelView.ScaleSpeed(1.0f, true);
@@ -159,7 +159,7 @@ public class StopAllReelsHypeOperation : StopAllReelsOperation
         SoundFX.Play(Sound.HypeTease, false, 0);
         LoadVFX("VFX_hype_fast", reelView.transform);
 
-        float speecInc = 0;
+        float speedScale = 0;
         int increments = 10;
         reelView.SetSymbolImageSuffix(string.Empty);
 
@@ -170,8 +170,8 @@ public class StopAllReelsHypeOperation : StopAllReelsOperation
                 reelView.SetSymbolImageSuffix("_spin");
             }
 
-            speecInc += 0.5f;
-            reelView.ScaleSpeed(speecInc, true);
+            speedScale += 0.5f;
+            reelView.ScaleSpeed(speedScale, true);
             yield return new WaitForSeconds(hypeTime / increments);
         }
 

@@ -134,18 +134,18 @@ public class StopAllReelsOperation : MachineViewOperation
             if (View.GetComponent<WildBurstFeatureView>() != null)
             {
                 List<Point> burstPoints = View.GetComponent<WildBurstFeatureView>().WildBurstVFXPoints;
-                int kills = 0;
+                int burstsOnReel = 0;
                 for (int i = 0; i < burstPoints.Count; ++i)
                 {
                     // Burst points are compared with reelIndex + 1, so their X is one-based.
                     if (reelIndex + 1 == burstPoints[i].X)
-                        kills++;
+                        burstsOnReel++;
                 }
 
                 // When the burst points on this reel cover at least a full column of visible
                 // symbols, the anticipation and stop wait are skipped. The next reel is then asked
                 // to stop right away.
-                if (kills >= View.Machine.Config.VisibleSymbolsPerReel) { continue; }
+                if (burstsOnReel >= View.Machine.Config.VisibleSymbolsPerReel) { continue; }
             }
             if (anticipation != null && anticipation.Reels.Count > 0 && !lockedReelEvent && !disableAnticipation)
             {
@@ -325,9 +325,9 @@ public class StopAllReelsOperation : MachineViewOperation
         reelView.OnReelStopped -= OnReelStopped;
 
         /// Play the stop sound
-        bool added = PlayReelStopSound(reelView);
+        bool playedAnticipationSound = PlayReelStopSound(reelView);
         // The symbol hit sound plays only when no anticipation hit sound was played for this reel.
-        if (added == false)
+        if (playedAnticipationSound == false)
         {
             PlaySymbolHitSound(reelView);
         }
@@ -389,19 +389,19 @@ public class StopAllReelsOperation : MachineViewOperation
             }
         }
 
-        string s;
+        string symbolName;
         List<SimpleSymbol> symbolViews = reelView.GetSymbolViews();
         for (int i = 0; i < symbolViews.Count; i++)
         {
-            s = symbolViews[i].Symbol.Name;
-            if (symbolPayouts.ContainsKey(s))
+            symbolName = symbolViews[i].Symbol.Name;
+            if (symbolPayouts.ContainsKey(symbolName))
             {
                 // update symbol's z depth
                 Vector3 pos = symbolViews[i].transform.localPosition;
                 // Higher payouts get a more negative z. Example: amount 500 × -0.0001 gives z =
                 // -0.05, so richer symbols draw in front.
                 symbolViews[i].transform.localPosition
-                    = new Vector3(pos.x, pos.y, (float)symbolPayouts[s] * Z_PRIORITY_AMOUNT);
+                    = new Vector3(pos.x, pos.y, (float)symbolPayouts[symbolName] * Z_PRIORITY_AMOUNT);
             }
         }
     }
@@ -829,8 +829,8 @@ public class StopAllReelsOperation : MachineViewOperation
 
     private void TrySpawnTallSymbolCutOffVFX(SimpleReelView reelView)
     {
-        int howManySymbolsAround = 0;
-        int valueOfVisibleIndex = -1;
+        int visiblePieceCount = 0;
+        int firstPieceIndex = -1;
         List<int> visibleIndices = new List<int>();
         SimpleSymbol prevSymbol = null;
         for (int visibleIndex = 0; visibleIndex < View.Machine.Config.VisibleSymbolsPerReel; ++visibleIndex)
@@ -840,27 +840,27 @@ public class StopAllReelsOperation : MachineViewOperation
             // are collected, even if they are not adjacent.
             if (symbolView.WeightedSymbol.TotalPieces > 0)
             {
-                if (valueOfVisibleIndex == -1)
+                if (firstPieceIndex == -1)
                 {
-                    valueOfVisibleIndex = visibleIndex;
+                    firstPieceIndex = visibleIndex;
                     prevSymbol = symbolView;
                 }
                 if (prevSymbol != null && prevSymbol.SymbolName == symbolView.SymbolName)
                 {
-                    howManySymbolsAround++;
+                    visiblePieceCount++;
                     visibleIndices.Add(visibleIndex);
                 }
             }
         }
         // If no tall symbol is found, the index stays -1 and that lookup must return null for this
         // to skip.
-        SimpleSymbol firstSymbolInStack = reelView.GetSymbolAtIndex(valueOfVisibleIndex);
+        SimpleSymbol firstSymbolInStack = reelView.GetSymbolAtIndex(firstPieceIndex);
 
         // The cut-off VFX shows only when fewer pieces are visible than the symbol has. The suffix
         // is the visible count, for example VFX_Tall_x_2.
-        if (firstSymbolInStack != null && howManySymbolsAround > 0 && howManySymbolsAround < firstSymbolInStack.WeightedSymbol.TotalPieces)
+        if (firstSymbolInStack != null && visiblePieceCount > 0 && visiblePieceCount < firstSymbolInStack.WeightedSymbol.TotalPieces)
         {
-            string tallSymbolVfx = View.Root.MachineName + "/Animations/VFX_Tall_" + firstSymbolInStack.Symbol.ArtAsset.Replace("symbol_", string.Empty) + "_" + howManySymbolsAround;
+            string tallSymbolVfx = View.Root.MachineName + "/Animations/VFX_Tall_" + firstSymbolInStack.Symbol.ArtAsset.Replace("symbol_", string.Empty) + "_" + visiblePieceCount;
             GameObject prefab = View.LoadAsset<GameObject>(tallSymbolVfx);
             if (prefab != null)
             {
