@@ -72,7 +72,7 @@ public class BaseBottomUI : MonoBehaviour
     private bool m_lockAutoSpin = false;
 
     private const float m_infoTextScaleSmaller = 0.1f;
-    private float m_origialInfoTextScale { get; set; }
+    private float m_originalInfoTextScale { get; set; }
     public string m_defaultInfoDesc = "256 WAYS TO WIN";
     private string m_defaultInfoText { get; set; }
     private Sequence InfoTextSequence { get; set; }
@@ -142,7 +142,7 @@ public class BaseBottomUI : MonoBehaviour
         }
 
         //Initialize Info Text
-        m_origialInfoTextScale = InfoText.scale.x;
+        m_originalInfoTextScale = InfoText.scale.x;
         // An empty or null argument falls back to whatever text the mesh already holds in the
         // scene.
         if (infoText == null || infoText == "")
@@ -222,11 +222,11 @@ public class BaseBottomUI : MonoBehaviour
         // called.
         if(text.Length > 20)
         {
-            InfoText.scale = new Vector3(m_origialInfoTextScale * 0.9f, m_origialInfoTextScale * 0.9f, 0);
+            InfoText.scale = new Vector3(m_originalInfoTextScale * 0.9f, m_originalInfoTextScale * 0.9f, 0);
         }
         else
         {
-            InfoText.scale = new Vector3(m_origialInfoTextScale, m_origialInfoTextScale, 0);
+            InfoText.scale = new Vector3(m_originalInfoTextScale, m_originalInfoTextScale, 0);
         }
     }
 

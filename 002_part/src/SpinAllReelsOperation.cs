@@ -122,7 +122,7 @@ public class SpinAllReelsOperation : MachineViewOperation
         {
             if (!WasSkipped)
             {
-                SpinSingleReel(reelIndex, Speed * (((float)i + 1.0f) / accelerateTimes));
+                SpinSingleReel(reelIndex, Speed * ((i + 1.0f) / accelerateTimes));
                 yield return new WaitForSeconds(ACCELERATION_STEP);
             }
             else
