@@ -5,11 +5,11 @@ using UnityEngine;
 
 public class ClearVFXInstanceOperation : MachineViewOperation
 {
-	public ClearVFXInstanceOperation(SimpleMachineView view, List<GameObject> VFXs)
+	public ClearVFXInstanceOperation(SimpleMachineView view, List<GameObject> vfxInstances)
 		: base(view)
 	{
 		Skippable = false;
-		VFXInstances = VFXs;
+		VFXInstances = vfxInstances;
 	}
 
 	private List<GameObject> VFXInstances
@@ -26,10 +26,10 @@ public class ClearVFXInstanceOperation : MachineViewOperation
 		{
 			for (int i = 0; i < VFXInstances.Count; ++i)
 			{
-				var VFX = VFXInstances[i];
-				if (VFX != null)
+				var vfx = VFXInstances[i];
+				if (vfx != null)
 				{
-					GameObject.Destroy(VFX);
+					GameObject.Destroy(vfx);
 				}
 			}
 

@@ -11,14 +11,14 @@ public class ClearWildBurstVFXInstanceOperation : MachineViewOperation
 
 	protected override IEnumerator Process()
 	{
-		WildBurstFeatureView simpleMachineFeatureView = View.GetComponent<WildBurstFeatureView>();
+		WildBurstFeatureView wildBurstFeatureView = View.GetComponent<WildBurstFeatureView>();
 		// Machines without a wild burst view skip cleanup, and AutoComplete still finishes.
-		if (simpleMachineFeatureView == null)
+		if (wildBurstFeatureView == null)
 		{
 			yield break;
 		}
 
-		simpleMachineFeatureView.CleanUp();
+		wildBurstFeatureView.CleanUp();
 
 		Complete();
 		yield break;

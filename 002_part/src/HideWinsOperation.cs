@@ -36,8 +36,8 @@ public class HideWinsOperation : MachineViewOperation
         var lockedReelsFeature = View.Machine.GetFeature<LockedReelsFeature>();
         if (lockedReelsFeature != null)
         {
-            var feature = lockedReelsFeature.GetLockedReelBuffs(UserManager.Instance.User);
-            if (feature.Count > 0)
+            var buffs = lockedReelsFeature.GetLockedReelBuffs(UserManager.Instance.User);
+            if (buffs.Count > 0)
             {
                 // This is to make the movement of the wins clear match the expansion of the reels
                 DelayTime = View.Machine.Config.SpinTimeBeforeFirstStop + (View.Machine.Config.SpinTimeBetweenEachStop * View.Reels.Count);
@@ -98,10 +98,10 @@ public class HideWinsOperation : MachineViewOperation
     /// </summary>
     IEnumerator DelayedClear(BaseMachineSpecificUI machineUI)
     {
-        var startWinDisplayDisplayValue = View.CurrentWinDisplay;
+        var startWinDisplay = View.CurrentWinDisplay;
         yield return new WaitForSeconds(DelayTime);
         
-        if (startWinDisplayDisplayValue == View.CurrentWinDisplay)
+        if (startWinDisplay == View.CurrentWinDisplay)
         {
             machineUI.UpdateWin(0, false, true);
             var currentWin = View.LastSpinResult.Spin.GetCreditsAwarded();

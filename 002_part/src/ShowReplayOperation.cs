@@ -53,11 +53,11 @@ public class ShowReplayOperation : MachineViewOperation
         else if (View.GUIGraphic != null && IsShowPopImage)
         {
             View.GUIGraphic.SetActive(true);
-            float m_popImageDefaultPosX = 0f;
+            float popImagePosX = 0f;
             // The pop image moves 4 units along x when either tournament experiment is on.
             if(UserManager.Instance.GetExperiment("TournamentsV2")==1 || UserManager.Instance.GetExperiment("RTTournaments") == 1)
             {
-                m_popImageDefaultPosX = 4.0f;
+                popImagePosX = 4.0f;
             }
 
             replaySound = View.LoadAsset<AudioClip>(Config.Name + "Audio/ReplaySound1");
@@ -66,7 +66,7 @@ public class ShowReplayOperation : MachineViewOperation
                 SlotsAudioManager.Instance.Play(replaySound, 1f, 0f, replaySound.length);
             }
 
-            View.GUIGraphic.transform.localPosition = new Vector3(m_popImageDefaultPosX, 0, -25);
+            View.GUIGraphic.transform.localPosition = new Vector3(popImagePosX, 0, -25);
             // Scale starts at zero so the image grows in from nothing.
             View.GUIGraphic.transform.localScale = new Vector3(0, 0, 0);
 

@@ -29,7 +29,7 @@ public class ShowReplayWinOperation : MachineViewOperation
 
     protected override IEnumerator Process()
     {
-        UILogic UI = View.Root.UI;
+        UILogic ui = View.Root.UI;
 
         // Show the total win
         double creditsWon = View.LastSpinResult.Spin.GetCreditsAwarded();
@@ -47,8 +47,8 @@ public class ShowReplayWinOperation : MachineViewOperation
         {
             // Setting the shown win to 0 first means the second update starts from 0 before the
             // full amount.
-            UI.CurrentSlotMachineUI.UpdateWin(0, false, true);
-            UI.CurrentSlotMachineUI.UpdateWin(creditsWon, false, Instant);
+            ui.CurrentSlotMachineUI.UpdateWin(0, false, true);
+            ui.CurrentSlotMachineUI.UpdateWin(creditsWon, false, Instant);
         }
         else if (IsReplay)
         {
@@ -59,14 +59,14 @@ public class ShowReplayWinOperation : MachineViewOperation
             // type throws InvalidCastException.
             if (partialWin <= creditsWon)
             {
-                ((ClassicMachineSpecificUI)UI.CurrentSlotMachineUI).UpdateWin(partialWin, true, false, 2.0f);
+                ((ClassicMachineSpecificUI)ui.CurrentSlotMachineUI).UpdateWin(partialWin, true, false, 2.0f);
             }
         }
         else
         {
             bool showDelta = IsWinDelta();
 
-            UI.CurrentSlotMachineUI.UpdateWin(creditsWon, showDelta, Instant);
+            ui.CurrentSlotMachineUI.UpdateWin(creditsWon, showDelta, Instant);
         }
 
         // Counted each time the win is shown, and a skip adds one more in OnSkippedOrCompleted.

@@ -52,13 +52,13 @@ public class ShowRespinOperation : MachineViewOperation
             if (lockedReels.Length > 0)
             {
                 // Only the first buff for a reel index is used.
-                Engine.LockedReelBuff reel = lockedReels.FirstOrDefault(b => b.ReelIndex == reelIndex);
+                Engine.LockedReelBuff buff = lockedReels.FirstOrDefault(b => b.ReelIndex == reelIndex);
                 // Spawning needs turns left and an empty record for the reel, so repeated runs do
                 // not stack VFX on the same reel.
-                if (reel != null)
+                if (buff != null)
                 {
                     // not a respin win, spawn the 'respin_start' VFX
-                    if (reel.TurnsRemaining > 0 && SpawnedObjects[reelIndex].Count == 0)
+                    if (buff.TurnsRemaining > 0 && SpawnedObjects[reelIndex].Count == 0)
                     {
                         // spawn the animation occuring behind the reel
                         GameObject prefab = View.LoadAsset<GameObject>(config.Name + "Animations/VFX_Respin_Reel");
@@ -96,7 +96,7 @@ public class ShowRespinOperation : MachineViewOperation
                     }
 
                     // remove removed spawned children
-                    if (reel.TurnsRemaining == 0)
+                    if (buff.TurnsRemaining == 0)
                     {
                         // A reel with no turns left is cleared after the short wait below, which
                         // also removes VFX spawned in earlier runs.

@@ -117,18 +117,18 @@ public class ShowWildBurstOperation : MachineViewOperation
         {
             for (int x = 0; x < width; ++x)
             {
-				Engine.Point point2 = new Engine.Point(x + point.X, y + point.Y);
+				Engine.Point cell = new Engine.Point(x + point.X, y + point.Y);
                 // Cells past the last reel or visible row are dropped. Cells that already hold
                 // burst VFX are skipped, so overlapping bursts do not duplicate them.
                 if (DisplayMechanic.Shape.Grid[x, y] == true 
-					&& point2.X < View.Machine.Config.ReelCount 
-					&& point2.Y < View.Machine.Config.VisibleSymbolsPerReel
-					&& m_featureView.WildBurstVFXPoints.Contains(point2) == false)
+					&& cell.X < View.Machine.Config.ReelCount 
+					&& cell.Y < View.Machine.Config.VisibleSymbolsPerReel
+					&& m_featureView.WildBurstVFXPoints.Contains(cell) == false)
                 {
 					// The effect goes on the reel of the covered cell, not the reel of the anchor
 					// point.
-					reelView = View.Reels[point2.X];
-					float stopPosition = reelView.GetVisibleStopPosition(point2.Y);
+					reelView = View.Reels[cell.X];
+					float stopPosition = reelView.GetVisibleStopPosition(cell.Y);
 
                     GameObject element = Util.InstantiateOnParent(prefab, reelView.transform);
 
@@ -154,7 +154,7 @@ public class ShowWildBurstOperation : MachineViewOperation
                     }
 
                     View.PutGameObjectInSymbolSortOrder(element);
-					m_featureView.AddVFX(element, point2);
+					m_featureView.AddVFX(element, cell);
                 }
             }
         }

@@ -154,10 +154,10 @@ public class ShowWinsOperation : MachineViewOperation
         var lockedReelsFeature = View.Machine.GetFeature<LockedReelsFeature>();
         if (lockedReelsFeature != null)
         {
-            var feature = lockedReelsFeature.GetLockedReelBuffs(UserManager.Instance.User);
-            if (feature.Count > 0)
+            var featureBuffs = lockedReelsFeature.GetLockedReelBuffs(UserManager.Instance.User);
+            if (featureBuffs.Count > 0)
             {
-                foreach (var buff in feature)
+                foreach (var buff in featureBuffs)
                 {
                     if (buff.TurnsRemaining > 0)
                         isWin = true;

@@ -25,15 +25,15 @@ public class SlidingSymbolOperation : MachineViewOperation
     {
         float shiftStepDelay = 0.5f; // default for per swhipple
         float shiftSpeed = 0.5f; // default for per swhipple
-        UXConfig UXData = View.UXData;
-        if (UXData != null)
+        UXConfig uxData = View.UXData;
+        if (uxData != null)
         {
             // Only positive UX values replace the 0.5 defaults.
-            if (UXData.ShiftStepDelay > 0.0f)
-                shiftStepDelay = UXData.ShiftStepDelay;
+            if (uxData.ShiftStepDelay > 0.0f)
+                shiftStepDelay = uxData.ShiftStepDelay;
             
-            if (UXData.ShiftSymbolSpeed > 0.0f)
-                shiftSpeed = UXData.ShiftSymbolSpeed;
+            if (uxData.ShiftSymbolSpeed > 0.0f)
+                shiftSpeed = uxData.ShiftSymbolSpeed;
         }
 
         if (View.UXData != null && Shifts.Count > 0)
