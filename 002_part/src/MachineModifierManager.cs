@@ -43,8 +43,7 @@ public class MachineModifierManager
 	{
 		LoadFromDisk();
 		
-		var unityRunner = UnityRunner.Instance;
-		unityRunner.StartCoroutine( LoadFromWeb() );
+		UnityRunner.Instance.StartCoroutine( LoadFromWeb() );
 	}
 
 	public IEnumerator LoadFromWeb()
@@ -152,13 +151,7 @@ public class MachineModifierManager
 
 		// If that cohort has no modifier cohort of the same name, the result is null and later
 		// cohorts are not tried.
-		var machineModifier = m_MachineModifierCohorts.FirstOrDefault(data => data.Name == currentCohort.Name);
-		if (machineModifier != null)
-		{
-			return machineModifier;
-		}
-
-		return null;
+		return m_MachineModifierCohorts.FirstOrDefault(data => data.Name == currentCohort.Name);
 	}
 
 	/// <summary>

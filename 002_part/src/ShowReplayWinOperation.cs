@@ -119,8 +119,6 @@ public class ShowReplayWinOperation : MachineViewOperation
 
     private bool IsWinDelta()
     {
-        bool showDelta = false;
-
         // We need to show the delta in the credits instead of the normal win action if the user has won anything on the non winning refills
         bool lockedReelWin = false;
         Engine.LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(View.Machine.Config.Name);
@@ -141,12 +139,7 @@ public class ShowReplayWinOperation : MachineViewOperation
         }
 
         // Results from a non-primary machine always show as a delta.
-        if (lockedReelWin || !View.LastSpinResult.IsPrimaryMachine)
-        {
-            showDelta = true;
-        }
-
-        return showDelta;
+        return lockedReelWin || !View.LastSpinResult.IsPrimaryMachine;
     }
 
     #endregion

@@ -129,8 +129,6 @@ public class ShowWinsOperation : MachineViewOperation
     /// </summary>
     private bool IsWinDelta()
     {
-        var result = false;
-
         // For sticky reel buffs, the last remaining turn is the one that "expands" the visible reels and
         // thus is not a result of a winning spin but rather the expansion. Check if a buff is removed or
         // if this spin is not on the primary machine. We only care about locked reel buffs.
@@ -165,11 +163,6 @@ public class ShowWinsOperation : MachineViewOperation
             }
         }
 
-        if (isWin || !View.LastSpinResult.IsPrimaryMachine)
-        {
-            result = true;
-        }
-
-        return result;
+        return isWin || !View.LastSpinResult.IsPrimaryMachine;
     }
 }
