@@ -48,7 +48,7 @@ public class AutoPaylineElement : MonoBehaviour
         List<Vector2> uvs = new List<Vector2>();
         List<Vector4> tangents = new List<Vector4>();
         List<int> tris = new List<int>();
-        Vector4 tri = new Vector4(1, 0, 0, -1);
+        Vector4 tangent = new Vector4(1, 0, 0, -1);
 
         int[] quad = new int[6];
 
@@ -79,7 +79,7 @@ public class AutoPaylineElement : MonoBehaviour
                         vertices.Add(offsetPos);
                         colors.Add(color);
                         uvs.Add(new Vector2(cornerPos.x / m_width, cornerPos.y / m_height));
-                        tangents.Add(tri);
+                        tangents.Add(tangent);
                     }
 
                     switch (i)

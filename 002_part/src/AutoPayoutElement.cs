@@ -175,7 +175,7 @@ public class AutoPayoutElement : MonoBehaviour
 
         m_textContainer = new GameObject("PayoutTextRoot");
         m_textContainer.transform.parent = transform;
-        float pos1 = 0;
+        float rowY = 0;
         if (IsSinglePay)
         {
             PayoutText payText = Util.InstantiateOnParent(SinglePay.gameObject, m_textContainer.transform).GetComponent<PayoutText>();
@@ -189,16 +189,16 @@ public class AutoPayoutElement : MonoBehaviour
             {
                 // When there are more payout rows than styles, the last style is reused for the
                 // rest.
-                PayoutText styleObj = PayoutStyles[Mathf.Min(PayoutStyles.Length - 1, i)];
-                PayoutText payText = Util.InstantiateOnParent(styleObj.gameObject, m_textContainer.transform).GetComponent<PayoutText>();
+                PayoutText style = PayoutStyles[Mathf.Min(PayoutStyles.Length - 1, i)];
+                PayoutText payText = Util.InstantiateOnParent(style.gameObject, m_textContainer.transform).GetComponent<PayoutText>();
                 payText.Count.text = payouts[i].Key + " =";
                 payText.Count.Commit();
                 payText.Payout.text = string.Format("{0:n0}", payouts[i].Value);
                 payText.Payout.Commit();
-                payText.transform.localPosition = new Vector3(0, pos1 + TextPadding, 0);
+                payText.transform.localPosition = new Vector3(0, rowY + TextPadding, 0);
                 // Rows stack downwards, each placed its own height plus padding below the previous
                 // one.
-                pos1 -= TextPadding + payText.Bounds.size.y;
+                rowY -= TextPadding + payText.Bounds.size.y;
             }
         }
 

@@ -7,9 +7,9 @@ public class FeatureActionResult
     {
     }
 
-    public void SetForceTransition(bool val)
+    public void SetForceTransition(bool forceTransition)
     {
-        ForceTransition = val;
+        ForceTransition = forceTransition;
     }
 
     public Engine.Spin Spin;

@@ -105,9 +105,9 @@ public class MachineMasteryUIWidget : MonoBehaviour
 			var currentLevelIcons = LevelIcons.Where(s => s.LevelName == machineMasteryLevel.Name).ToList();
 			foreach (var icons in currentLevelIcons)
 			{
-				foreach (var current in icons.Icons)
+				foreach (var icon in icons.Icons)
 				{
-					current.gameObject.SetActive(true);
+					icon.gameObject.SetActive(true);
 				}
 			}
 
@@ -115,9 +115,9 @@ public class MachineMasteryUIWidget : MonoBehaviour
 			var lockedLevelIcons = LevelIcons.Where(s => s.LevelName != machineMasteryLevel.Name).ToList();
 			foreach (var icons in lockedLevelIcons)
 			{
-				foreach (var current in icons.Icons)
+				foreach (var icon in icons.Icons)
 				{
-					current.gameObject.SetActive(false);
+					icon.gameObject.SetActive(false);
 				}
 			}
 

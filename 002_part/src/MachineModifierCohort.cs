@@ -22,10 +22,10 @@ public class MachineModifierCohort
 		}
 	}
 
-	public void PopulateMachineModifiers( List<object> configObject )
+	public void PopulateMachineModifiers( List<object> configList )
 	{
 		MachineModifiers = new List<MachineModifier>();
-		foreach ( var objectData in configObject )
+		foreach ( var objectData in configList )
 		{
 			var machineModifier = new MachineModifier();
 			machineModifier.ParseMachineModifierConfig( objectData as Dictionary<string, object> );

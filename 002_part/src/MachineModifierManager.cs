@@ -33,7 +33,7 @@ public class MachineModifierManager
 	protected static int lastLoadedVersion = -2;
 	private static MachineModifierManager instance;
 	private List<Cohort> m_cohorts = new List<Cohort>();
-	private List<MachineModifierCohort> m_MachineModifierCohorts = new List<MachineModifierCohort>();
+	private List<MachineModifierCohort> m_machineModifierCohorts = new List<MachineModifierCohort>();
 
 	/// <summary>
 	/// Bundled or saved data is applied synchronously, and the web copy replaces it when it
@@ -55,11 +55,11 @@ public class MachineModifierManager
 		{
 			yield return remoteFile;
 			
-			var RTPConfigObject = Util.LoadDeserializedConfigObjectFromWeb(remoteFile, CONFIG_NAME);
+			var webConfigObject = Util.LoadDeserializedConfigObjectFromWeb(remoteFile, CONFIG_NAME);
 			// If the download fails or can't be read, the disk or app data stays in effect.
-			if (RTPConfigObject == null)
+			if (webConfigObject == null)
 				yield break;
-			PopulateConfigData(RTPConfigObject);
+			PopulateConfigData(webConfigObject);
 			CONFIG_LOADED_FROM = "Web";
 		}
 	}
@@ -105,10 +105,10 @@ public class MachineModifierManager
 		Loaded = true;
 	}
 	
-	public void PopulateCohortsConfigData(List<object> configObject)
+	public void PopulateCohortsConfigData(List<object> configList)
 	{	
 		m_cohorts = new List<Cohort>();
-		foreach (var objectData in configObject)
+		foreach (var objectData in configList)
 		{
 			var cohort = new Cohort();
 			cohort.ParseCohortConfig(objectData as Dictionary<string, object>);
@@ -116,14 +116,14 @@ public class MachineModifierManager
 		}	
 	}
 
-	public void PopulateMachineModifierData(List<object> configObject)
+	public void PopulateMachineModifierData(List<object> configList)
 	{
-		m_MachineModifierCohorts = new List<MachineModifierCohort>();
-		foreach (var objectData in configObject)
+		m_machineModifierCohorts = new List<MachineModifierCohort>();
+		foreach (var objectData in configList)
 		{
 			var machineModifierCohort = new MachineModifierCohort();
 			machineModifierCohort.ParseMachineModifierCohortConfig(objectData as Dictionary<string, object>);
-			m_MachineModifierCohorts.Add(machineModifierCohort);
+			m_machineModifierCohorts.Add(machineModifierCohort);
 		}
 	}
 	
@@ -151,7 +151,7 @@ public class MachineModifierManager
 
 		// If that cohort has no modifier cohort of the same name, the result is null and later
 		// cohorts are not tried.
-		return m_MachineModifierCohorts.FirstOrDefault(data => data.Name == currentCohort.Name);
+		return m_machineModifierCohorts.FirstOrDefault(data => data.Name == currentCohort.Name);
 	}
 
 	/// <summary>

@@ -98,14 +98,14 @@ public class MissionOnCompletionOperation : MachineOperation
 				string purchaseDialogTitle = isSpinBased ? "purchaseExtendSpinsDialog" : "purchaseExtendTimeDialog";
 				string outText = isSpinBased ? "Out of Spins" : "Out of Time";
 				string missionText = "Do you want a " + (isSpinBased ? "few more\nspins" : "little more\ntime") + " to complete this mission?";
-				string logInfo = "Purchase {0} Energy to get more\n" + (isSpinBased ? "spins" : "time") + " to complete this mission?";
+				string purchaseText = "Purchase {0} Energy to get more\n" + (isSpinBased ? "spins" : "time") + " to complete this mission?";
 
 				spendDialog.Init(
 					MissionUtil.CurrentEnergyCost,
 					purchaseDialogTitle,
 					outText,
 					missionText,
-					logInfo,
+					purchaseText,
 					() =>
 					{
 						ExtendMission(mission, missionData);

@@ -31,12 +31,12 @@ public class ScreenBehavior : MonoBehaviour
         Vector3 position = transform.position;
         for (int i = 0; i < 3; i++)
         {
-            Vector3 vector = Random.insideUnitSphere;
+            Vector3 offset = Random.insideUnitSphere;
             // z is zeroed so the screen moves only in its own plane.
-            vector.z = 0f;
-            vector.x *= 10f;
-            vector.y *= 10f;
-            sequence.Append(HOTween.To(transform, 0.1f, new TweenParms().Prop("position", position + vector)));
+            offset.z = 0f;
+            offset.x *= 10f;
+            offset.y *= 10f;
+            sequence.Append(HOTween.To(transform, 0.1f, new TweenParms().Prop("position", position + offset)));
         }
         sequence.Append(HOTween.To(transform, 0.1f, new TweenParms().Prop("position", position)));
         sequence.Play();

@@ -10,11 +10,11 @@ public class SpendEnergyDialog : DialogView
 
     public int EnergyCost { get; private set; }
 
-    public void Init(int energyCost, string title, string outText, string missionText, string logInfo, Action onPurchase, Action onRetry)
+    public void Init(int energyCost, string title, string outText, string missionText, string purchaseText, Action onPurchase, Action onRetry)
     {
         EnergyCost = energyCost;
         Title = outText;
-        Text = missionText + " " + string.Format(logInfo, energyCost).Replace("\n", " ");
+        Text = missionText + " " + string.Format(purchaseText, energyCost).Replace("\n", " ");
         AddButton("spend", () =>
         {
             Engine.User user = UserManager.Instance.User;
