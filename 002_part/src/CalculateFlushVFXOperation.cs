@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class CalculateFlushVFXOperation : MachineViewOperation
 {
-	public CalculateFlushVFXOperation(SimpleMachineView view, Engine.Spin lastSpin, List<FlushSpawnDatum> finalFlushSpawnData)
+	public CalculateFlushVFXOperation(SimpleMachineView view, Spin lastSpin, List<FlushSpawnDatum> finalFlushSpawnData)
 		: base(view)
 	{
 		Skippable = false;
@@ -19,7 +19,7 @@ public class CalculateFlushVFXOperation : MachineViewOperation
 		FlushVFXHelper = new FlushVFXComponent();
 	}
 
-	private Engine.Spin LastSpin
+	private Spin LastSpin
 	{
 		get;
 		set;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ChallengeOnSpinResultOperation : MachineViewOperation
 {
-	public ChallengeOnSpinResultOperation(SimpleMachineView view, Spin spin, Engine.User user)
+	public ChallengeOnSpinResultOperation(SimpleMachineView view, Spin spin, User user)
 		: base(view)
 	{
 		Skippable = false;

@@ -132,14 +132,14 @@ public class MissionOnCompletionOperation : MachineOperation
 		{
 			// Rewinds spins: SpinLimit 50 with ratio 0.2 gives SpinsCompleted 40, so 10 more
 			// spins.
-			missionData.SpinsCompleted = (int)System.Math.Round((1.0 - extensionRatio) * mission.SpinLimit);
+			missionData.SpinsCompleted = (int)Math.Round((1.0 - extensionRatio) * mission.SpinLimit);
 			MissionManager.Instance.UpdateMissionLimit(mission, missionData);
 		}
 		else
 		{
 			// Backdates the first spin: TimeLimit 600 s with ratio 0.2 sets it 480 s ago, leaving
 			// 120 s.
-			missionData.FirstSpinTime = System.DateTime.Now - System.TimeSpan.FromSeconds((1.0 - extensionRatio) * mission.TimeLimit.TotalSeconds);
+			missionData.FirstSpinTime = DateTime.Now - TimeSpan.FromSeconds((1.0 - extensionRatio) * mission.TimeLimit.TotalSeconds);
 			MissionManager.Instance.EnsureTimerRunning(missionData);
 		}
 
@@ -148,8 +148,8 @@ public class MissionOnCompletionOperation : MachineOperation
 		UserManager.Instance.Save(true);
 	}
 	
-	private Engine.Spin Spin;
-	private Engine.User User;
+	private Spin Spin;
+	private User User;
 	private DialogView ChallengeDialog;
 	private SimpleMachineFeature Feature;
 	private SlotLogic Logic;

@@ -47,7 +47,7 @@ public class ShowProgressiveJackpotWinOperation : MachineViewOperation
 
             if (m_animationDuration > 0)
             {
-                yield return new UnityEngine.WaitForSeconds(m_animationDuration);
+                yield return new WaitForSeconds(m_animationDuration);
             }
         }
 
@@ -81,7 +81,7 @@ public class ShowProgressiveJackpotWinOperation : MachineViewOperation
 
     private IEnumerator DelayedSkip(float seconds)
     {
-        yield return new UnityEngine.WaitForSeconds(seconds);
+        yield return new WaitForSeconds(seconds);
 
         OnSkipped();
         Complete();

@@ -35,10 +35,10 @@ public class ShowRandomWildMultiplierOperation : MachineViewOperation
     {
         if (DisplayMechanic != null && FeatureView != null && DisplayMechanic.IsActiveInSpin)
         {
-            yield return new UnityEngine.WaitForSeconds(FeatureView.StartDelay);
+            yield return new WaitForSeconds(FeatureView.StartDelay);
             DisplayStart();
 
-            yield return new UnityEngine.WaitForSeconds(FeatureView.EndDelay);
+            yield return new WaitForSeconds(FeatureView.EndDelay);
         }
     }
 

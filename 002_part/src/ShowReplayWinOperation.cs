@@ -121,10 +121,10 @@ public class ShowReplayWinOperation : MachineViewOperation
     {
         // We need to show the delta in the credits instead of the normal win action if the user has won anything on the non winning refills
         bool lockedReelWin = false;
-        Engine.LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(View.Machine.Config.Name);
+        LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(View.Machine.Config.Name);
         if (lockedReels.Length > 0)
         {
-            foreach (Engine.LockedReelBuff lockedReel in lockedReels)
+            foreach (LockedReelBuff lockedReel in lockedReels)
             {
                 if (lockedReel != null)
                 {

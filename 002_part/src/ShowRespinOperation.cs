@@ -40,11 +40,11 @@ public class ShowRespinOperation : MachineViewOperation
 
     protected override IEnumerator Process()
     {
-        Engine.SlotConfig config = View.Machine.Config;
+        SlotConfig config = View.Machine.Config;
 
         List<int> reelsToClear = new List<int>();
         // displays or hides VFX for locked reels
-        Engine.LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(config.Name);
+        LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(config.Name);
         // Integer halving picks the middle row: 3 visible symbols give row 1, and 4 give row 2.
         int centerLine = config.VisibleSymbolsPerReel/2;
         for (int reelIndex = 0; reelIndex < View.Reels.Count; reelIndex++)
@@ -52,7 +52,7 @@ public class ShowRespinOperation : MachineViewOperation
             if (lockedReels.Length > 0)
             {
                 // Only the first buff for a reel index is used.
-                Engine.LockedReelBuff buff = lockedReels.FirstOrDefault(b => b.ReelIndex == reelIndex);
+                LockedReelBuff buff = lockedReels.FirstOrDefault(b => b.ReelIndex == reelIndex);
                 // Spawning needs turns left and an empty record for the reel, so repeated runs do
                 // not stack VFX on the same reel.
                 if (buff != null)
@@ -106,7 +106,7 @@ public class ShowRespinOperation : MachineViewOperation
             }
         }
 
-        yield return new UnityEngine.WaitForSeconds(0.02f);
+        yield return new WaitForSeconds(0.02f);
         foreach (int index in reelsToClear)
         {
             foreach (GameObject go in SpawnedObjects[index])

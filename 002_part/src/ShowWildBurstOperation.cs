@@ -31,7 +31,7 @@ public class ShowWildBurstOperation : MachineViewOperation
 
     private WildBurstFeatureView m_featureView { get; set; }
 
-    protected override System.Collections.IEnumerator Process()
+    protected override IEnumerator Process()
     {
         if (DisplayMechanic == null)
         {
