@@ -29,7 +29,7 @@ public class ShowReplayWinOperation : MachineViewOperation
 
     protected override IEnumerator Process()
     {
-        UILogic UI = View.Root.UI;
+        UILogic ui = View.Root.UI;
 
         // Show the total win
         double creditsWon = View.LastSpinResult.Spin.GetCreditsAwarded();
@@ -47,8 +47,8 @@ public class ShowReplayWinOperation : MachineViewOperation
         {
             // Setting the shown win to 0 first means the second update starts from 0 before the
             // full amount.
-            UI.CurrentSlotMachineUI.UpdateWin(0, false, true);
-            UI.CurrentSlotMachineUI.UpdateWin(creditsWon, false, Instant);
+            ui.CurrentSlotMachineUI.UpdateWin(0, false, true);
+            ui.CurrentSlotMachineUI.UpdateWin(creditsWon, false, Instant);
         }
         else if (IsReplay)
         {
@@ -59,14 +59,14 @@ public class ShowReplayWinOperation : MachineViewOperation
             // type throws InvalidCastException.
             if (partialWin <= creditsWon)
             {
-                ((ClassicMachineSpecificUI)UI.CurrentSlotMachineUI).UpdateWin(partialWin, true, false, 2.0f);
+                ((ClassicMachineSpecificUI)ui.CurrentSlotMachineUI).UpdateWin(partialWin, true, false, 2.0f);
             }
         }
         else
         {
             bool showDelta = IsWinDelta();
 
-            UI.CurrentSlotMachineUI.UpdateWin(creditsWon, showDelta, Instant);
+            ui.CurrentSlotMachineUI.UpdateWin(creditsWon, showDelta, Instant);
         }
 
         // Counted each time the win is shown, and a skip adds one more in OnSkippedOrCompleted.
@@ -119,14 +119,12 @@ public class ShowReplayWinOperation : MachineViewOperation
 
     private bool IsWinDelta()
     {
-        bool showDelta = false;
-
         // We need to show the delta in the credits instead of the normal win action if the user has won anything on the non winning refills
         bool lockedReelWin = false;
-        Engine.LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(View.Machine.Config.Name);
+        LockedReelBuff[] lockedReels = UserManager.Instance.User.BuffManager.GetLockedReels(View.Machine.Config.Name);
         if (lockedReels.Length > 0)
         {
-            foreach (Engine.LockedReelBuff lockedReel in lockedReels)
+            foreach (LockedReelBuff lockedReel in lockedReels)
             {
                 if (lockedReel != null)
                 {
@@ -141,12 +139,7 @@ public class ShowReplayWinOperation : MachineViewOperation
         }
 
         // Results from a non-primary machine always show as a delta.
-        if (lockedReelWin || !View.LastSpinResult.IsPrimaryMachine)
-        {
-            showDelta = true;
-        }
-
-        return showDelta;
+        return lockedReelWin || !View.LastSpinResult.IsPrimaryMachine;
     }
 
     #endregion
