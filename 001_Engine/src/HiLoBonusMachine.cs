@@ -46,18 +46,18 @@ namespace Engine
             // Scales a value in [0, 1) by the weight sum; with weights 1, 3 a draw of 0.5 gives 2,
             // which lands in the second row.
             float rand = (float)NextDouble(prng) * totalWeight;
-            int totalPicks = 0;
+            int pickedRow = 0;
             for (int i = 0; i < config.PossibleResults.Count; i++)
             {
                 if (rand < config.PossibleResults[i].Weight)
                 {
-                    // If no row is hit, totalPicks stays 0 and the first row's step is returned.
-                    totalPicks = i;
+                    // If no row is hit, pickedRow stays 0 and the first row's step is returned.
+                    pickedRow = i;
                     break;
                 }
                 rand -= config.PossibleResults[i].Weight;
             }
-            return config.PossibleResults[totalPicks].Step;
+            return config.PossibleResults[pickedRow].Step;
         }
 
         public double GetReward(int steps, double betAmount)
@@ -184,13 +184,13 @@ namespace Engine
             if (centered)
             {
                 // Keeps values 4 to 12; an empty result makes the index call below throw.
-                List<int> centered2_10 = new List<int>();
+                List<int> centeredValues = new List<int>();
                 foreach (int value in values)
                 {
                     if (value > 3 && value < 13)
-                        centered2_10.Add(value);
+                        centeredValues.Add(value);
                 }
-                return centered2_10[ct.Next(centered2_10.Count)];
+                return centeredValues[ct.Next(centeredValues.Count)];
             }
             else
                 return values[ct.Next(values.Count)];

@@ -11,12 +11,12 @@ namespace Engine
         /// </summary>
         public static IEnumerable<HypeType> AllTypes()
         {
-            List<HypeType> _toReturn = new List<HypeType>();
+            List<HypeType> types = new List<HypeType>();
             foreach (HypeType type in Enum.GetValues(typeof(HypeType)))
             {
-                _toReturn.Add(type);
+                types.Add(type);
             }
-            return _toReturn;
+            return types;
         }
     }
 }

@@ -16,13 +16,13 @@ namespace Engine
 
             foreach (var jackpotGroup in input)
             {
-                Dictionary<string, User.JackpotData> dictionary = new Dictionary<string, User.JackpotData>();
+                Dictionary<string, User.JackpotData> groupCopy = new Dictionary<string, User.JackpotData>();
                 foreach (var jackpotData in jackpotGroup.Value)
                 {
-                    dictionary.Add(jackpotData.Key, jackpotData.Value.DeepCopy());
+                    groupCopy.Add(jackpotData.Key, jackpotData.Value.DeepCopy());
                 }
 
-                result.Add(jackpotGroup.Key, dictionary);
+                result.Add(jackpotGroup.Key, groupCopy);
             }
 
             return result;

@@ -41,13 +41,13 @@ namespace Engine
         public virtual bool SymbolMatch(Symbol candidate, int reel)
         {
             // A wild stands in for normal symbols, but not for wild or bonus payout symbols.
-            bool tempSymbolMatch = candidate.IsWild();
-            if (tempSymbolMatch)
+            bool wildMatch = candidate.IsWild();
+            if (wildMatch)
             {
                 if (Symbol.IsWild() || Symbol.Type == MachineConfig.MACHINE_TYPE_BONUS)
-                    tempSymbolMatch = false;
+                    wildMatch = false;
             }
-            return SymbolTrueMatch(candidate, reel) || tempSymbolMatch;
+            return SymbolTrueMatch(candidate, reel) || wildMatch;
         }
 
         public virtual bool SymbolTrueMatch(Symbol candidate, int reel)

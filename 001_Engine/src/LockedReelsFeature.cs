@@ -178,7 +178,7 @@ namespace Engine
             // XOR: an until-win run continues on a spin without a credit win and ends on the first
             // one. An until-loss run continues on a credit win and ends on the first spin without
             // one.
-            if (untilWin ^ IsSpinWinWinCredits(spin))
+            if (untilWin ^ IsSpinWinCredits(spin))
             {
                 // Only 0 and int.MaxValue - 1 count as the last turn. Continuing refills every
                 // buff to int.MaxValue, and any other count is left as is.
@@ -265,8 +265,8 @@ namespace Engine
                 if (symbolIndex < 0)
                     symbolIndex += SlotConfig.Layout[lockedReel].Count;
 
-                Symbol Symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
-                if (symbolEndConditions.Contains(Symbol.Name))
+                Symbol symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
+                if (symbolEndConditions.Contains(symbol.Name))
                 {
                     isStillTriggered = false;
                     EndLockedReels(buffs);
@@ -286,7 +286,7 @@ namespace Engine
             }
         }
 
-        bool IsSpinWinWinCredits(SpinResult spin)
+        bool IsSpinWinCredits(SpinResult spin)
         {
             // Only the "Credits" reward type counts as a win. Null Winnings counts as no win.
             return spin.Winnings != null && spin.Winnings.Count(w => w.Payout.RewardType == "Credits") > 0;

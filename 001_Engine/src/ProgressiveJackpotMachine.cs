@@ -76,22 +76,22 @@ namespace Engine
         private string RollForJackpotChanceWin(ProgressiveJackpotConfig jackpotConfig, Random rand)
         {
             // One draw spans all three tiers, so the chances add up; at most one jackpot per roll.
-            double rand100 = rand.NextDouble(); // 0.00 - 1.00
-            if (rand100 < jackpotConfig.GrandWinChance)
+            double draw = rand.NextDouble(); // 0.00 - 1.00
+            if (draw < jackpotConfig.GrandWinChance)
             {
                 return "GrandJackpot";
             }
             
             // Subtracting moves the draw into the next band; with chances 0.01, 0.05 and 0.1,
             // Major wins for draws in [0.01, 0.06).
-            rand100 -= jackpotConfig.GrandWinChance;
-            if (rand100 < jackpotConfig.MajorWinChance)
+            draw -= jackpotConfig.GrandWinChance;
+            if (draw < jackpotConfig.MajorWinChance)
             {
                 return "MajorJackpot";
             }
             
-            rand100 -= jackpotConfig.MajorWinChance;
-            if (rand100 < jackpotConfig.MiniWinChance)
+            draw -= jackpotConfig.MajorWinChance;
+            if (draw < jackpotConfig.MiniWinChance)
             {
                 return "MiniJackpot";
             }

@@ -40,12 +40,12 @@ namespace Engine
 				ftueMinWin = PyramidProgressiveConfig.FtueMinWinMult;
 			}
 			// True while the user has not yet claimed a first jackpot.
-			bool playerClaimedJackpot = !user.HasFlag("firstJackpotClaimed");
+			bool firstJackpotUnclaimed = !user.HasFlag("firstJackpotClaimed");
 
 			string ensureBonusName = "";
 			// The branch order sets priority: the first-claim Mini comes first, then Grand, Major
 			// and Mini.
-			if(playerClaimedJackpot && user.GetJackpotSessions(Config.Name, "MiniJackpot") >= PyramidProgressiveConfig.FtueJackpotBumper)
+			if(firstJackpotUnclaimed && user.GetJackpotSessions(Config.Name, "MiniJackpot") >= PyramidProgressiveConfig.FtueJackpotBumper)
 			{
 				requireJackpot = true;
 				ensureBonusName = "MiniJackpot";
@@ -158,19 +158,19 @@ namespace Engine
 					if(result.UnscaledWin.Name == "MoveUp")
 					{
 						// Just map remaining and move onto next row
-						SuffleRemainingRow(Pool, NonWinnings, betAmount);
+						ShuffleRemainingRow(Pool, NonWinnings, betAmount);
 						rowIndex++;
 						break;
 					}
 					
 					if (result.UnscaledWin.Name == "EndBonus" || result.UnscaledWin.Name.Contains("Jackpot"))
 					{
-						if(playerClaimedJackpot && result.UnscaledWin.Name.Contains("Jackpot"))
+						if(firstJackpotUnclaimed && result.UnscaledWin.Name.Contains("Jackpot"))
 						{
 							user.SetFlag("firstJackpotClaimed");
 						}
 
-						SuffleRemainingRow(Pool, NonWinnings, betAmount);
+						ShuffleRemainingRow(Pool, NonWinnings, betAmount);
 						rowIndex++;
 						isPlaying = false;
 						break;
@@ -226,7 +226,7 @@ namespace Engine
 			return (long)(value / divisor) * divisor;
 		}
 
-		private void SuffleRemainingRow(List<PyramidProgressiveResult> Pool, Queue<Resource> NonWinnings, double betAmount)
+		private void ShuffleRemainingRow(List<PyramidProgressiveResult> Pool, Queue<Resource> NonWinnings, double betAmount)
 		{
 			Pool.Shuffle(ct);
 			

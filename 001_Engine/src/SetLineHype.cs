@@ -20,7 +20,7 @@ namespace Engine
         {
             reelHypes = new List<bool>();
             int numTrueMatches = 0;
-            bool IsAnthing = false;
+            bool runBroken = false;
             for (int j = 0; j < line.Count; j++)
             {
                 bool hype = false;
@@ -46,7 +46,7 @@ namespace Engine
 
                 // No hype once the set is complete, past reel Count, or after a reel that added no
                 // match.
-                if (numTrueMatches >= Count || j >= Count || IsAnthing)
+                if (numTrueMatches >= Count || j >= Count || runBroken)
                 {
                     reelHypes[j] = false;
                 }
@@ -54,7 +54,7 @@ namespace Engine
                 // A reel with no match ends the run; every later reel stays unhyped.
                 if (oldMatches == numTrueMatches)
                 {
-                    IsAnthing = true;
+                    runBroken = true;
                 }
             }
             if (numTrueMatches < NumSymbolsLandedBeforeHypeWinStarts)

@@ -36,10 +36,10 @@ namespace Engine
 
 				// Walks cumulative weights. With weights 2 and 3 and a roll of 2.5, the first
 				// check fails, 2.5 minus 2 leaves 0.5, and the second ticker is picked.
-				var ticker = this.NextDouble(prng) * totalTickerWeight;
+				var roll = this.NextDouble(prng) * totalTickerWeight;
 				foreach (var availableTicker in availableForPick)
 				{
-					if (ticker < availableTicker.Weight)
+					if (roll < availableTicker.Weight)
 					{
 						// The count of earlier picks on this wheel selects the next offset slot,
 						// so each repeat of a wheel takes the next offset in the list.
@@ -55,7 +55,7 @@ namespace Engine
 
 						break;
 					}
-					ticker -= availableTicker.Weight;
+					roll -= availableTicker.Weight;
 				}
 
 				if (lastAvailableTicker != null)

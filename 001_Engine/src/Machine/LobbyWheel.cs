@@ -208,13 +208,13 @@ namespace Engine.Machine
 		/// </summary>
 		private WheelReward RollForReward()
 		{
-			double result = Rand.NextDouble() * WeightSum;
+			double roll = Rand.NextDouble() * WeightSum;
 
 			double sum = 0;
 			WheelReward wheelReward = null;
 			foreach(WheelReward reward in WheelRewards)
 			{
-				if(result < sum + reward.Chance)
+				if(roll < sum + reward.Chance)
 				{
 					wheelReward = reward;
 					break;
