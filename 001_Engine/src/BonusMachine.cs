@@ -6,11 +6,11 @@ namespace Engine
 {
     /// <summary>
     /// Base of the bonus games. By default a play needs and spends one unit of the config's bet
-    /// resource; a game draws its outcome with the spin's PRNG when there is one, else with ct.
+    /// resource; a game draws its outcome with the spin's PRNG when there is one, else with random.
     /// </summary>
     public abstract class BonusMachine : ISlotMachine
     {
-        protected Random ct = new Random();
+        protected Random random = new Random();
         private readonly List<ISlotFeature> features = new List<ISlotFeature>();
 
         protected BonusMachine(BonusBaseConfig config)
@@ -61,7 +61,7 @@ namespace Engine
 
         protected double NextDouble(LCG prng)
         {
-            return prng != null ? prng.NextDouble() : ct.NextDouble();
+            return prng != null ? prng.NextDouble() : random.NextDouble();
         }
     }
 }

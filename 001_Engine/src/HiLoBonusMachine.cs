@@ -190,10 +190,10 @@ namespace Engine
                     if (value > 3 && value < 13)
                         centeredValues.Add(value);
                 }
-                return centeredValues[ct.Next(centeredValues.Count)];
+                return centeredValues[random.Next(centeredValues.Count)];
             }
             else
-                return values[ct.Next(values.Count)];
+                return values[random.Next(values.Count)];
         }
     }
 }

@@ -48,14 +48,14 @@ namespace Engine
             WeightedTable<PickRandomResult> WheelTable = new WeightedTable<PickRandomResult>(w => (int)w.Weight, Pool);
             // Weights are truncated to int, so a fractional weight below 1 gives that result no
             // chance here.
-            PickRandomResult winningItem = WheelTable.Select(ct.Next(WheelTable.Sum));
+            PickRandomResult winningItem = WheelTable.Select(random.Next(WheelTable.Sum));
 
             // Each non-winning result can appear at most twice, so this is the largest pick count
             // without a third match; with 4 results, 6 picks.
             int numPicks = (Config.PossibleResults.Count - 1) * 2;
             // Requires numPicks above 3, so at least 3 possible results; with 6 picks this gives 3
             // to 5 entries before the final match.
-            int numWinningNumbers = ct.Next(numPicks - 3) + 3;
+            int numWinningNumbers = random.Next(numPicks - 3) + 3;
             // Removed so the filler picks below can never add a third copy of the winning item.
             Pool.Remove(winningItem);
 
@@ -96,7 +96,7 @@ namespace Engine
                 bool picked = false;
                 while (!picked)
                 {
-                    int pick = ct.Next(Pool.Count);
+                    int pick = random.Next(Pool.Count);
                     int numInPick = winningList.Count(s => s.Asset == Pool[pick].Asset);
                     // Keeps every filler asset under three copies so no second match can form.
                     if (numInPick < 2)
@@ -109,7 +109,7 @@ namespace Engine
 
             // Shuffles by random sort keys; the final winning copy is added after this so the
             // match completes on the last pick.
-            List<PickRandomResult> winningListOrdered = winningList.OrderBy(x => ct.Next()).ToList();
+            List<PickRandomResult> winningListOrdered = winningList.OrderBy(x => random.Next()).ToList();
             winningListOrdered.Add(winningItem);
 
             outcome.Result.WinningResources = winningResources;

@@ -193,7 +193,7 @@ namespace Engine
 					Pool.Add(result);
 				}
 				
-				Pool.Shuffle(ct);
+				Pool.Shuffle(random);
 				
 				foreach (PyramidProgressiveResult poolResult in Pool)
 				{
@@ -228,7 +228,7 @@ namespace Engine
 
 		private void ShuffleRemainingRow(List<PyramidProgressiveResult> Pool, Queue<Resource> NonWinnings, double betAmount)
 		{
-			Pool.Shuffle(ct);
+			Pool.Shuffle(random);
 			
 			foreach (PyramidProgressiveResult poolResult in Pool)
 			{
