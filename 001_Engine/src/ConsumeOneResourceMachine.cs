@@ -35,9 +35,7 @@ namespace Engine
             // or the count can go negative.
             user.GetResource(this.Config.BetResource).Count--;
 
-            Spin spin = new Spin();
-            
-			return spin;
+			return new Spin();
         }
     }
 }

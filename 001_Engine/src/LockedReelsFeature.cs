@@ -209,8 +209,7 @@ namespace Engine
                         ActiveLockedReelsMultiplierConfig = LockedReelsMultiplierConfigs[WinningStreak];
                         // Random.Next excludes the upper bound: Min 2 and Max 5 draw 2, 3 or 4,
                         // and Min equal to Max gives Min.
-                        int rand = Rand.Next(ActiveLockedReelsMultiplierConfig.MultiplierMin, ActiveLockedReelsMultiplierConfig.MultiplierMax);
-                        CurrentMultiplier = rand;
+                        CurrentMultiplier = Rand.Next(ActiveLockedReelsMultiplierConfig.MultiplierMin, ActiveLockedReelsMultiplierConfig.MultiplierMax);
 
                         if (CurrentMultiplier <= 0)
                             CurrentMultiplier = 1d; // dont let it go below 1d

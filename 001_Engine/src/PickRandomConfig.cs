@@ -72,10 +72,10 @@ namespace Engine
                                 UnscaledWin = new Resource()
                                               {
                                                   Name = excelReader.GetString(0),
-                                                  Count = (double)excelReader.GetDouble(1)
+                                                  Count = excelReader.GetDouble(1)
                                               },
                                 ScaleResult = excelReader.GetBoolean(2),
-                                Weight = (float)excelReader.GetFloat(3),
+                                Weight = excelReader.GetFloat(3),
                             });
             }
         }

@@ -28,9 +28,7 @@ namespace Engine
 
         private List<PreFSWheelResult> GetResults(User user, double betAmount, int numRolls, bool retrigger, List<PreFSWheelResult> eliminatedResults)
         {
-            List<PreFSWheelResult> outcomes = RollForResults(numRolls, retrigger, eliminatedResults);
-
-            return outcomes;
+            return RollForResults(numRolls, retrigger, eliminatedResults);
         }
 
         private List<PreFSWheelResult> RollForResults(int numRolls, bool retrigger, List<PreFSWheelResult> eliminatedResults)

@@ -27,7 +27,6 @@ namespace Engine
                     string jackpotType = RollForJackpotChanceWin(progressiveJackpotConfig, Rand);
                     if (jackpotType != null)
                     {
-                        WinningProgressiveJackpot winningJackpot = null;
                         long jackpotCap = 0;
                         double jackpotPayout = 0.0;
                         double jackpotScale = 1.0;
@@ -63,9 +62,7 @@ namespace Engine
                                 jackpotScale = 1.0;
                             }
                         }
-                        winningJackpot = new WinningProgressiveJackpot(jackpotPayout, jackpotType, jackpotScale);
-
-                        return winningJackpot;
+                        return new WinningProgressiveJackpot(jackpotPayout, jackpotType, jackpotScale);
                     }
                 }
             }

@@ -47,13 +47,10 @@ namespace Engine
 
         public PurchaseSweetenerReward Spin(User user)
         {
-            PurchaseSweetenerReward reward = null;
             // The resource is charged before the result; a null reward still costs the unit.
             user.UpdateResource(new Resource { Name = Config.BetResourceName, Count =-1});
 
-            reward = Machine.GetResult();
-
-            return reward;
+            return Machine.GetResult();
         }
     }
 }

@@ -99,10 +99,10 @@ namespace Engine
 							UnscaledWin = new Resource()
 							{
 								Name = excelReader.GetString(index),
-								Count = (double)excelReader.GetDouble(index + 1)
+								Count = excelReader.GetDouble(index + 1)
 							},
 							ScaleResult = excelReader.GetBoolean(index + 2),
-							Weight = (float)excelReader.GetFloat(index + 3),
+							Weight = excelReader.GetFloat(index + 3),
 						});
 					}
 				}

@@ -31,7 +31,7 @@ namespace Engine
                 {
                     // A wild counts as a match unless SkipWild is set; the comparison is by
                     // reference, not by name.
-                    if ((object)candidate == (object)line[j].Symbol || ((!SkipWild) && line[j].Symbol.IsWild()))
+                    if (candidate == line[j].Symbol || ((!SkipWild) && line[j].Symbol.IsWild()))
                     {
                         match = true;
                         break;

@@ -39,7 +39,7 @@ namespace Engine.Config
                 {
                     return ConfigData[Variant];
                 }
-                return (T)null;
+                return null;
             }
         }
 
