@@ -487,9 +487,9 @@ namespace Engine
         /// <summary>
         /// Only logs errors. A bad config still loads.
         /// </summary>
-        void SanityCheck(List<LockedReelsConfig> lockedReelsConfig, SlotConfig config)
+        void SanityCheck(List<LockedReelsConfig> lockedReelsConfigs, SlotConfig config)
         {
-            foreach (LockedReelsConfig lrc in lockedReelsConfig)
+            foreach (LockedReelsConfig lrc in lockedReelsConfigs)
             {
                 // No 0 in ReelsToLock means every reel is locked.
                 if (!lrc.ReelsToLock.Contains(0) && lrc.EndCondition.ToLower() == UNTIL_LOSS)

@@ -45,10 +45,10 @@ namespace Engine
                 Pool.Add(result);
             }
 
-            WeightedTable<PickRandomResult> WheelTable = new WeightedTable<PickRandomResult>(w => (int)w.Weight, Pool);
+            WeightedTable<PickRandomResult> prizeTable = new WeightedTable<PickRandomResult>(w => (int)w.Weight, Pool);
             // Weights are truncated to int, so a fractional weight below 1 gives that result no
             // chance here.
-            PickRandomResult winningItem = WheelTable.Select(random.Next(WheelTable.Sum));
+            PickRandomResult winningItem = prizeTable.Select(random.Next(prizeTable.Sum));
 
             // Each non-winning result can appear at most twice, so this is the largest pick count
             // without a third match; with 4 results, 6 picks.
