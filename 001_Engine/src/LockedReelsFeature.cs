@@ -178,7 +178,7 @@ namespace Engine
             // XOR: an until-win run continues on a spin without a credit win and ends on the first
             // one. An until-loss run continues on a credit win and ends on the first spin without
             // one.
-            if (untilWin ^ IsSpinWinWinCredits(spin))
+            if (untilWin ^ IsSpinWinCredits(spin))
             {
                 // Only 0 and int.MaxValue - 1 count as the last turn. Continuing refills every
                 // buff to int.MaxValue, and any other count is left as is.
@@ -209,8 +209,7 @@ namespace Engine
                         ActiveLockedReelsMultiplierConfig = LockedReelsMultiplierConfigs[WinningStreak];
                         // Random.Next excludes the upper bound: Min 2 and Max 5 draw 2, 3 or 4,
                         // and Min equal to Max gives Min.
-                        int rand = Rand.Next(ActiveLockedReelsMultiplierConfig.MultiplierMin, ActiveLockedReelsMultiplierConfig.MultiplierMax);
-                        CurrentMultiplier = rand;
+                        CurrentMultiplier = Rand.Next(ActiveLockedReelsMultiplierConfig.MultiplierMin, ActiveLockedReelsMultiplierConfig.MultiplierMax);
 
                         if (CurrentMultiplier <= 0)
                             CurrentMultiplier = 1d; // dont let it go below 1d
@@ -265,8 +264,8 @@ namespace Engine
                 if (symbolIndex < 0)
                     symbolIndex += SlotConfig.Layout[lockedReel].Count;
 
-                Symbol Symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
-                if (symbolEndConditions.Contains(Symbol.Name))
+                Symbol symbol = SlotConfig.Layout[lockedReel][symbolIndex].Symbol;
+                if (symbolEndConditions.Contains(symbol.Name))
                 {
                     isStillTriggered = false;
                     EndLockedReels(buffs);
@@ -286,7 +285,7 @@ namespace Engine
             }
         }
 
-        bool IsSpinWinWinCredits(SpinResult spin)
+        bool IsSpinWinCredits(SpinResult spin)
         {
             // Only the "Credits" reward type counts as a win. Null Winnings counts as no win.
             return spin.Winnings != null && spin.Winnings.Count(w => w.Payout.RewardType == "Credits") > 0;
@@ -488,9 +487,9 @@ namespace Engine
         /// <summary>
         /// Only logs errors. A bad config still loads.
         /// </summary>
-        void SanityCheck(List<LockedReelsConfig> lockedReelsConfig, SlotConfig config)
+        void SanityCheck(List<LockedReelsConfig> lockedReelsConfigs, SlotConfig config)
         {
-            foreach (LockedReelsConfig lrc in lockedReelsConfig)
+            foreach (LockedReelsConfig lrc in lockedReelsConfigs)
             {
                 // No 0 in ReelsToLock means every reel is locked.
                 if (!lrc.ReelsToLock.Contains(0) && lrc.EndCondition.ToLower() == UNTIL_LOSS)
